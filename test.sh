@@ -1,0 +1,9 @@
+#!/usr/bin/env bash
+# Builds everything and runs the tests under Mono (inside xvfb-run when there is no display).
+set -eu
+cd "$(dirname "$0")"
+dotnet build tests/ElbeVel.Tests/ElbeVel.Tests.csproj -nologo -v q
+runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+export MONO_IOMAP=all
+xvfb=""; [ -n "${DISPLAY:-}" ] || xvfb="xvfb-run -a"
+$xvfb mono "$runner" tests/ElbeVel.Tests/bin/Debug/net48/ElbeVel.Tests.dll -noshadow -parallel none "$@"
