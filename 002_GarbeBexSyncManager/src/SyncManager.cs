@@ -88,7 +88,7 @@ namespace GarbeBex.SyncManager {
             sws.GetSubscriptionListCompleted+=new GetSubscriptionListCompletedEventHandler(sws_GetSubscriptionListCompleted);
             sws.ReplaceSubscriptionsCompleted+=new ReplaceSubscriptionsCompletedEventHandler(sws_ReplaceSubscriptionsCompleted);
             sws.MergeSubscriptionsCompleted+=new MergeSubscriptionsCompletedEventHandler(sws_MergeSubscriptionsCompleted);
-            sws.AddSubscriptionCompleted += new AddSubscriptionCompletedEventHandler(sws_AddSubscriptionCompleted);
+            sws.AddSubscriptionCompleted += new GarbeBex.SyncManager.SubscriptionService.AddSubscriptionCompletedEventHandler(sws_AddSubscriptionCompleted);
             sws.DeleteSubscriptionsCompleted += new DeleteSubscriptionsCompletedEventHandler(sws_DeleteSubscriptionsCompleted);
             sws.MoveSubscriptionCompleted += new MoveSubscriptionCompletedEventHandler(sws_MoveSubscriptionCompleted);
             sws.RenameSubscriptionCompleted += new RenameSubscriptionCompletedEventHandler(sws_RenameSubscriptionCompleted);

@@ -1,0 +1,28 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Net;
+using System.Web.Services;
+using System.Web.Services.Protocols;
+using System.Xml.Serialization;
+
+namespace GarbeBex.SyncManager.GarbeBexWebServices
+{
+    /// <summary>
+    /// Web services (SOAP) client abstraction for locations service
+    /// </summary>
+    /// <remarks> 
+    /// Version 1.0.4.112 Re-factored code to proxy class
+	/// This allows us to control web service request settings
+    /// </remarks>
+    public class NGLocationsService : GarbeBex.SyncManager.LocationsService.LocationsWebService
+    {
+        protected override WebRequest GetWebRequest(Uri uri)
+        {
+            HttpWebRequest request = (HttpWebRequest) base.GetWebRequest(uri);
+            // Turning off keep-alive closes the connection after each request, so no connection
+            // stays open between sync calls. The cast assumes an HTTP or HTTPS service URL.
+            request.KeepAlive = false;
+            return request;
+        }
+    }
+}
