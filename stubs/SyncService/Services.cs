@@ -22,15 +22,17 @@
 // A post id is a decimal string, stable for (feed, guid) while the service runs. Posts deleted at
 // the location (Post.SetState) are left out.
 //
-// ClientProductInfo.CheckForUpdates(productName, versionString, includeBetas) reply:
-//   "" (empty string) when versionString is not older than the newest offered version, else
-//   three parts joined by "\r\n":
-//     line 1: the newer version, dotted "major.minor.build.revision" (e.g. "1.0.0.0")
+// ClientProductInfo.CheckForUpdates(productName, versionString, includeBetas) reply (a string):
+//   ""  (empty) when versionString is not older than the newest version offered: no update.
+//   Otherwise at least three lines separated by "\n" (split on '\n'; drop a trailing '\r' if one
+//   is there):
+//     line 1: the newer version, dotted "major.minor.build.revision" as System.Version parses it
+//             (e.g. "1.0.0.0"); this is the value to compare with / keep in ignoreUpdateVersions
 //     line 2: the download URL of that version
-//     line 3 and any further lines: release notes (free text)
-//   The newest offered version is the release (--release, default 1.0.0.0) or, when includeBetas
-//   is "True" (any case), the beta (--beta, none by default) if that is newer. versionString must
-//   parse as a System.Version, else the reply is a soap:Fault.
+//     line 3 and any further lines: release notes (free text, e.g. "ElbeVel 1.0.0.0 is available.")
+//   The newest version offered is the release (--release, default 1.0.0.0) or, when includeBetas
+//   is "True" (any case), the beta (--beta, none by default) if that is newer; its notes then end
+//   with " (beta)". versionString must parse as a System.Version, else the reply is a soap:Fault.
 using System;
 using System.Collections.Generic;
 using System.Web;
@@ -242,8 +244,8 @@ namespace SyncService {
 				newest = a.Beta;
 			if (new Version(versionString) >= new Version(newest)) return "";
 			Uri url = HttpContext.Current.Request.Url;
-			return newest + "\r\n"
-				+ url.Scheme + "://" + url.Authority + "/download/" + Uri.EscapeDataString(productName) + "-" + newest + "\r\n"
+			return newest + "\n"
+				+ url.Scheme + "://" + url.Authority + "/download/" + Uri.EscapeDataString(productName) + "-" + newest + "\n"
 				+ productName + " " + newest + (newest == a.Beta ? " (beta)" : "") + " is available.";
 		}
 
@@ -251,7 +253,7 @@ namespace SyncService {
 		[WebMethod]
 		public string TestSoapHeaders() {
 			HttpRequest r = HttpContext.Current.Request;
-			return "SOAPAction: " + r.Headers["SOAPAction"] + "\r\nUser-Agent: " + r.UserAgent;
+			return "SOAPAction: " + r.Headers["SOAPAction"] + "\nUser-Agent: " + r.UserAgent;
 		}
 	}
 }

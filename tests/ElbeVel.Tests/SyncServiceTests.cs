@@ -272,7 +272,7 @@ namespace ElbeVel.Tests
 		public void CheckForUpdatesAsync_RaisesOnCheckForUpdatesCompleteWithTheNewerVersion()
 		{
 			CheckForUpdatesCompletedEventArgs e = (CheckForUpdatesCompletedEventArgs) Call(() => sm.CheckForUpdatesAsync("ElbeVel", "0.9.0.0", "False"));
-			string[] lines = e.Result.Replace("\r", "").Split('\n');
+			string[] lines = e.Result.Split('\n');
 			Assert.Equal("1.0.0.0", lines[0]);
 			Assert.StartsWith(service.BaseUrl, lines[1]);
 
