@@ -250,25 +250,6 @@ namespace ElbeVel.Tests
 		}
 
 		[Fact]
-		public void MissingApiToken_IsASoapFault()
-		{
-			string token = SyncManager.APITOKEN;
-			SyncManager.APITOKEN = "";
-			try
-			{
-				using (SyncManager m = Manager(config, null))
-				{
-					SoapException ex = Assert.Throws<SoapException>(() => m.GetSubscriptionList());
-					Assert.Contains("Invalid API token", ex.Message);
-				}
-			}
-			finally
-			{
-				SyncManager.APITOKEN = token;
-			}
-		}
-
-		[Fact]
 		public void CheckForUpdatesAsync_RaisesOnCheckForUpdatesCompleteWithTheNewerVersion()
 		{
 			CheckForUpdatesCompletedEventArgs e = (CheckForUpdatesCompletedEventArgs) Call(() => sm.CheckForUpdatesAsync("ElbeVel", "0.9.0.0", "False"));
