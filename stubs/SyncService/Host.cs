@@ -6,7 +6,8 @@
 //   port 0 = pick a free port; --release/--beta: newest versions CheckForUpdates offers
 //   (default release 1.0.0.0, no beta).
 // Prints "SyncService listening on http://127.0.0.1:<port>/" and serves until stdin closes or
-// the process is killed. "/" answers 200 (HEAD and GET). ClientProductInfo.asmx is anonymous;
+// the process is killed (a start in the background must keep stdin open, e.g.
+// `tail -f /dev/null | mono SyncService.exe ...`; stdin from /dev/null ends it at once). "/" answers 200 (HEAD and GET). ClientProductInfo.asmx is anonymous;
 // every other path needs HTTP Basic auth with the given user and password, else 401 with
 // WWW-Authenticate: Basic realm="GarbeBex".
 using System;
