@@ -20,7 +20,7 @@ namespace GarbeBex.WebFeedAPI
 		
 		public void Dispose()
 		{
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(feed);
+			if(System.Runtime.InteropServices.Marshal.IsComObject(feed)) System.Runtime.InteropServices.Marshal.ReleaseComObject(feed);
 			feed = null;
 		}
 
@@ -48,7 +48,7 @@ namespace GarbeBex.WebFeedAPI
 				// costs one COM enumeration per item.
 				IFeedsEnum fe = (IFeedsEnum) feed.Items;
 				IFeedItem item = (IFeedItem) fe.Item(index);
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(fe);
+				if(System.Runtime.InteropServices.Marshal.IsComObject(fe)) System.Runtime.InteropServices.Marshal.ReleaseComObject(fe);
 				return new FeedItem(item);
 			}
 		}
@@ -65,7 +65,7 @@ namespace GarbeBex.WebFeedAPI
 				{
 					items[i] = new FeedItem(fe.Item(i));
 				}
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(fe);
+				if(System.Runtime.InteropServices.Marshal.IsComObject(fe)) System.Runtime.InteropServices.Marshal.ReleaseComObject(fe);
 				return items;
 			}
 		}

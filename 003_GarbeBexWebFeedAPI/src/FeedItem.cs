@@ -20,7 +20,7 @@ namespace GarbeBex.WebFeedAPI
 		
 		public void Dispose()
 		{
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(item);
+			if(System.Runtime.InteropServices.Marshal.IsComObject(item)) System.Runtime.InteropServices.Marshal.ReleaseComObject(item);
 			item = null;
 		}
 

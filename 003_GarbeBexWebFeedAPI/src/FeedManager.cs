@@ -112,7 +112,7 @@ namespace GarbeBex.WebFeedAPI
 				ProcessFeedFolderDelete(cf);
 			}
 			
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(clf);
+			if(System.Runtime.InteropServices.Marshal.IsComObject(clf)) System.Runtime.InteropServices.Marshal.ReleaseComObject(clf);
 			IFeedsEnum feeds = (IFeedsEnum) parentFolder.Feeds;
 			foreach(IFeed f in feeds)
 			{
@@ -125,9 +125,9 @@ namespace GarbeBex.WebFeedAPI
 				{
 					// This feed has a bad URL.  
 				}
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(f);
+				if(System.Runtime.InteropServices.Marshal.IsComObject(f)) System.Runtime.InteropServices.Marshal.ReleaseComObject(f);
 			}
-			System.Runtime.InteropServices.Marshal.ReleaseComObject(feeds);
+			if(System.Runtime.InteropServices.Marshal.IsComObject(feeds)) System.Runtime.InteropServices.Marshal.ReleaseComObject(feeds);
 
 			
 			// The root cannot be deleted, so only its contents go; the root reference is also left
@@ -135,7 +135,7 @@ namespace GarbeBex.WebFeedAPI
 			if(!parentFolder.IsRoot)
 			{
 				parentFolder.Delete();
-				System.Runtime.InteropServices.Marshal.ReleaseComObject(parentFolder);
+				if(System.Runtime.InteropServices.Marshal.IsComObject(parentFolder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(parentFolder);
 			}
 		}
 		
@@ -210,7 +210,7 @@ namespace GarbeBex.WebFeedAPI
 										// duplicated, so it ends up in the folder the OPML places
 										// it in.
 										feed.Move(rootFolder.path);
-										System.Runtime.InteropServices.Marshal.ReleaseComObject(feed);
+										if(System.Runtime.InteropServices.Marshal.IsComObject(feed)) System.Runtime.InteropServices.Marshal.ReleaseComObject(feed);
 									}
 									else
 									{
