@@ -18,25 +18,25 @@ namespace ElbeVel {
 			WebProxy proxy = null;
 
 			switch (proxySetting) {
-				case Configuration.ProxySetting.none:
+				case Configuration.ProxySetting.NoProxy:
 					proxy = null;
 					break;
-				case Configuration.ProxySetting.server:
+				case Configuration.ProxySetting.SpecificProxy:
 					// Int32.Parse throws on an empty or non-numeric port, and nothing here catches
 					// the exception.
 					proxy = new WebProxy(proxyServer, Int32.Parse(proxyPort));
 					switch (proxyCreds) {
-						case Configuration.ProxyCredentials.noLogin:
+						case Configuration.ProxyCredentials.NoCredentials:
 							break;
-						case Configuration.ProxyCredentials.defaultLogin:
+						case Configuration.ProxyCredentials.DefaultCredentials:
 							proxy.Credentials = CredentialCache.DefaultCredentials;
 							break;
-						case Configuration.ProxyCredentials.specificLogin:
+						case Configuration.ProxyCredentials.SpecificCredentials:
 							proxy.Credentials = new NetworkCredential(userName, password);
 							break;
 					}
 					break;
-				case Configuration.ProxySetting.wpad:
+				case Configuration.ProxySetting.UseIEProxy:
 					// GetDefaultProxy takes the system's current proxy settings instead of a
 					// configured server.
 					proxy = WebProxy.GetDefaultProxy();
