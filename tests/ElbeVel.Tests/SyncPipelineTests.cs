@@ -1,0 +1,393 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Text;
+using System.Threading;
+using System.Xml;
+using GarbeBex.Data;
+using GarbeBex.SyncManager;
+using GarbeBex.SyncManager.GarbeBexWebServices;
+using GarbeBex.WebFeedAPI;
+using Microsoft.Feeds.Interop;
+using Xunit;
+
+namespace ElbeVel.Tests
+{
+	/// <summary>
+	/// Issue 5: the Windows sync pipeline (MergeManager, MSWebFeedsEventManager, NGFeedManager,
+	/// SubscriptionDownloadStatusMonitor) set up as MainForm does, against the sync-service stand-in,
+	/// the feed-platform stand-in (emptied per test) and a temporary application data folder.
+	/// </summary>
+	public class SyncPipelineTests
+	{
+		private const string NG = "http://garbebex.com/schema/opml";
+
+		/// <summary>
+		/// SubscriptionManager.Save (and MainForm's AppDataDir) name the folder after the entry assembly,
+		/// which xunit's test domain lacks. Running an empty program in this domain makes it the entry
+		/// assembly (Mono sets the domain's entry assembly on its first Main).
+		/// </summary>
+		private static readonly string EntryName = SetEntryAssembly();
+
+		private static string SetEntryAssembly()
+		{
+			if(Assembly.GetEntryAssembly() == null)
+			{
+				string dir = Path.Combine(Path.GetTempPath(), "pipeline-host-" + Guid.NewGuid().ToString("N"));
+				Directory.CreateDirectory(dir);
+				AssemblyBuilder ab = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("ElbeVelTestHost"), AssemblyBuilderAccess.Save, dir);
+				TypeBuilder tb = ab.DefineDynamicModule("ElbeVelTestHost", "ElbeVelTestHost.exe").DefineType("Host");
+				MethodBuilder main = tb.DefineMethod("Main", MethodAttributes.Public | MethodAttributes.Static, typeof(void), Type.EmptyTypes);
+				main.GetILGenerator().Emit(OpCodes.Ret);
+				tb.CreateType();
+				ab.SetEntryPoint(main);
+				ab.Save("ElbeVelTestHost.exe");
+				AppDomain.CurrentDomain.ExecuteAssembly(Path.Combine(dir, "ElbeVelTestHost.exe"));
+			}
+			return Assembly.GetEntryAssembly().GetName().Name;
+		}
+
+		private sealed class Rig : IDisposable
+		{
+			private readonly string oldConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+			private readonly string root = Path.Combine(Path.GetTempPath(), "pipeline-" + Guid.NewGuid().ToString("N"));
+			internal readonly string Dir;
+			internal readonly SyncServiceStandIn Service = SyncServiceStandIn.Start("bob", "pw");
+			internal readonly FeedHttpServer Http = new FeedHttpServer();
+			internal readonly Configuration Config = new Configuration();
+			internal readonly SyncManager Syncm = new SyncManager(null);
+			internal readonly SubscriptionManager Sm = new SubscriptionManager();
+			internal readonly SubscriptionDownloadStatusMonitor Mon;
+			internal NGFeedManager Ngfm;
+			internal readonly MSWebFeedsEventManager Mswfm;
+			internal readonly List<string> Errors = new List<string>();
+
+			internal Rig()
+			{
+				// AppDataDir (and subs.opml) is %APPDATA%\GarbeBex\<entry assembly>; under Mono %APPDATA% is XDG_CONFIG_HOME.
+				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", root);
+				Dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "GarbeBex\\" + EntryName);
+				Directory.CreateDirectory(Dir);
+				Config.UserName = "bob";
+				Config.Password = "pw";
+				Config.BaseServicesUrl = Service.BaseUrl;
+				Syncm.Credentials = Config.Credentials;
+				Syncm.LocationName = Config.LocationName;
+				Syncm.Config = Config;
+				Mon = new SubscriptionDownloadStatusMonitor(Dir);
+				Ngfm = NewNGFeedManager();
+				using(FeedManager fm = new FeedManager())
+					fm.ClearSubscriptions();
+				Mswfm = new MSWebFeedsEventManager(Sm, Syncm, Ngfm, Mon);
+				Mswfm.OnLogException += Errors.Add;
+			}
+
+			internal NGFeedManager NewNGFeedManager()
+			{
+				NGFeedManager m = new NGFeedManager(Dir, null);
+				m.Credentials = Config.Credentials;
+				m.LocationName = Config.LocationName;
+				m.SyncToken = "";
+				m.Config = Config;
+				m.OnExceptionLogged += Errors.Add;
+				return m;
+			}
+
+			internal string Feed(string path, string title, params string[] guids)
+			{
+				StringBuilder sb = new StringBuilder("<rss version=\"2.0\"><channel><title>" + title + "</title><link>" + Http.Url("") + "</link><description>d</description>");
+				foreach(string g in guids)
+					sb.Append("<item><title>" + g + "</title><link>" + Http.Url(g) + "</link><guid>" + g + "</guid><description>d</description></item>");
+				Http.Set(path, "application/rss+xml", sb.Append("</channel></rss>").ToString());
+				return Http.Url(path);
+			}
+
+			/// <summary>Puts the outlines on the service through MergeSubscriptions.</summary>
+			internal void Seed(string outlines)
+			{
+				XmlDocument d = new XmlDocument();
+				d.LoadXml("<opml version=\"1.1\"><head><title/></head><body>" + outlines + "</body></opml>");
+				Syncm.MergeSubscriptions(d.DocumentElement);
+			}
+
+			internal XmlElement Online()
+			{
+				return Syncm.GetSubscriptionList(Config.LocationName, "");
+			}
+
+			/// <summary>DoSyncMerge's merge step: service list, Windows store list, last known list.</summary>
+			internal string Merge(XmlElement online)
+			{
+				Type t = typeof(MSWebFeedsEventManager).Assembly.GetType("ElbeVel.MergeManager");
+				object mm = Activator.CreateInstance(t, Ngfm, Mswfm, Sm, Syncm, online, Mswfm.GetOPML(new XmlDocument()), Sm.GetOPML(), Mon, Config);
+				t.GetEvent("OnLogException").AddEventHandler(mm, new LogException(Errors.Add));
+				return (string)t.GetMethod("DoMerge").Invoke(mm, null);
+			}
+
+			internal NGSubscriptionService Subscriptions()
+			{
+				NGSubscriptionService s = new NGSubscriptionService();
+				s.Url = Service.BaseUrl + "Subscription.asmx";
+				s.Credentials = Config.Credentials;
+				s.NGAPITokenValue = new GarbeBex.SyncManager.SubscriptionService.NGAPIToken();
+				s.NGAPITokenValue.Token = "t";
+				return s;
+			}
+
+			public void Dispose()
+			{
+				Mswfm.Dispose();
+				Ngfm.Dispose();
+				Mon.Dispose();
+				Syncm.Dispose();
+				Http.Dispose();
+				Service.Dispose();
+				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfigHome);
+				try { Directory.Delete(root, true); } catch(IOException) { }
+			}
+		}
+
+		/// <summary>The outline tree as text: folders "Name(children)", feeds "Name", siblings joined by ",".</summary>
+		private static string Tree(XmlNode parent)
+		{
+			List<string> parts = new List<string>();
+			foreach(XmlNode n in parent.SelectNodes("outline"))
+			{
+				XmlElement o = (XmlElement)n;
+				parts.Add(o.GetAttribute("text") + (o.HasAttribute("xmlUrl") ? "" : "(" + Tree(o) + ")"));
+			}
+			return string.Join(",", parts);
+		}
+
+		/// <summary>
+		/// Waits until the service and then the subscription manager show the tree. An event queued while
+		/// the previous one's completion is still updating the subscription manager would see stale paths.
+		/// </summary>
+		private static void UntilTree(Rig r, string tree, string what)
+		{
+			Until(() => Tree(r.Online().SelectSingleNode("body")) == tree && Tree(r.Sm.GetOPML().SelectSingleNode("body")) == tree, what);
+		}
+
+		private static XmlElement Outline(XmlNode opml, string xmlUrl)
+		{
+			return (XmlElement)opml.SelectSingleNode("//outline[@xmlUrl='" + xmlUrl + "']");
+		}
+
+		private static void Until(Func<bool> condition, string what)
+		{
+			DateTime end = DateTime.Now.AddSeconds(60);
+			while(!condition())
+			{
+				Assert.True(DateTime.Now < end, "timed out waiting for " + what);
+				Thread.Sleep(100);
+			}
+		}
+
+		private static bool ReadOnService(Rig r, int feedId, string guid)
+		{
+			XmlElement news = r.Syncm.GetNews(feedId, r.Config.LocationName, "", false);
+			return ((XmlElement)news.SelectSingleNode("channel/item[guid='" + guid + "']")).GetAttribute("read", NG) == "true";
+		}
+
+		private static bool ReadInStore(FeedManager fm, string path, string guid)
+		{
+			using(GarbeBex.WebFeedAPI.Feed f = fm.GetFeed(path))
+				foreach(FeedItem item in f.Items)
+					using(item)
+						if(item.Guid == guid)
+							return item.IsRead;
+			throw new InvalidOperationException(guid);
+		}
+
+		[Fact]
+		public void MergeCreatesServiceFeedsLocallySendsLocalFeedsAndReturnsTheToken()
+		{
+			using(Rig r = new Rig())
+			{
+				string a = r.Feed("a.xml", "A"), b = r.Feed("b.xml", "B");
+				r.Seed("<outline text=\"News\"><outline text=\"A\" xmlUrl=\"" + a + "\"/></outline>");
+				using(FeedManager fm = new FeedManager())
+				using(fm.RootFolder.CreateFeed("B", b)) { }
+				XmlElement online = r.Online();
+
+				string token = r.Merge(online);
+
+				Assert.Empty(r.Errors);
+				Assert.NotEqual("", token);
+				Assert.Equal(online.GetAttribute("token", NG), token);
+				Assert.True(r.Mswfm.ExistsFeed("News\\A"));
+				string idB = Outline(r.Online(), b).GetAttribute("id", NG);
+				Assert.NotEqual("", idB);
+				XmlDocument subs = new XmlDocument();
+				subs.Load(Path.Combine(r.Dir, "subs.opml"));
+				Assert.Equal(idB, Outline(subs, b).GetAttribute("id", NG));
+				Assert.Equal("News(A),B", Tree(subs.SelectSingleNode("/opml/body")));
+			}
+		}
+
+		[Fact]
+		public void MergeAppliesServiceRenamesAndDeletesToTheStore()
+		{
+			using(Rig r = new Rig())
+			{
+				string a = r.Feed("a.xml", "A"), c = r.Feed("c.xml", "C");
+				r.Seed("<outline text=\"A\" xmlUrl=\"" + a + "\"/><outline text=\"C\" xmlUrl=\"" + c + "\"/>");
+				r.Merge(r.Online());
+				Assert.True(r.Mswfm.ExistsFeed("A") && r.Mswfm.ExistsFeed("C"));
+				using(NGSubscriptionService s = r.Subscriptions())
+				{
+					s.RenameSubscription(r.Sm.GetFeedId(a), "A2");
+					s.DeleteSubscriptions(new int[] { r.Sm.GetFeedId(c) });
+				}
+
+				r.Merge(r.Online());
+
+				Assert.True(r.Mswfm.ExistsFeed("A2"));
+				Assert.False(r.Mswfm.ExistsFeed("A"));
+				Assert.False(r.Mswfm.IsSubscribed(c));
+			}
+		}
+
+		[Fact]
+		public void StoreChangesByHandReachTheService()
+		{
+			using(Rig r = new Rig())
+			{
+				string x = r.Feed("x.xml", "X", "p1");
+				r.Merge(r.Online());
+				List<string> added = new List<string>();
+				r.Ngfm.OnAddSubscriptionComplete += (title, xmlUrl, htmlUrl, known) => added.Add(title + " " + xmlUrl + " " + known);
+				FeedFolder root = r.Mswfm.RootFolder;
+
+				using(root.CreateSubfolder("F")) { }
+				UntilTree(r, "F()", "folder created");
+				using(root.CreateFeed("X", x)) { }
+				UntilTree(r, "F(),X", "feed created");
+				Until(() => added.Count == 1, "feed downloaded");
+				Assert.Equal(Outline(r.Online(), x).GetAttribute("id", NG), r.Sm.GetFeedId(x).ToString());
+				Assert.Equal("X " + x + " False", added[0]);
+
+				using(GarbeBex.WebFeedAPI.Feed f = r.Mswfm.GetFeed("X")) f.Move("F");
+				UntilTree(r, "F(X)", "feed moved");
+				using(GarbeBex.WebFeedAPI.Feed f = r.Mswfm.GetFeed("F\\X")) f.Rename("Y");
+				UntilTree(r, "F(Y)", "feed renamed");
+				using(FeedFolder f = r.Mswfm.GetFolder("F")) f.Rename("G");
+				UntilTree(r, "G(Y)", "folder renamed");
+				using(root.CreateSubfolder("H")) { }
+				UntilTree(r, "G(Y),H()", "second folder created");
+				using(FeedFolder f = r.Mswfm.GetFolder("G")) f.Move("H");
+				UntilTree(r, "H(G(Y))", "folder moved");
+				using(GarbeBex.WebFeedAPI.Feed f = r.Mswfm.GetFeed("H\\G\\Y")) f.Delete();
+				UntilTree(r, "H(G())", "feed deleted");
+				using(FeedFolder f = r.Mswfm.GetFolder("H")) f.Delete();
+				UntilTree(r, "", "folders deleted");
+			}
+		}
+
+		[Fact]
+		public void NGFeedManagerKeepsPostsAndMergesReadStatesBothWays()
+		{
+			using(Rig r = new Rig())
+			{
+				string a = r.Feed("a.xml", "A", "g1", "g2", "g3");
+				r.Seed("<outline text=\"A\" xmlUrl=\"" + a + "\"/>");
+				XmlElement online = r.Online();
+				int id = int.Parse(Outline(online, a).GetAttribute("id", NG));
+				XmlElement news = r.Syncm.GetNews(id, r.Config.LocationName, "", false);
+				string g1 = ((XmlElement)news.SelectSingleNode("channel/item[guid='g1']")).GetAttribute("id", NG);
+				r.Syncm.SetState(r.Config.LocationName, new string[0], new string[] { g1 }, new string[0]);
+
+				Queue q = r.Ngfm.ProcessSubscriptions(online);
+				Assert.Single(q.ToArray());
+				FeedDownloadInfo fdi = (FeedDownloadInfo)q.Dequeue();
+				Assert.Equal(id + " " + a + " A", fdi.FeedId + " " + fdi.XmlUrl + " " + fdi.Title);
+				Assert.True(r.Ngfm.DownloadGarbeBexFeed(fdi.FeedId, fdi.XmlUrl, fdi.Title, r.Config.LocationName, "", false));
+				// Known and not marked updated by the merge: not queued again.
+				Assert.Empty(r.Ngfm.ProcessSubscriptions(online).ToArray());
+				Outline(online, a).SetAttribute("ng:updated", "True");
+				Assert.Single(r.Ngfm.ProcessSubscriptions(online).ToArray());
+
+				// The posts come back from NgFeedStore.ng after a restart.
+				r.Ngfm.Dispose();
+				r.Ngfm = r.NewNGFeedManager();
+				using(FeedManager fm = new FeedManager())
+				{
+					using(GarbeBex.WebFeedAPI.Feed f = fm.RootFolder.CreateFeed("A", a))
+						f.Download();
+					using(GarbeBex.WebFeedAPI.Feed f = fm.GetFeed("A"))
+						foreach(FeedItem item in f.Items)
+							using(item)
+								if(item.Guid == "g2")
+									item.IsRead = true;
+
+					r.Ngfm.MergeReadStates("A", fm);
+					Assert.True(ReadInStore(fm, "A", "g1"));
+					Assert.False(ReadInStore(fm, "A", "g3"));
+					// Local reads wait for a completed sync.
+					Assert.False(ReadOnService(r, id, "g2"));
+
+					r.Ngfm.LastSyncComplete = true;
+					r.Ngfm.MergeReadStates("A", fm);
+					Assert.True(ReadOnService(r, id, "g2"));
+					Assert.False(ReadOnService(r, id, "g3"));
+				}
+				Assert.Empty(r.Errors);
+			}
+		}
+
+		[Fact]
+		public void DownloadFromAFailingServiceGivesFalseAndReportsIt()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			string dir = Path.Combine(Path.GetTempPath(), "pipeline-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			Configuration c = new Configuration();
+			c.BaseServicesUrl = "http://127.0.0.1:" + port + "/";
+			List<string> seen = new List<string>();
+			using(NGFeedManager m = new NGFeedManager(dir, null))
+			{
+				m.Config = c;
+				m.OnWebServiceCallFailedNonAsync += (sender, ex) => seen.Add("failed " + ex.GetType().Name);
+				m.OnWebServiceCallSuccess += () => seen.Add("success");
+				m.OnAddSubscriptionComplete += (title, xmlUrl, htmlUrl, known) => seen.Add("added " + title + " " + known);
+				m.OnGarbeBexFeedDownloadComplete += () => seen.Add("done");
+
+				Assert.False(m.DownloadGarbeBexFeed(7, "http://127.0.0.1/f.xml", "F", null, "", true));
+			}
+			Assert.Equal(new string[] { "failed WebException", "added F False", "done" }, seen.ToArray());
+			Directory.Delete(dir, true);
+		}
+
+		[Fact]
+		public void StatusMonitorKeepsStatusesInNgFeedStatusAcrossARestart()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "pipeline-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			SubscriptionDownloadStatusMonitor m = new SubscriptionDownloadStatusMonitor(dir);
+			m.UpdateStatus("A", "http://127.0.0.1/a", "", FEEDS_DOWNLOAD_ERROR.FDE_DOWNLOAD_FAILED);
+			m.UpdateStatus("B", "http://127.0.0.1/b", "", FEED_STATUS_ERROR.FEED_CREATE_FAILED);
+			m.UpdateStatus("C", "http://127.0.0.1/c", "");
+			m.Dispose();
+			Assert.True(File.Exists(Path.Combine(dir, "NgFeedStatus.ng")));
+
+			m = new SubscriptionDownloadStatusMonitor(dir);
+			Hashtable h = m.SubscriptionDownloadMonitors;
+			SubscriptionDownloadStatus sa = (SubscriptionDownloadStatus)h["http://127.0.0.1/a"];
+			SubscriptionDownloadStatus sb = (SubscriptionDownloadStatus)h["http://127.0.0.1/b"];
+			SubscriptionDownloadStatus sc = (SubscriptionDownloadStatus)h["http://127.0.0.1/c"];
+			Assert.Equal("A FDE_DOWNLOAD_FAILED True", sa.Title + " " + sa.DownloadStatus + " " + sa.StatusKnown);
+			Assert.Equal(FEED_STATUS_ERROR.FEED_CREATE_FAILED, sb.OtherErrors);
+			Assert.False(sc.StatusKnown);
+			m.Dispose();
+			Directory.Delete(dir, true);
+		}
+	}
+}
