@@ -48,6 +48,7 @@ namespace ElbeVel.Tests
 				ab.SetEntryPoint(main);
 				ab.Save("ElbeVelTestHost.exe");
 				AppDomain.CurrentDomain.ExecuteAssembly(Path.Combine(dir, "ElbeVelTestHost.exe"));
+				Directory.Delete(dir, true);
 			}
 			return Assembly.GetEntryAssembly().GetName().Name;
 		}
