@@ -174,7 +174,7 @@ namespace SyncService {
 
 		[WebMethod, SoapHeader("NGAPITokenValue")]
 		public Location[] GetLocations() {
-			Ns.CheckToken(NGAPITokenValue);
+			// No token needed: the client's login check (ConnectTester) calls this with Basic auth alone.
 			List<Location> list = new List<Location>();
 			foreach (KeyValuePair<int, string> l in Account.Current.GetLocations()) list.Add(new Location { id = l.Key, name = l.Value });
 			return list.ToArray();
