@@ -1485,21 +1485,21 @@ namespace ElbeVel
 
 				switch (config.subscriptionChoice)
 				{
-					case Configuration.InitialSubscriptionSource.IE7 :
+					case Configuration.InitialSubscriptionSource.GarbeBex :
 					{
 						//delete all feeds on a new thread
 						Thread t = new Thread(new ThreadStart(ClearMSFeedStore));
 						t.Start();
 						break;
 					}
-					case Configuration.InitialSubscriptionSource.GARBEBEX :
+					case Configuration.InitialSubscriptionSource.WebFeeds :
 					{
 						// This choice sends the Windows store's OPML to replace the subscriptions
 						// held by the service.
 						this.syncm.ReplaceSubscriptionsAsync(this.mswfm.GetOPML(dummy));
 						break;
 					}
-					case Configuration.InitialSubscriptionSource.MERGE :
+					case Configuration.InitialSubscriptionSource.Merge :
 					{
 						syncm.GetSubscriptionListAsync();
 						break;
@@ -2192,17 +2192,17 @@ namespace ElbeVel
 					{
 						case "MERGE" :
 						{
-							config.subscriptionChoice = Configuration.InitialSubscriptionSource.MERGE;
+							config.subscriptionChoice = Configuration.InitialSubscriptionSource.Merge;
 							break;
 						}
 						case "REPLACE_NG" :
 						{
-							config.subscriptionChoice = Configuration.InitialSubscriptionSource.GARBEBEX;
+							config.subscriptionChoice = Configuration.InitialSubscriptionSource.WebFeeds;
 							break;
 						}
 						case "REPLACE_MS" :
 						{
-							config.subscriptionChoice = Configuration.InitialSubscriptionSource.IE7;
+							config.subscriptionChoice = Configuration.InitialSubscriptionSource.GarbeBex;
 							break;
 						}
 					}
