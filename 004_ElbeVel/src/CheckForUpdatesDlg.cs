@@ -76,7 +76,8 @@ namespace ElbeVel
 
 		private void ShowResult(string result)
 		{
-			string[] lines = result.Split(new string[] { "\r\n" }, StringSplitOptions.None);
+			// The reply's line breaks arrive as "\n" alone (XML normalizes "\r\n").
+			string[] lines = result.Replace("\r\n", "\n").Split('\n');
 			newVersion = lines[0].Trim();
 			downloadUrl = lines.Length > 1 ? lines[1].Trim() : "";
 			txtNotes.Text = lines.Length > 2 ? string.Join("\r\n", lines, 2, lines.Length - 2) : "";
