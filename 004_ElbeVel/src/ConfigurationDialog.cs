@@ -11,6 +11,8 @@ namespace ElbeVel
 	/// <summary>
 	/// The Options dialog, with a General, a Windows Sync and a Notifier tab. It edits the
 	/// Configuration and AlertsConfig it is given in place, on OK only; MainForm saves them.
+	/// Either may be null: without a Configuration the General and Windows Sync tabs are off,
+	/// without an AlertsConfig (notifier off) the notifier's options are.
 	/// Results, as MainForm.ShowConfigurationDialog reads them:
 	/// OK, ConfigWizardFlag NOTIFIER_CONFIG: the notifier was turned on;
 	/// OK, DisableFeatureFlag NOTIFIER_CONFIG: the notifier was turned off;
@@ -18,7 +20,8 @@ namespace ElbeVel
 	/// Abort, DisableFeatureFlag WRPS_CONFIG: turn Windows sync off;
 	/// Retry, Reset: erase settings and stores and run the full wizard.
 	/// What MainForm does not apply after OK is applied here: proxy, startup shortcut, debug
-	/// logging and a changed password.
+	/// logging and a changed password. The sync interval is saved; MainForm's sync timer, which
+	/// nothing outside MainForm can reach, takes it at the next start.
 	/// </summary>
 	public class ConfigurationDialog : Form
 	{
@@ -115,41 +118,49 @@ namespace ElbeVel
 
 		private void LoadSettings()
 		{
-			if (config.UseDefaultCredentials)
+			if (config != null)
 			{
-				lblAccount.Text = "Account: your Windows login";
-				txtPassword.Enabled = false;
+				if (config.UseDefaultCredentials)
+				{
+					lblAccount.Text = "Account: your Windows login";
+					txtPassword.Enabled = false;
+				}
+				else
+				{
+					lblAccount.Text = "Account: " + config.UserName;
+					txtPassword.Text = config.Password;
+				}
+				chkAutoStart.Checked = config.autoStart;
+				numStartDelay.Value = Clamp(numStartDelay, config.startDelay);
+				chkCheckForUpdates.Checked = config.checkForUpdates;
+				chkCheckForBetas.Checked = config.checkForBetas;
+				chkDebugMode.Checked = config.debugMode;
+
+				if (config.enableWindowsSync)
+				{
+					lblWindowsSync.Text = "GarbeBex Desktop keeps the Windows RSS Platform's feed list in sync with your GarbeBex subscriptions.";
+					btnWindowsSync.Text = "Turn Off";
+				}
+				else
+				{
+					lblWindowsSync.Text = owner.WindowsRSSPlatformInstalled ?
+						"Windows synchronization is off. Set it up to keep the Windows RSS Platform's feed list in sync with your GarbeBex subscriptions." :
+						"Windows synchronization needs the Windows RSS Platform (Internet Explorer 7 or later), which is not installed.";
+					btnWindowsSync.Text = "Set Up...";
+					btnWindowsSync.Enabled = owner.WindowsRSSPlatformInstalled;
+				}
+				numSyncInterval.Value = Clamp(numSyncInterval, config.syncInterval);
+				chkSkipMSDownloads.Checked = config.skipMSDownloads;
+				numSyncInterval.Enabled = config.enableWindowsSync;
+				chkSkipMSDownloads.Enabled = config.enableWindowsSync;
 			}
 			else
 			{
-				lblAccount.Text = "Account: " + config.UserName;
-				txtPassword.Text = config.Password;
+				tpGeneral.Enabled = false;
+				tpWindowsSync.Enabled = false;
 			}
-			chkAutoStart.Checked = config.autoStart;
-			numStartDelay.Value = Clamp(numStartDelay, config.startDelay);
-			chkCheckForUpdates.Checked = config.checkForUpdates;
-			chkCheckForBetas.Checked = config.checkForBetas;
-			chkDebugMode.Checked = config.debugMode;
 
-			if (config.enableWindowsSync)
-			{
-				lblWindowsSync.Text = "GarbeBex Desktop keeps the Windows RSS Platform's feed list in sync with your GarbeBex subscriptions.";
-				btnWindowsSync.Text = "Turn Off";
-			}
-			else
-			{
-				lblWindowsSync.Text = owner.WindowsRSSPlatformInstalled ?
-					"Windows synchronization is off. Set it up to keep the Windows RSS Platform's feed list in sync with your GarbeBex subscriptions." :
-					"Windows synchronization needs the Windows RSS Platform (Internet Explorer 7 or later), which is not installed.";
-				btnWindowsSync.Text = "Set Up...";
-				btnWindowsSync.Enabled = owner.WindowsRSSPlatformInstalled;
-			}
-			numSyncInterval.Value = Clamp(numSyncInterval, config.syncInterval);
-			chkSkipMSDownloads.Checked = config.skipMSDownloads;
-			numSyncInterval.Enabled = config.enableWindowsSync;
-			chkSkipMSDownloads.Enabled = config.enableWindowsSync;
-
-			chkEnableNotifier.Checked = config.enableTrayReader && alertConfig != null;
+			chkEnableNotifier.Checked = alertConfig != null && (config == null || config.enableTrayReader);
 			if (alertConfig != null)
 			{
 				rbFade.Checked = alertConfig.NotifyShow == NotifyShowType.FADE;
@@ -223,61 +234,69 @@ namespace ElbeVel
 
 		private void btnManageFeeds_Click(object sender, EventArgs e)
 		{
-			FeedManager dlg = new FeedManager(notifierSyncManager, alertConfig, config.InstallationType);
+			FeedManager dlg = new FeedManager(notifierSyncManager, alertConfig, config != null ? config.InstallationType : "NGOS");
 			dlg.ShowDialog(this);
 			txtLocation.Text = alertConfig.LocationName;
 		}
 
 		private void btnOk_Click(object sender, EventArgs e)
 		{
-			// Skipping Windows' own downloads is confirmed first, as in the set-up wizard.
-			if (chkSkipMSDownloads.Checked && !config.skipMSDownloads && config.showSkipMSDownloadWarning)
+			bool passwordChanged = false;
+			bool autoStartChanged = false;
+			bool debugChanged = false;
+			if (config != null)
 			{
-				SkipMSDLWarningMessageDialog msgBox = new SkipMSDLWarningMessageDialog();
-				DialogResult result = msgBox.ShowDialog(this);
-				config.showSkipMSDownloadWarning = !msgBox.DoNotShowMessageAgain;
-				if (result != DialogResult.Yes)
+				// Skipping Windows' own downloads is confirmed first, as in the set-up wizard.
+				if (chkSkipMSDownloads.Checked && !config.skipMSDownloads && config.showSkipMSDownloadWarning)
 				{
-					chkSkipMSDownloads.Checked = false;
-					return;
+					SkipMSDLWarningMessageDialog msgBox = new SkipMSDLWarningMessageDialog();
+					DialogResult result = msgBox.ShowDialog(this);
+					config.showSkipMSDownloadWarning = !msgBox.DoNotShowMessageAgain;
+					if (result != DialogResult.Yes)
+					{
+						chkSkipMSDownloads.Checked = false;
+						return;
+					}
+				}
+
+				passwordChanged = txtPassword.Enabled && txtPassword.Text != config.Password;
+				if (passwordChanged)
+					config.Password = txtPassword.Text;
+				autoStartChanged = config.autoStart != chkAutoStart.Checked;
+				config.autoStart = chkAutoStart.Checked;
+				config.startDelay = (int)numStartDelay.Value;
+				config.checkForUpdates = chkCheckForUpdates.Checked;
+				config.checkForBetas = chkCheckForBetas.Checked;
+				debugChanged = config.debugMode != chkDebugMode.Checked;
+				config.debugMode = chkDebugMode.Checked;
+				if (proxyDlg != null)
+				{
+					config.proxySetting = proxyDlg.ProxySetting;
+					config.proxyServer = proxyDlg.ProxyServer;
+					config.proxyPort = proxyDlg.ProxyPort;
+					config.proxyCreds = proxyDlg.ProxyCreds;
+					config.proxyUsername = proxyDlg.ProxyUserName;
+					config.ProxyPassword = proxyDlg.ProxyPassword;
+				}
+
+				if (config.enableWindowsSync)
+				{
+					config.syncInterval = (int)numSyncInterval.Value;
+					config.skipMSDownloads = chkSkipMSDownloads.Checked;
 				}
 			}
 
-			bool passwordChanged = txtPassword.Enabled && txtPassword.Text != config.Password;
-			if (passwordChanged)
-				config.Password = txtPassword.Text;
-			bool autoStartChanged = config.autoStart != chkAutoStart.Checked;
-			config.autoStart = chkAutoStart.Checked;
-			config.startDelay = (int)numStartDelay.Value;
-			config.checkForUpdates = chkCheckForUpdates.Checked;
-			config.checkForBetas = chkCheckForBetas.Checked;
-			bool debugChanged = config.debugMode != chkDebugMode.Checked;
-			config.debugMode = chkDebugMode.Checked;
-			if (proxyDlg != null)
-			{
-				config.proxySetting = proxyDlg.ProxySetting;
-				config.proxyServer = proxyDlg.ProxyServer;
-				config.proxyPort = proxyDlg.ProxyPort;
-				config.proxyCreds = proxyDlg.ProxyCreds;
-				config.proxyUsername = proxyDlg.ProxyUserName;
-				config.ProxyPassword = proxyDlg.ProxyPassword;
-			}
-
-			if (config.enableWindowsSync)
-			{
-				config.syncInterval = (int)numSyncInterval.Value;
-				config.skipMSDownloads = chkSkipMSDownloads.Checked;
-			}
-
-			bool notifierWasOn = config.enableTrayReader && alertConfig != null;
+			bool notifierWasOn = alertConfig != null && (config == null || config.enableTrayReader);
 			if (chkEnableNotifier.Checked && !notifierWasOn)
 			{
-				config.enableTrayReader = true;
+				if (config != null)
+					config.enableTrayReader = true;
 				configWizardFlag = ConfigurationWizardForm.NOTIFIER_CONFIG;
 			}
 			else if (!chkEnableNotifier.Checked && notifierWasOn)
 			{
-				config.enableTrayReader = false;
+				if (config != null)
+					config.enableTrayReader = false;
 				disableFeatureFlag = ConfigurationWizardForm.NOTIFIER_CONFIG;
 			}
 			if (alertConfig != null && chkEnableNotifier.Checked)

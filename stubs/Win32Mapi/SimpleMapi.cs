@@ -53,7 +53,7 @@ namespace Win32Mapi
 
 		public void AddRecipient(string address, string name, RECIPIENT_TYPE type)
 		{
-			recipients.Add(new string[] { address, name, type.ToString() });
+			recipients.Add(new string[] { address, name });
 		}
 
 		public void AttachFile(string path)
@@ -89,17 +89,11 @@ namespace Win32Mapi
 				StringBuilder sb = new StringBuilder();
 				sb.Append("X-Unsent: 1\r\n");
 				sb.Append("Date: " + DateTime.Now.ToString("ddd, dd MMM yyyy HH:mm:ss ", System.Globalization.CultureInfo.InvariantCulture) + DateTime.Now.ToString("zzz").Replace(":", "") + "\r\n");
-				foreach (RECIPIENT_TYPE type in Enum.GetValues(typeof(RECIPIENT_TYPE)))
-				{
-					ArrayList list = new ArrayList();
-					foreach (string[] r in recipients)
-					{
-						if (r[2] == type.ToString())
-							list.Add(r[1] == null || r[1].Length == 0 ? "<" + r[0] + ">" : EncodeWord(r[1]) + " <" + r[0] + ">");
-					}
-					if (list.Count > 0)
-						sb.Append(type == RECIPIENT_TYPE.TO ? "To: " : type + ": ").Append(string.Join(",\r\n ", (string[])list.ToArray(typeof(string)))).Append("\r\n");
-				}
+				ArrayList to = new ArrayList();
+				foreach (string[] r in recipients)
+					to.Add(r[1] == null || r[1].Length == 0 ? "<" + r[0] + ">" : EncodeWord(r[1]) + " <" + r[0] + ">");
+				if (to.Count > 0)
+					sb.Append("To: ").Append(string.Join(",\r\n ", (string[])to.ToArray(typeof(string)))).Append("\r\n");
 				sb.Append("Subject: " + EncodeWord(subject) + "\r\n");
 				sb.Append("MIME-Version: 1.0\r\n");
 				sb.Append("Content-Type: multipart/mixed; boundary=\"" + boundary + "\"\r\n\r\n");
