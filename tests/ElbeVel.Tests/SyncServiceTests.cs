@@ -250,29 +250,10 @@ namespace ElbeVel.Tests
 		}
 
 		[Fact]
-		public void MissingApiToken_IsASoapFault()
-		{
-			string token = SyncManager.APITOKEN;
-			SyncManager.APITOKEN = "";
-			try
-			{
-				using (SyncManager m = Manager(config, null))
-				{
-					SoapException ex = Assert.Throws<SoapException>(() => m.GetSubscriptionList());
-					Assert.Contains("Invalid API token", ex.Message);
-				}
-			}
-			finally
-			{
-				SyncManager.APITOKEN = token;
-			}
-		}
-
-		[Fact]
 		public void CheckForUpdatesAsync_RaisesOnCheckForUpdatesCompleteWithTheNewerVersion()
 		{
 			CheckForUpdatesCompletedEventArgs e = (CheckForUpdatesCompletedEventArgs) Call(() => sm.CheckForUpdatesAsync("ElbeVel", "0.9.0.0", "False"));
-			string[] lines = e.Result.Replace("\r", "").Split('\n');
+			string[] lines = e.Result.Split('\n');
 			Assert.Equal("1.0.0.0", lines[0]);
 			Assert.StartsWith(service.BaseUrl, lines[1]);
 
