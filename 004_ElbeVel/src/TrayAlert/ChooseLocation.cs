@@ -54,8 +54,8 @@ namespace ElbeVel.TrayAlert
         {
             try
             {
-                LocationsService.Location[] locations = syncManager.GetLocations();
-                foreach (LocationsService.Location loc in locations)
+                GarbeBex.SyncManager.LocationsService.Location[] locations = syncManager.GetLocations();
+                foreach (GarbeBex.SyncManager.LocationsService.Location loc in locations)
                 {
                     AddLocationDelegate deleg = new AddLocationDelegate(AddLocation);
                     // Invoke is synchronous and runs AddLocation on the UI thread that owns the
