@@ -1,0 +1,176 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+using GarbeBex.Data;
+using GarbeBex.SyncManager.GarbeBexWebServices;
+using Microsoft.Feeds.Interop;
+using Xunit;
+
+namespace ElbeVel.Tests
+{
+	/// <summary>
+	/// Issue 9: ElbeVel started as a user starts it, with its data folder (ApplicationData, i.e.
+	/// XDG_CONFIG_HOME under Mono, + "GarbeBex\ElbeVel") in a temporary directory.
+	/// </summary>
+	public class StartTests : IDisposable
+	{
+		private const int Timeout = 120000;
+		private readonly string home = Path.Combine(Path.GetTempPath(), "elbevel-start-" + Guid.NewGuid().ToString("N"));
+		private readonly string oldConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+		private Thread main;
+
+		public StartTests()
+		{
+			// MainForm's folder: ApplicationData (XDG_CONFIG_HOME under Mono) + "GarbeBex\<entry assembly>".
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
+		}
+
+		/// <summary>Folder MainForm uses; the entry assembly is ElbeVel once Main has run here.</summary>
+		private string AppDataDir
+		{
+			get
+			{
+				Assembly entry = Assembly.GetEntryAssembly();
+				return Path.Combine(home, "GarbeBex", entry == null ? "ElbeVel" : entry.GetName().Name);
+			}
+		}
+
+		/// <summary>Runs ElbeVel.exe's Main in this process (so the feed store is the one the test reads) on a
+		/// UI thread and returns its main window.</summary>
+		private MainForm Start()
+		{
+			main = new Thread(() => AppDomain.CurrentDomain.ExecuteAssemblyByName(typeof(MainForm).Assembly.FullName, new string[0]));
+			main.SetApartmentState(ApartmentState.STA);
+			main.IsBackground = true;
+			main.Start();
+			MainForm form = null;
+			Assert.True(WaitFor(() => (form = Find<MainForm>()) != null && form.IsHandleCreated), "MainForm did not start");
+			return form;
+		}
+
+		private static T Find<T>() where T : Form
+		{
+			foreach (Form f in new System.Collections.ArrayList(Application.OpenForms))
+				if (f is T)
+					return (T) f;
+			return null;
+		}
+
+		private static bool WaitFor(Func<bool> condition)
+		{
+			DateTime end = DateTime.Now.AddMilliseconds(Timeout);
+			while (!condition())
+			{
+				if (DateTime.Now > end)
+					return false;
+				Thread.Sleep(100);
+			}
+			return true;
+		}
+
+		private static object OnUi(Form form, Func<object> f)
+		{
+			return form.Invoke(f);
+		}
+
+		public void Dispose()
+		{
+			MainForm form = Find<MainForm>();
+			if (form != null)
+			{
+				// Exit (MainForm_Closing) tears the Windows sync down and then kills the process: here the
+				// teardown runs and the window is closed without the kill.
+				BindingFlags own = BindingFlags.Instance | BindingFlags.NonPublic;
+				MethodInfo closing = typeof(MainForm).GetMethod("MainForm_Closing", own);
+				form.Invoke(new MethodInvoker(() =>
+				{
+					typeof(MainForm).GetMethod("DisableWindowsRSSPlatformSync", own).Invoke(form, null);
+					form.FormClosing -= (FormClosingEventHandler) Delegate.CreateDelegate(typeof(FormClosingEventHandler), form, closing);
+					form.Close();
+				}));
+				main.Join(Timeout);
+			}
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfigHome);
+			try { Directory.Delete(home, true); } catch (IOException) { }
+		}
+
+		[DllImport("libwin32stub.so")]
+		private static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
+
+		/// <summary>ElbeVel.exe in a process of its own, as a user starts it; the wizard is found by its caption.</summary>
+		[Fact]
+		public void FirstStart_WithoutAppConfig_OpensTheWizard()
+		{
+			ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + typeof(MainForm).Assembly.Location + "\"");
+			psi.UseShellExecute = false;
+			psi.EnvironmentVariables["XDG_CONFIG_HOME"] = home;
+			psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+			using (Process elbevel = Process.Start(psi))
+			{
+				try
+				{
+					Assert.True(WaitFor(() => FindWindow(null, "GarbeBex Desktop Configuration") != IntPtr.Zero), "no wizard");
+					Assert.True(Directory.Exists(Path.Combine(home, "GarbeBex", "ElbeVel")));
+					Assert.False(File.Exists(Path.Combine(home, "GarbeBex", "ElbeVel", "app.config")));
+				}
+				finally
+				{
+					elbevel.Kill();
+					elbevel.WaitForExit(Timeout);
+				}
+			}
+		}
+
+		[Fact]
+		public void SavedConfiguration_FirstWindowsSync_BringsTheServiceFeedsIntoTheStore()
+		{
+			using (SyncServiceStandIn service = SyncServiceStandIn.Start("carol", "pw9"))
+			using (FeedHttpServer web = new FeedHttpServer())
+			{
+				string url = web.Url("news-" + Guid.NewGuid().ToString("N") + ".xml");
+				web.Set(new Uri(url).AbsolutePath, "application/rss+xml",
+					"<?xml version='1.0'?><rss version='2.0'><channel><title>News</title><link>http://127.0.0.1/</link>"
+					+ "<item><title>One</title><guid>urn:one</guid></item></channel></rss>");
+				NGSubscriptionService subscriptions = new NGSubscriptionService();
+				subscriptions.Url = service.BaseUrl + "Subscription.asmx";
+				subscriptions.Credentials = new NetworkCredential("carol", "pw9");
+				subscriptions.NGAPITokenValue = new GarbeBex.SyncManager.SubscriptionService.NGAPIToken();
+				subscriptions.NGAPITokenValue.Token = GarbeBex.SyncManager.SyncManager.APITOKEN;
+				subscriptions.AddSubscription(url, 0, null);
+				new GarbeBex.WebFeedAPI.FeedManager().ClearSubscriptions();
+
+				Directory.CreateDirectory(AppDataDir);
+				Configuration config = new Configuration();
+				config.UserName = "carol";
+				config.Password = "pw9";
+				config.BaseServicesUrl = service.BaseUrl;
+				config.enableTrayReader = false;
+				config.checkForUpdates = false;
+				using (Stream s = File.Create(Path.Combine(AppDataDir, "app.config")))
+					new XmlSerializer(typeof(Configuration)).Serialize(s, config);
+				using (Stream s = File.Create(Path.Combine(AppDataDir, "subs.opml")))
+					new GarbeBex.SyncManager.SubscriptionManager().Save(s);
+
+				MainForm form = Start();
+				StatusStrip status = (StatusStrip) form.Controls.Find("statusStrip", true)[0];
+				ListView rows = (ListView) form.Controls.Find("lvSubStatus", true)[0];
+				Func<string> rowStates = () => (string) OnUi(form, () =>
+				{
+					string r = "";
+					foreach (ListViewItem i in rows.Items)
+						r += i.Text + " " + i.SubItems[3].Text + ";";
+					return r;
+				});
+				Assert.True(WaitFor(() => ((string) OnUi(form, () => status.Items[0].Text)).StartsWith("Last synchronized")
+					&& rowStates() == "OK " + url + ";"), "status: " + OnUi(form, () => status.Items[0].Text) + " rows: " + rowStates());
+				Assert.True(new FeedsManagerClass().IsSubscribed(url));
+			}
+		}
+	}
+}
