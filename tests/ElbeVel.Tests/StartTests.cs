@@ -21,13 +21,15 @@ namespace ElbeVel.Tests
 	public class StartTests : IDisposable
 	{
 		private const int Timeout = 120000;
-		private readonly string home = Path.Combine(Path.GetTempPath(), "elbevel-start-" + Guid.NewGuid().ToString("N"));
+		// The name holds "ElbeVel": MainForm takes its folder with "ElbeVel" replaced by "ElbeVelSync" for
+		// the old notifier's and deletes that folder, which is its own when the entry assembly (set by
+		// whichever test ran Main first) is not named ElbeVel.
+		private readonly string home = Path.Combine(Path.GetTempPath(), "ElbeVel-start-" + Guid.NewGuid().ToString("N"));
 		private readonly string oldConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
 		private Thread main;
 
 		public StartTests()
 		{
-			// MainForm's folder: ApplicationData (XDG_CONFIG_HOME under Mono) + "GarbeBex\<entry assembly>".
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
 		}
 
@@ -56,10 +58,15 @@ namespace ElbeVel.Tests
 
 		private static T Find<T>() where T : Form
 		{
-			foreach (Form f in new System.Collections.ArrayList(Application.OpenForms))
+			foreach (Form f in OpenForms())
 				if (f is T)
 					return (T) f;
 			return null;
+		}
+
+		private static Form[] OpenForms()
+		{
+			return (Form[]) new System.Collections.ArrayList(Application.OpenForms).ToArray(typeof(Form));
 		}
 
 		private static bool WaitFor(Func<bool> condition)
@@ -82,19 +89,28 @@ namespace ElbeVel.Tests
 		public void Dispose()
 		{
 			MainForm form = Find<MainForm>();
-			if (form != null)
+			if (form != null && main != null)
 			{
 				// Exit (MainForm_Closing) tears the Windows sync down and then kills the process: here the
-				// teardown runs and the window is closed without the kill.
+				// teardown runs and the windows are closed without the kill, the newest first (a dialog
+				// or message box over the main window) until Main returns.
 				BindingFlags own = BindingFlags.Instance | BindingFlags.NonPublic;
 				MethodInfo closing = typeof(MainForm).GetMethod("MainForm_Closing", own);
 				form.Invoke(new MethodInvoker(() =>
 				{
 					typeof(MainForm).GetMethod("DisableWindowsRSSPlatformSync", own).Invoke(form, null);
 					form.FormClosing -= (FormClosingEventHandler) Delegate.CreateDelegate(typeof(FormClosingEventHandler), form, closing);
-					form.Close();
 				}));
-				main.Join(Timeout);
+				DateTime end = DateTime.Now.AddMilliseconds(Timeout);
+				while (!main.Join(200) && DateTime.Now < end)
+				{
+					Form[] open = OpenForms();
+					if (open.Length > 0)
+					{
+						Form top = open[open.Length - 1];
+						try { top.BeginInvoke(new MethodInvoker(top.Close)); } catch (InvalidOperationException) { }
+					}
+				}
 			}
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfigHome);
 			try { Directory.Delete(home, true); } catch (IOException) { }
@@ -109,19 +125,31 @@ namespace ElbeVel.Tests
 		{
 			ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + typeof(MainForm).Assembly.Location + "\"");
 			psi.UseShellExecute = false;
+			psi.RedirectStandardOutput = true;
+			psi.RedirectStandardError = true;
 			psi.EnvironmentVariables["XDG_CONFIG_HOME"] = home;
 			psi.EnvironmentVariables["MONO_IOMAP"] = "all";
 			using (Process elbevel = Process.Start(psi))
 			{
+				System.Text.StringBuilder output = new System.Text.StringBuilder();
+				DataReceivedEventHandler keep = (o, e) => { lock (output) output.AppendLine(e.Data); };
+				elbevel.OutputDataReceived += keep;
+				elbevel.ErrorDataReceived += keep;
+				elbevel.BeginOutputReadLine();
+				elbevel.BeginErrorReadLine();
 				try
 				{
-					Assert.True(WaitFor(() => FindWindow(null, "GarbeBex Desktop Configuration") != IntPtr.Zero), "no wizard");
+					WaitFor(() => FindWindow(null, "GarbeBex Desktop Configuration") != IntPtr.Zero || elbevel.HasExited);
+					lock (output)
+						Assert.True(FindWindow(null, "GarbeBex Desktop Configuration") != IntPtr.Zero,
+							"no wizard; ElbeVel " + (elbevel.HasExited ? "ended" : "runs") + ", output: " + output);
 					Assert.True(Directory.Exists(Path.Combine(home, "GarbeBex", "ElbeVel")));
 					Assert.False(File.Exists(Path.Combine(home, "GarbeBex", "ElbeVel", "app.config")));
 				}
 				finally
 				{
-					elbevel.Kill();
+					if (!elbevel.HasExited)
+						elbevel.Kill();
 					elbevel.WaitForExit(Timeout);
 				}
 			}
