@@ -74,6 +74,12 @@ namespace ElbeVel.TrayAlert
 			{
 				get{return StopEvent.WaitOne(0, false);}
 			}
+
+			// The check in progress is to be left without taking over anything.
+			public bool Dropped
+			{
+				get{return Cancelled || Stopped;}
+			}
 		}
 
 		public SystemTrayAlerter(string appDataDir, GarbeBex.Data.Configuration config, MainForm mainForm, string installationType, NGFeedManager ngFeedManager, MSWebFeedsEventManager mswfm, WebServiceExceptionHandler wsExHndlr)
@@ -274,7 +280,6 @@ namespace ElbeVel.TrayAlert
 
 				ArrayList posts = new ArrayList();
 				ArrayList locationFeeds = new ArrayList();
-				string syncToken;
 				lock(serviceLock)
 				{
 					AlertsConfig options = alertConfig;
@@ -293,7 +298,7 @@ namespace ElbeVel.TrayAlert
 					XmlElement subList = ngSyncManager.GetSubscriptionList(options.LocationName, options.SyncToken);
 					foreach(XmlElement outline in subList.SelectNodes("//outline[@xmlUrl]"))
 					{
-						if(run.Cancelled)
+						if(run.Dropped)
 							return;
 
 						LocationFeedInfo feed = new LocationFeedInfo(outline);
@@ -304,13 +309,16 @@ namespace ElbeVel.TrayAlert
 							posts.Add(new PostItem(feed, item));
 						}
 					}
-					syncToken = subList.GetAttribute("token", NG_OPML_NS);
+					string syncToken = subList.GetAttribute("token", NG_OPML_NS);
+
+					if(run.Dropped)
+						return;
+
+					// Taken over before the lock is left, so read states sent after this check
+					// are removed after its posts come in.
+					mainForm.Invoke(new TakeCheckResultsDelegate(TakeCheckResults), new object[]{posts, locationFeeds, syncToken});
 				}
 
-				if(run.Cancelled)
-					return;
-
-				mainForm.Invoke(new TakeCheckResultsDelegate(TakeCheckResults), new object[]{posts, locationFeeds, syncToken});
 				wsExHndlr.ReportSuccess(WebServiceExceptionSource.NOTIFIER);
 
 				mainForm.Invoke(new MainForm.UpdateTrayReaderDelegate(mainForm.UpdateTrayReader));
@@ -322,7 +330,7 @@ namespace ElbeVel.TrayAlert
 			catch(Exception e)
 			{
 				hasError = true;
-				if(!run.Cancelled)
+				if(!run.Dropped)
 					wsExHndlr.ReportException(WebServiceExceptionSource.NOTIFIER, e);
 			}
 			finally
