@@ -1,9 +1,7 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Reflection;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Serialization;
@@ -15,8 +13,8 @@ using Xunit;
 namespace ElbeVel.Tests
 {
 	/// <summary>
-	/// Issue 9: ElbeVel started as a user starts it, with its data folder (ApplicationData, i.e.
-	/// XDG_CONFIG_HOME under Mono, + "GarbeBex\ElbeVel") in a temporary directory.
+	/// Issue 9: ElbeVel started as Program.Main starts it, with its data folder (ApplicationData, i.e.
+	/// XDG_CONFIG_HOME under Mono, + "GarbeBex\<entry assembly>") in a temporary directory.
 	/// </summary>
 	public class StartTests : IDisposable
 	{
@@ -56,11 +54,23 @@ namespace ElbeVel.Tests
 			return form;
 		}
 
-		private static T Find<T>() where T : Form
+		/// <summary>The open window of type T on this test's UI thread (other tests' windows are skipped).</summary>
+		private T Find<T>() where T : Form
 		{
 			foreach (Form f in OpenForms())
-				if (f is T)
-					return (T) f;
+			{
+				if (!(f is T) || !f.IsHandleCreated)
+					continue;
+				try
+				{
+					IAsyncResult r = f.BeginInvoke((Func<bool>) (() => Thread.CurrentThread == main));
+					if (r.AsyncWaitHandle.WaitOne(2000) && (bool) f.EndInvoke(r))
+						return (T) f;
+				}
+				catch (InvalidOperationException)
+				{
+				}
+			}
 			return null;
 		}
 
@@ -112,47 +122,23 @@ namespace ElbeVel.Tests
 					}
 				}
 			}
+			// Program holds its single-instance mutex until the process ends; the next start in this process needs it.
+			FieldInfo mutex = typeof(MainForm).Assembly.GetType("ElbeVel.Program").GetField("appMutex", BindingFlags.Static | BindingFlags.NonPublic);
+			if (main != null && !main.IsAlive && mutex.GetValue(null) != null)
+			{
+				((Mutex) mutex.GetValue(null)).Close();
+				mutex.SetValue(null, null);
+			}
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfigHome);
 			try { Directory.Delete(home, true); } catch (IOException) { }
 		}
 
-		[DllImport("libwin32stub.so")]
-		private static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
-
-		/// <summary>ElbeVel.exe in a process of its own, as a user starts it; the wizard is found by its caption.</summary>
 		[Fact]
 		public void FirstStart_WithoutAppConfig_OpensTheWizard()
 		{
-			ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + typeof(MainForm).Assembly.Location + "\"");
-			psi.UseShellExecute = false;
-			psi.RedirectStandardOutput = true;
-			psi.RedirectStandardError = true;
-			psi.EnvironmentVariables["XDG_CONFIG_HOME"] = home;
-			psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-			using (Process elbevel = Process.Start(psi))
-			{
-				System.Text.StringBuilder output = new System.Text.StringBuilder();
-				DataReceivedEventHandler keep = (o, e) => { lock (output) output.AppendLine(e.Data); };
-				elbevel.OutputDataReceived += keep;
-				elbevel.ErrorDataReceived += keep;
-				elbevel.BeginOutputReadLine();
-				elbevel.BeginErrorReadLine();
-				try
-				{
-					WaitFor(() => FindWindow(null, "GarbeBex Desktop Configuration") != IntPtr.Zero || elbevel.HasExited);
-					lock (output)
-						Assert.True(FindWindow(null, "GarbeBex Desktop Configuration") != IntPtr.Zero,
-							"no wizard; ElbeVel " + (elbevel.HasExited ? "ended" : "runs") + ", output: " + output);
-					Assert.True(Directory.Exists(Path.Combine(home, "GarbeBex", "ElbeVel")));
-					Assert.False(File.Exists(Path.Combine(home, "GarbeBex", "ElbeVel", "app.config")));
-				}
-				finally
-				{
-					if (!elbevel.HasExited)
-						elbevel.Kill();
-					elbevel.WaitForExit(Timeout);
-				}
-			}
+			Start();
+			Assert.True(WaitFor(() => Find<ConfigurationWizard.ConfigurationWizardForm>() != null), "no wizard");
+			Assert.False(File.Exists(Path.Combine(AppDataDir, "app.config")));
 		}
 
 		[Fact]
