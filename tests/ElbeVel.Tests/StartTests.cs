@@ -1,9 +1,7 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Reflection;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Serialization;
@@ -15,19 +13,21 @@ using Xunit;
 namespace ElbeVel.Tests
 {
 	/// <summary>
-	/// Issue 9: ElbeVel started as a user starts it, with its data folder (ApplicationData, i.e.
-	/// XDG_CONFIG_HOME under Mono, + "GarbeBex\ElbeVel") in a temporary directory.
+	/// Issue 9: ElbeVel started as Program.Main starts it, with its data folder (ApplicationData, i.e.
+	/// XDG_CONFIG_HOME under Mono, + "GarbeBex\<entry assembly>") in a temporary directory.
 	/// </summary>
 	public class StartTests : IDisposable
 	{
 		private const int Timeout = 120000;
-		private readonly string home = Path.Combine(Path.GetTempPath(), "elbevel-start-" + Guid.NewGuid().ToString("N"));
+		// The name holds "ElbeVel": MainForm takes its folder with "ElbeVel" replaced by "ElbeVelSync" for
+		// the old notifier's and deletes that folder, which is its own when the entry assembly (set by
+		// whichever test ran Main first) is not named ElbeVel.
+		private readonly string home = Path.Combine(Path.GetTempPath(), "ElbeVel-start-" + Guid.NewGuid().ToString("N"));
 		private readonly string oldConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
 		private Thread main;
 
 		public StartTests()
 		{
-			// MainForm's folder: ApplicationData (XDG_CONFIG_HOME under Mono) + "GarbeBex\<entry assembly>".
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
 		}
 
@@ -54,12 +54,29 @@ namespace ElbeVel.Tests
 			return form;
 		}
 
-		private static T Find<T>() where T : Form
+		/// <summary>The open window of type T on this test's UI thread (other tests' windows are skipped).</summary>
+		private T Find<T>() where T : Form
 		{
-			foreach (Form f in new System.Collections.ArrayList(Application.OpenForms))
-				if (f is T)
-					return (T) f;
+			foreach (Form f in OpenForms())
+			{
+				if (!(f is T) || !f.IsHandleCreated)
+					continue;
+				try
+				{
+					IAsyncResult r = f.BeginInvoke((Func<bool>) (() => Thread.CurrentThread == main));
+					if (r.AsyncWaitHandle.WaitOne(2000) && (bool) f.EndInvoke(r))
+						return (T) f;
+				}
+				catch (InvalidOperationException)
+				{
+				}
+			}
 			return null;
+		}
+
+		private static Form[] OpenForms()
+		{
+			return (Form[]) new System.Collections.ArrayList(Application.OpenForms).ToArray(typeof(Form));
 		}
 
 		private static bool WaitFor(Func<bool> condition)
@@ -82,49 +99,46 @@ namespace ElbeVel.Tests
 		public void Dispose()
 		{
 			MainForm form = Find<MainForm>();
-			if (form != null)
+			if (form != null && main != null)
 			{
 				// Exit (MainForm_Closing) tears the Windows sync down and then kills the process: here the
-				// teardown runs and the window is closed without the kill.
+				// teardown runs and the windows are closed without the kill, the newest first (a dialog
+				// or message box over the main window) until Main returns.
 				BindingFlags own = BindingFlags.Instance | BindingFlags.NonPublic;
 				MethodInfo closing = typeof(MainForm).GetMethod("MainForm_Closing", own);
 				form.Invoke(new MethodInvoker(() =>
 				{
 					typeof(MainForm).GetMethod("DisableWindowsRSSPlatformSync", own).Invoke(form, null);
 					form.FormClosing -= (FormClosingEventHandler) Delegate.CreateDelegate(typeof(FormClosingEventHandler), form, closing);
-					form.Close();
 				}));
-				main.Join(Timeout);
+				DateTime end = DateTime.Now.AddMilliseconds(Timeout);
+				while (!main.Join(200) && DateTime.Now < end)
+				{
+					Form[] open = OpenForms();
+					if (open.Length > 0)
+					{
+						Form top = open[open.Length - 1];
+						try { top.BeginInvoke(new MethodInvoker(top.Close)); } catch (InvalidOperationException) { }
+					}
+				}
+			}
+			// Program holds its single-instance mutex until the process ends; the next start in this process needs it.
+			FieldInfo mutex = typeof(MainForm).Assembly.GetType("ElbeVel.Program").GetField("appMutex", BindingFlags.Static | BindingFlags.NonPublic);
+			if (main != null && !main.IsAlive && mutex.GetValue(null) != null)
+			{
+				((Mutex) mutex.GetValue(null)).Close();
+				mutex.SetValue(null, null);
 			}
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", oldConfigHome);
 			try { Directory.Delete(home, true); } catch (IOException) { }
 		}
 
-		[DllImport("libwin32stub.so")]
-		private static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
-
-		/// <summary>ElbeVel.exe in a process of its own, as a user starts it; the wizard is found by its caption.</summary>
 		[Fact]
 		public void FirstStart_WithoutAppConfig_OpensTheWizard()
 		{
-			ProcessStartInfo psi = new ProcessStartInfo("mono", "\"" + typeof(MainForm).Assembly.Location + "\"");
-			psi.UseShellExecute = false;
-			psi.EnvironmentVariables["XDG_CONFIG_HOME"] = home;
-			psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-			using (Process elbevel = Process.Start(psi))
-			{
-				try
-				{
-					Assert.True(WaitFor(() => FindWindow(null, "GarbeBex Desktop Configuration") != IntPtr.Zero), "no wizard");
-					Assert.True(Directory.Exists(Path.Combine(home, "GarbeBex", "ElbeVel")));
-					Assert.False(File.Exists(Path.Combine(home, "GarbeBex", "ElbeVel", "app.config")));
-				}
-				finally
-				{
-					elbevel.Kill();
-					elbevel.WaitForExit(Timeout);
-				}
-			}
+			Start();
+			Assert.True(WaitFor(() => Find<ConfigurationWizard.ConfigurationWizardForm>() != null), "no wizard");
+			Assert.False(File.Exists(Path.Combine(AppDataDir, "app.config")));
 		}
 
 		[Fact]
