@@ -6,4 +6,4 @@ dotnet build tests/ElbeVel.Tests/ElbeVel.Tests.csproj -nologo -v q
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 export MONO_IOMAP=all
 xvfb=""; [ -n "${DISPLAY:-}" ] || xvfb="xvfb-run -a"
-timeout 1500 $xvfb mono "$runner" tests/ElbeVel.Tests/bin/Debug/net48/ElbeVel.Tests.dll -noshadow -parallel none "$@"
+timeout 1500 $xvfb mono "$runner" tests/ElbeVel.Tests/bin/Debug/net48/ElbeVel.Tests.dll -noshadow -parallel none -appdomains denied "$@"

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Reflection;
-using System.Reflection.Emit;
 using System.Windows.Forms;
 using ElbeVel.ConfigurationWizard;
 using GarbeBex.Data;
@@ -22,21 +21,9 @@ namespace ElbeVel.Tests
 
 		public DialogTests()
 		{
-			// MainForm keeps its data under ApplicationData, in a folder named after the entry
-			// assembly, which xunit's test domain lacks: running an empty program makes one.
 			Directory.CreateDirectory(home);
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
-			if (Assembly.GetEntryAssembly() == null)
-			{
-				AssemblyBuilder ab = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("DialogTestHost"), AssemblyBuilderAccess.Save, home);
-				TypeBuilder tb = ab.DefineDynamicModule("DialogTestHost", "DialogTestHost.exe").DefineType("Host");
-				MethodBuilder main = tb.DefineMethod("Main", MethodAttributes.Public | MethodAttributes.Static, typeof(void), Type.EmptyTypes);
-				main.GetILGenerator().Emit(OpCodes.Ret);
-				tb.CreateType();
-				ab.SetEntryPoint(main);
-				ab.Save("DialogTestHost.exe");
-				AppDomain.CurrentDomain.ExecuteAssembly(Path.Combine(home, "DialogTestHost.exe"));
-			}
+			TestHost.EnsureEntryAssembly();
 		}
 
 		public void Dispose()

@@ -5,7 +5,6 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
-using System.Reflection.Emit;
 using System.Text;
 using System.Threading;
 using System.Xml;
@@ -27,31 +26,7 @@ namespace ElbeVel.Tests
 	{
 		private const string NG = "http://garbebex.com/schema/opml";
 
-		/// <summary>
-		/// SubscriptionManager.Save (and MainForm's AppDataDir) name the folder after the entry assembly,
-		/// which xunit's test domain lacks. Running an empty program in this domain makes it the entry
-		/// assembly (Mono sets the domain's entry assembly on its first Main).
-		/// </summary>
-		private static readonly string EntryName = SetEntryAssembly();
-
-		private static string SetEntryAssembly()
-		{
-			if(Assembly.GetEntryAssembly() == null)
-			{
-				string dir = Path.Combine(Path.GetTempPath(), "pipeline-host-" + Guid.NewGuid().ToString("N"));
-				Directory.CreateDirectory(dir);
-				AssemblyBuilder ab = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("ElbeVelTestHost"), AssemblyBuilderAccess.Save, dir);
-				TypeBuilder tb = ab.DefineDynamicModule("ElbeVelTestHost", "ElbeVelTestHost.exe").DefineType("Host");
-				MethodBuilder main = tb.DefineMethod("Main", MethodAttributes.Public | MethodAttributes.Static, typeof(void), Type.EmptyTypes);
-				main.GetILGenerator().Emit(OpCodes.Ret);
-				tb.CreateType();
-				ab.SetEntryPoint(main);
-				ab.Save("ElbeVelTestHost.exe");
-				AppDomain.CurrentDomain.ExecuteAssembly(Path.Combine(dir, "ElbeVelTestHost.exe"));
-				Directory.Delete(dir, true);
-			}
-			return Assembly.GetEntryAssembly().GetName().Name;
-		}
+		private static readonly string EntryName = TestHost.EnsureEntryAssembly();
 
 		private sealed class Rig : IDisposable
 		{

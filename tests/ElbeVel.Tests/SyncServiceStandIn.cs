@@ -39,7 +39,7 @@ namespace ElbeVel.Tests
 
 		private static string RepoRoot()
 		{
-			string dir = AppDomain.CurrentDomain.BaseDirectory;
+			string dir = Path.GetDirectoryName(typeof(SyncServiceStandIn).Assembly.Location);
 			while (dir != null && !Directory.Exists(Path.Combine(dir, "stubs", "SyncService")))
 				dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
 			if (dir == null)
