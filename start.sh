@@ -6,6 +6,8 @@
 #  - installs the feed-platform stand-in where ElbeVel looks for it (/msfeeds.dll, /msfeedssync.exe);
 #  - points ElbeVel at the stand-in: NGClientConfig.xml beside ElbeVel.exe (BaseServicesUrl) and the
 #    web service Urls in ElbeVel.exe.config;
+#  - serves the example feeds (examples/feeds) on 127.0.0.1:$ELBEVEL_EXAMPLE_PORT (default 8765) with
+#    python3 and gives the stand-in's account the example subscriptions (examples/subscriptions.opml);
 #  - runs ElbeVel.exe under Mono with MONO_IOMAP=all on $DISPLAY (in xvfb-run when there is none),
 #    with stubs/bin (browser stand-ins) first on PATH; stops the stand-in when ElbeVel ends.
 # Arguments are passed to ElbeVel.exe (e.g. -d for a delayed start).
@@ -46,7 +48,7 @@ svcpid=$!
 exec 3> "$fifo"
 stop() {
 	exec 3>&- || true
-	kill "$svcpid" 2> /dev/null || true
+	kill "$svcpid" ${feedpid:-} 2> /dev/null || true
 	wait "$svcpid" 2> /dev/null || true
 	rm -f "$fifo"
 }
@@ -64,6 +66,16 @@ if [ -z "$url" ]; then
 	cat "$state/syncservice.log" >&2
 	exit 1
 fi
+
+feedport="${ELBEVEL_EXAMPLE_PORT:-8765}"
+python3 -m http.server "$feedport" --bind 127.0.0.1 --directory examples/feeds > "$state/examplefeeds.log" 2>&1 &
+feedpid=$!
+opml=$(sed "s/FEEDPORT/$feedport/g" examples/subscriptions.opml)
+curl -sf -u "$user:$password" -H 'Content-Type: text/xml; charset=utf-8' \
+	-H 'SOAPAction: "http://garbebex.com/webservices/MergeSubscriptions"' "${url}Subscription.asmx" --data-binary @- > /dev/null <<EOF
+<soap:Envelope xmlns:soap="http://schemas.xmlsoap.org/soap/envelope/"><soap:Header><NGAPIToken xmlns="http://garbebex.com/webservices/"><Token>start</Token></NGAPIToken></soap:Header>
+<soap:Body><MergeSubscriptions xmlns="http://garbebex.com/webservices/"><locationName/><opml>$opml</opml></MergeSubscriptions></soap:Body></soap:Envelope>
+EOF
 
 bindir=$(dirname "$exe")
 printf '<?xml version="1.0" encoding="utf-8"?>\n<NGClientConfig>\n  <BaseServicesUrl>%s</BaseServicesUrl>\n</NGClientConfig>\n' "$url" > "$bindir/NGClientConfig.xml"
