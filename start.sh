@@ -87,6 +87,9 @@ echo "  user:     $user"
 echo "  password: $password"
 echo "Browser stand-in log: $ELBEVEL_BROWSER_LOG"
 
+export SIMPLEMAPI_OUTBOX="${SIMPLEMAPI_OUTBOX:-$state/outbox}"
+mkdir -p "$SIMPLEMAPI_OUTBOX"
+echo "Support mail outbox: $SIMPLEMAPI_OUTBOX"
 export PATH="$root/stubs/bin:$PATH"
 export MONO_IOMAP=all
 xvfb=""
