@@ -2680,6 +2680,7 @@ namespace ElbeVel
 
 			try
 			{
+				lock(qFeedsToDownload.SyncRoot)
 				if(Queue.Synchronized(qFeedsToDownload).Count > 0)
 				{
 					//update the status
@@ -2715,6 +2716,7 @@ namespace ElbeVel
 
 					// Checking formClosing here lets workers stop between feeds during shutdown
 					// rather than drain the whole queue.
+					lock(qFeedsToDownload.SyncRoot)
 					if(Queue.Synchronized(qFeedsToDownload).Count > 0 && !this.formClosing)
 						{
 							//update the status
