@@ -1230,6 +1230,7 @@ namespace ElbeVel
 
 					if(ngFeedManager != null)
 						ngFeedManager.Config = config;
+					syncTimer.Interval = config.syncInterval * 60 * 1000;
 
 					//check if the notifier was enabled
 					if(dlgConfiguration.ConfigWizardFlag == ConfigurationWizardForm.NOTIFIER_CONFIG)
