@@ -155,7 +155,7 @@ namespace ElbeVel
 
 		private void btnDownload_Click(object sender, EventArgs e)
 		{
-			System.Diagnostics.Process.Start(downloadUrl);
+			System.Diagnostics.Process.Start("iexplore.exe", downloadUrl);
 			this.DialogResult = DialogResult.OK;
 		}
 

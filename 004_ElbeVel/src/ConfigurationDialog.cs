@@ -531,7 +531,7 @@ namespace ElbeVel
 			this.gbNotifier.Text = "Notifier Options";
 			pnlShow.Controls.AddRange(new Control[] { this.rbFade, this.rbPopup, this.rbNoNotify });
 			pnlShow.Location = new Point(8, 16);
-			pnlShow.Size = new Size(380, 60);
+			pnlShow.Size = new Size(380, 42);
 			this.rbFade.Location = new Point(0, 0);
 			this.rbFade.Name = "rbFade";
 			this.rbFade.Size = new Size(180, 20);

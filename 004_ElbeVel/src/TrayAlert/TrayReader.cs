@@ -463,7 +463,7 @@ namespace GarbeBex
 			if(post == null || post.Link.Length == 0)
 				return;
 			interacted = true;
-			Process.Start(post.Link);
+			Process.Start("iexplore.exe", post.Link);
 		}
 
 		private void btnClose_Click(object sender, EventArgs e)
