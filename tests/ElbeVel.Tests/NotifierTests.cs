@@ -61,6 +61,16 @@ namespace ElbeVel.Tests
 				SystemTrayAlerter alerter = (SystemTrayAlerter)typeof(MainForm).GetField("sysTrayAlerter", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
 				if(alerter != null)
 					alerter.Stop();
+				// A check that was already waiting on MainForm.Invoke finishes before the form goes.
+				DateTime drained = DateTime.Now.AddMilliseconds(500);
+				while(DateTime.Now < drained)
+				{
+					Application.DoEvents();
+					Thread.Sleep(20);
+				}
+				// As MainForm_Closing does before the exit: Mono's tray icon otherwise reaches for
+				// X from its finalizer at the end of the run.
+				((NotifyIcon)typeof(MainForm).GetField("niNgIcon", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Visible = false;
 				form.Dispose();
 			}
 			relay.Dispose();
