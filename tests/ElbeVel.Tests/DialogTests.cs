@@ -23,7 +23,6 @@ namespace ElbeVel.Tests
 		{
 			Directory.CreateDirectory(home);
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
-			TestHost.EnsureEntryAssembly();
 		}
 
 		public void Dispose()

@@ -39,7 +39,6 @@ namespace ElbeVel.Tests
 			// MainForm, the alerter's options and the notifier log live under ApplicationData.
 			Directory.CreateDirectory(home);
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
-			TestHost.EnsureEntryAssembly();
 			service = SyncServiceStandIn.Start(User, Password);
 			relay = new SoapRecorder(service.BaseUrl);
 			feeds.Set("a.xml", "application/rss+xml", Rss("Feed A", "a1", "a2"));

@@ -26,8 +26,6 @@ namespace ElbeVel.Tests
 	{
 		private const string NG = "http://garbebex.com/schema/opml";
 
-		private static readonly string EntryName = TestHost.EnsureEntryAssembly();
-
 		private sealed class Rig : IDisposable
 		{
 			private readonly string oldConfigHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
@@ -47,7 +45,7 @@ namespace ElbeVel.Tests
 			{
 				// AppDataDir (and subs.opml) is %APPDATA%\GarbeBex\<entry assembly>; under Mono %APPDATA% is XDG_CONFIG_HOME.
 				Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", root);
-				Dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "GarbeBex\\" + EntryName);
+				Dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "GarbeBex\\" + Assembly.GetEntryAssembly().GetName().Name);
 				Directory.CreateDirectory(Dir);
 				Config.UserName = "bob";
 				Config.Password = "pw";
