@@ -1,4 +1,4 @@
-// Stands in for the Windows RSS Platform (msfeeds.dll): a feed and its items in the store.
+// Stands in for the Windows RSS Platform (msfeeds.dll): a feed and its items in the store, and how they are kept on disk.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -74,7 +74,7 @@ namespace Microsoft.Feeds.Interop
 		public bool DownloadEnclosuresAutomatically
 		{
 			get { return Get(() => enclosures); }
-			set { lock(Store.Lock) { Check(); enclosures = value; } }
+			set { lock(Store.Lock) { Check(); enclosures = value; Store.Changed(); } }
 		}
 
 		public string Url
@@ -91,6 +91,7 @@ namespace Microsoft.Feeds.Interop
 					url = value;
 					string p = FullPath;
 					Store.Raise(Ev.FeedUrlChanged, p, null, p);
+					Store.Changed();
 				}
 			}
 		}
@@ -109,6 +110,7 @@ namespace Microsoft.Feeds.Interop
 				name = newName;
 				string p = FullPath;
 				Store.Raise(Ev.FeedRenamed, p, old, p, old);
+				Store.Changed();
 			}
 		}
 
@@ -129,6 +131,7 @@ namespace Microsoft.Feeds.Interop
 				string p = FullPath;
 				Store.Raise(Ev.FeedMovedFrom, p, old, p, old);
 				Store.Raise(Ev.FeedMovedTo, p, old, p, old);
+				Store.Changed();
 			}
 		}
 
@@ -140,6 +143,7 @@ namespace Microsoft.Feeds.Interop
 				MarkDeleted();
 				parent.feeds.Remove(this);
 				Store.Raise(Ev.FeedDeleted, lastPath, null, lastPath);
+				Store.Changed();
 			}
 		}
 
@@ -165,6 +169,7 @@ namespace Microsoft.Feeds.Interop
 				}
 				if(changed)
 					RaiseCounts(Ev.UnreadCountChanged);
+				Store.Changed();
 			}
 		}
 
@@ -243,6 +248,7 @@ namespace Microsoft.Feeds.Interop
 				lastError = err;
 				status = err == FEEDS_DOWNLOAD_ERROR.FDE_NONE ? FEEDS_DOWNLOAD_STATUS.FDS_DOWNLOADED : FEEDS_DOWNLOAD_STATUS.FDS_DOWNLOAD_FAILED;
 				Store.Raise(Ev.FeedDownloadCompleted, p, null, p, err);
+				Store.Changed();
 			}
 			return err;
 		}
@@ -290,6 +296,53 @@ namespace Microsoft.Feeds.Interop
 				RaiseCounts(Ev.ReadCountChanged | Ev.UnreadCountChanged);
 		}
 
+		/// <summary>The feed as a &lt;feed&gt; element with its items; a download on its way is saved as none.</summary>
+		internal void Save(XmlWriter w)
+		{
+			w.WriteStartElement("feed");
+			w.WriteAttributeString("name", name);
+			w.WriteAttributeString("url", url);
+			Attrs(w, "title", title, "link", link, "description", description, "copyright", copyright, "pubDate", pubDate,
+				"lastBuildDate", lastBuildDate, "lastDownloadTime", lastDownloadTime, "lastWriteTime", lastWriteTime,
+				"enclosures", enclosures, "status", status == FEEDS_DOWNLOAD_STATUS.FDS_PENDING || status == FEEDS_DOWNLOAD_STATUS.FDS_DOWNLOADING
+				? FEEDS_DOWNLOAD_STATUS.FDS_NONE : status, "lastError", lastError, "nextId", nextId);
+			foreach(ItemNode i in items)
+				i.Save(w);
+			w.WriteEndElement();
+		}
+		internal static FeedNode Load(XmlElement e, FolderNode parent)
+		{
+			FeedNode f = new FeedNode(e.GetAttribute("name"), parent, e.GetAttribute("url"));
+			f.title = e.GetAttribute("title");
+			f.link = e.GetAttribute("link");
+			f.description = e.GetAttribute("description");
+			f.copyright = e.GetAttribute("copyright");
+			f.pubDate = Date(e, "pubDate");
+			f.lastBuildDate = Date(e, "lastBuildDate");
+			f.lastDownloadTime = Date(e, "lastDownloadTime");
+			f.lastWriteTime = Date(e, "lastWriteTime");
+			f.enclosures = e.GetAttribute("enclosures") == "True";
+			f.status = (FEEDS_DOWNLOAD_STATUS) Enum.Parse(typeof(FEEDS_DOWNLOAD_STATUS), e.GetAttribute("status"));
+			f.lastError = (FEEDS_DOWNLOAD_ERROR) Enum.Parse(typeof(FEEDS_DOWNLOAD_ERROR), e.GetAttribute("lastError"));
+			f.nextId = int.Parse(e.GetAttribute("nextId"));
+			foreach(XmlElement i in e.SelectNodes("item"))
+				f.items.Add(ItemNode.Load(i, f));
+			return f;
+		}
+
+		/// <summary>Writes name, value pairs as attributes: dates as DateTime.ToBinary, others as text; a null is left out.</summary>
+		internal static void Attrs(XmlWriter w, params object[] pairs)
+		{
+			for(int i = 0; i < pairs.Length; i += 2)
+				if(pairs[i + 1] != null)
+					w.WriteAttributeString((string) pairs[i], pairs[i + 1] is DateTime ? ((DateTime) pairs[i + 1]).ToBinary().ToString(CultureInfo.InvariantCulture)
+						: Convert.ToString(pairs[i + 1], CultureInfo.InvariantCulture));
+		}
+		internal static DateTime Date(XmlElement e, string name)
+		{
+			return DateTime.FromBinary(long.Parse(e.GetAttribute(name), CultureInfo.InvariantCulture));
+		}
+
 		internal static bool Set<T>(ref T field, T value)
 		{
 			if(EqualityComparer<T>.Default.Equals(field, value))
@@ -322,6 +375,28 @@ namespace Microsoft.Feeds.Interop
 			return FeedNode.Set(ref title, e.title) | FeedNode.Set(ref link, e.link) | FeedNode.Set(ref guid, e.guid)
 				| FeedNode.Set(ref description, e.description) | FeedNode.Set(ref comments, e.comments)
 				| FeedNode.Set(ref author, e.author) | FeedNode.Set(ref enclosure, e.enclosure) | FeedNode.Set(ref pubDate, e.pubDate);
+		}
+
+		internal void Save(XmlWriter w)
+		{
+			w.WriteStartElement("item");
+			FeedNode.Attrs(w, "id", id, "key", key, "read", isRead, "title", title, "link", link, "guid", guid, "description", description,
+				"comments", comments, "author", author, "enclosure", enclosure, "pubDate", pubDate);
+			w.WriteEndElement();
+		}
+		internal static ItemNode Load(XmlElement e, FeedNode feed)
+		{
+			ItemNode i = new ItemNode(feed, int.Parse(e.GetAttribute("id")), e.GetAttribute("key"));
+			i.isRead = e.GetAttribute("read") == "True";
+			i.title = e.GetAttribute("title");
+			i.link = e.GetAttribute("link");
+			i.guid = e.GetAttribute("guid");
+			i.description = e.GetAttribute("description");
+			i.comments = e.GetAttribute("comments");
+			i.author = e.GetAttribute("author");
+			i.enclosure = e.HasAttribute("enclosure") ? e.GetAttribute("enclosure") : null;
+			i.pubDate = FeedNode.Date(e, "pubDate");
+			return i;
 		}
 
 		private T Get<T>(Func<T> value)
@@ -359,6 +434,7 @@ namespace Microsoft.Feeds.Interop
 						return;
 					isRead = value;
 					feed.RaiseCounts(Ev.UnreadCountChanged);
+					Store.Changed();
 				}
 			}
 		}
@@ -371,6 +447,7 @@ namespace Microsoft.Feeds.Interop
 				deleted = true;
 				feed.items.Remove(this);
 				feed.RaiseCounts(Ev.ReadCountChanged | Ev.UnreadCountChanged);
+				Store.Changed();
 			}
 		}
 

@@ -1,11 +1,13 @@
-// Stands in for the Windows RSS Platform (msfeeds.dll): the one feed store of the process (folders, feeds,
-// items), its watchers and the background thread that delivers their events in order.
+// Stands in for the Windows RSS Platform (msfeeds.dll): the user's feed store (folders, feeds, items), kept on
+// disk and shared with other programs, its watchers and the background thread that delivers their events in order.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
+using System.Xml;
 
 namespace Microsoft.Feeds.Interop
 {
@@ -13,6 +15,7 @@ namespace Microsoft.Feeds.Interop
 	{
 		public FeedsManagerClass()
 		{
+			Store.Open(30000, true);
 		}
 
 		public object RootFolder { get { return Store.Root; } }
@@ -55,7 +58,11 @@ namespace Microsoft.Feeds.Interop
 			if(action == FEEDS_BACKGROUNDSYNC_ACTION.FBSA_RUNNOW)
 				AsyncSyncAll();
 			else
-				lock(Store.Lock) Store.BackgroundSyncEnabled = action == FEEDS_BACKGROUNDSYNC_ACTION.FBSA_ENABLE;
+				lock(Store.Lock)
+				{
+					Store.BackgroundSyncEnabled = action == FEEDS_BACKGROUNDSYNC_ACTION.FBSA_ENABLE;
+					Store.Changed();
+				}
 		}
 		public void AsyncSyncAll()
 		{
@@ -84,6 +91,119 @@ namespace Microsoft.Feeds.Interop
 		internal static readonly FolderNode Root = new FolderNode("", null);
 		internal static bool BackgroundSyncEnabled = true;
 		internal static readonly List<Watcher> Watchers = new List<Watcher>();
+		// The store's folder: LocalApplicationData\Microsoft\Feeds, under Mono $XDG_DATA_HOME or ~/.local/share.
+		internal static string Dir;
+		private static FileStream lockFile;
+		private static bool keeper;
+
+		/// <summary>
+		/// At the first use in the process: the process that holds the lock on store.lock keeps the store: it
+		/// loads store.xml, saves it after each change and, when it serves, applies the changes other programs
+		/// (stubs/bin/feeds) leave in requests\ through the same methods, so its watchers hear of them as of its
+		/// own. Waits up to waitMs for another program's short hold; a process that gets no lock (a second
+		/// ElbeVel) reads the store and keeps its changes to itself. Returns whether this process keeps it.
+		/// </summary>
+		internal static bool Open(int waitMs, bool serve)
+		{
+			lock(Lock)
+			{
+				if(Dir != null)
+					return keeper;
+				Dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Microsoft", "Feeds");
+				Directory.CreateDirectory(Path.Combine(Dir, "requests"));
+				lockFile = new FileStream(Path.Combine(Dir, "store.lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+				DateTime end = DateTime.UtcNow.AddMilliseconds(waitMs);
+				while(!TryKeep() && DateTime.UtcNow < end)
+					Thread.Sleep(100);
+				if(!serve)
+					return keeper;
+				if(!keeper)
+					Load();
+				else
+				{
+					Thread t = new Thread(Serve);
+					t.IsBackground = true;
+					t.Name = "Feeds requests";
+					t.Start();
+				}
+				return keeper;
+			}
+		}
+
+		/// <summary>Under the lock: takes the store when no other process keeps it, and loads it.</summary>
+		internal static bool TryKeep()
+		{
+			try
+			{
+				lockFile.Lock(0, 1);
+			}
+			catch(IOException)
+			{
+				return false;
+			}
+			keeper = true;
+			Load();
+			return true;
+		}
+
+		private static void Load()
+		{
+			string file = Path.Combine(Dir, "store.xml");
+			if(!File.Exists(file))
+				return;
+			XmlDocument d = new XmlDocument();
+			d.Load(file);
+			BackgroundSyncEnabled = d.DocumentElement.GetAttribute("backgroundSync") != "false";
+			Root.Load(d.DocumentElement);
+		}
+
+		/// <summary>Called under the lock after each change: the keeper writes the whole store anew.</summary>
+		internal static void Changed()
+		{
+			if(!keeper)
+				return;
+			string file = Path.Combine(Dir, "store.xml"), tmp = file + ".tmp";
+			XmlWriterSettings ws = new XmlWriterSettings();
+			ws.Indent = true;
+			using(XmlWriter w = XmlWriter.Create(tmp, ws))
+			{
+				w.WriteStartElement("feeds");
+				w.WriteAttributeString("backgroundSync", BackgroundSyncEnabled ? "true" : "false");
+				Root.Save(w);
+				w.WriteEndElement();
+			}
+			if(File.Exists(file))
+				File.Replace(tmp, file, null);
+			else
+				File.Move(tmp, file);
+		}
+
+		/// <summary>The keeper's loop over requests\: NAME.req (the command's arguments, one a line) becomes NAME.run
+		/// while it is applied and NAME.out (exit code, then the output) when done.</summary>
+		private static void Serve()
+		{
+			string dir = Path.Combine(Dir, "requests");
+			while(true)
+			{
+				try
+				{
+					foreach(string req in Directory.GetFiles(dir, "*.req").OrderBy(f => f, StringComparer.Ordinal))
+					{
+						string run = Path.ChangeExtension(req, ".run"), tmp = Path.ChangeExtension(req, ".tmp");
+						File.Move(req, run);
+						StringWriter o = new StringWriter();
+						int code = FeedsCommand.Run(File.ReadAllLines(run), o);
+						File.WriteAllText(tmp, code + "\n" + o);
+						File.Move(tmp, Path.ChangeExtension(req, ".out"));
+						File.Delete(run);
+					}
+				}
+				catch(Exception)
+				{
+				}
+				Thread.Sleep(200);
+			}
+		}
 
 		internal static bool Same(string a, string b)
 		{
@@ -384,6 +504,7 @@ namespace Microsoft.Feeds.Interop
 				feeds.Add(f);
 				string p = f.FullPath;
 				Store.Raise(Ev.FeedAdded, p, null, p);
+				Store.Changed();
 				return f;
 			}
 		}
@@ -399,6 +520,7 @@ namespace Microsoft.Feeds.Interop
 				folders.Add(f);
 				string p = f.FullPath;
 				Store.Raise(Ev.FolderAdded, p, null, p);
+				Store.Changed();
 				return f;
 			}
 		}
@@ -429,6 +551,7 @@ namespace Microsoft.Feeds.Interop
 				MarkDeleted();
 				parent.folders.Remove(this);
 				Store.Raise(Ev.FolderDeleted, p, null, p);
+				Store.Changed();
 			}
 		}
 
@@ -451,6 +574,7 @@ namespace Microsoft.Feeds.Interop
 				name = folderName;
 				string p = FullPath;
 				Store.Raise(Ev.FolderRenamed, p, old, p, old);
+				Store.Changed();
 			}
 		}
 
@@ -474,6 +598,7 @@ namespace Microsoft.Feeds.Interop
 				string p = FullPath;
 				Store.Raise(Ev.FolderMovedFrom, p, old, p, old);
 				Store.Raise(Ev.FolderMovedTo, p, old, p, old);
+				Store.Changed();
 			}
 		}
 
@@ -489,6 +614,31 @@ namespace Microsoft.Feeds.Interop
 		public object GetWatcher(FEEDS_EVENTS_SCOPE scope, FEEDS_EVENTS_MASK mask)
 		{
 			lock(Store.Lock) { Check(); return new Watcher(this, scope, mask); }
+		}
+
+		/// <summary>The folders and feeds below this one as &lt;folder name&gt; and &lt;feed&gt; elements.</summary>
+		internal void Save(XmlWriter w)
+		{
+			foreach(FolderNode f in folders)
+			{
+				w.WriteStartElement("folder");
+				w.WriteAttributeString("name", f.name);
+				f.Save(w);
+				w.WriteEndElement();
+			}
+			foreach(FeedNode f in feeds)
+				f.Save(w);
+		}
+		internal void Load(XmlElement e)
+		{
+			foreach(XmlElement c in e.SelectNodes("folder"))
+			{
+				FolderNode f = new FolderNode(c.GetAttribute("name"), this);
+				folders.Add(f);
+				f.Load(c);
+			}
+			foreach(XmlElement c in e.SelectNodes("feed"))
+				feeds.Add(FeedNode.Load(c, this));
 		}
 	}
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Xml;
 using GarbeBex.WebFeedAPI;
@@ -10,7 +12,7 @@ namespace ElbeVel.Tests
 {
 	/// <summary>
 	/// The Windows feed store (its stand-in) through GarbeBex.WebFeedAPI.FeedManager, as MSWebFeedsEventManager
-	/// uses it. The store is one per process: every test works under its own tagged folder.
+	/// uses it. The store is the user's (the test run's XDG_DATA_HOME): every test works under its own tagged folder.
 	/// </summary>
 	public class FeedPlatformTests
 	{
@@ -58,6 +60,23 @@ namespace ElbeVel.Tests
 		private static string Tag()
 		{
 			return "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
+		}
+
+		/// <summary>Runs stubs/bin/feeds, the browser's stand-in, in a process of its own (on the store under dataHome when given).</summary>
+		internal static string Feeds(string dataHome, params string[] args)
+		{
+			ProcessStartInfo psi = new ProcessStartInfo("bash", string.Join(" ", new[] { Path.Combine(SyncServiceStandIn.RepoRoot(), "stubs/bin/feeds") }.Concat(args).Select(a => "\"" + a + "\"")));
+			psi.UseShellExecute = false;
+			psi.RedirectStandardOutput = true;
+			if(dataHome != null)
+				psi.EnvironmentVariables["XDG_DATA_HOME"] = dataHome;
+			using(Process p = Process.Start(psi))
+			{
+				string output = p.StandardOutput.ReadToEnd();
+				p.WaitForExit();
+				Assert.True(p.ExitCode == 0, string.Join(" ", args) + ": " + output);
+				return output;
+			}
 		}
 
 		private static string Rss(params string[] items)
@@ -132,7 +151,7 @@ namespace ElbeVel.Tests
 		}
 
 		[Fact]
-		public void DownloadTakesChannelAndItemsAndKeepsReadState()
+		public void DownloadTakesChannelAndItemsAndKeepsReadStateAcrossARestart()
 		{
 			string t = Tag(), path = t + "\\News";
 			using(FeedHttpServer http = new FeedHttpServer())
@@ -166,6 +185,13 @@ namespace ElbeVel.Tests
 				Assert.Equal(new[] { "c", "a", "b" }, f.Items.Select(i => i.Title));
 				Assert.True(f.GetItem(idB).IsRead);
 				Assert.Equal(1, f.Items.Count(i => i.IsRead));
+
+				// The next start, a new process on the store as this one saved it, finds the feed and its read states.
+				string home = Path.Combine(Path.GetTempPath(), t), dir = Path.Combine(home, "Microsoft", "Feeds");
+				Directory.CreateDirectory(dir);
+				File.Copy(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Microsoft", "Feeds", "store.xml"), Path.Combine(dir, "store.xml"));
+				Assert.Contains("feed   " + path + "  " + url + "  FDS_DOWNLOADED FDE_NONE\n  3 unread c\n  1 unread a\n  2 read   b\n", Feeds(home, "list"));
+				Directory.Delete(home, true);
 			}
 		}
 

@@ -228,37 +228,41 @@ namespace ElbeVel.Tests
 		}
 
 		[Fact]
-		public void StoreChangesByHandReachTheService()
+		public void StoreChangesByAnotherProgramReachTheService()
 		{
 			using(Rig r = new Rig())
 			{
 				string x = r.Feed("x.xml", "X", "p1");
 				r.Merge(r.Online());
+				r.Ngfm.LastSyncComplete = true;
 				List<string> added = new List<string>();
 				r.Ngfm.OnAddSubscriptionComplete += (title, xmlUrl, htmlUrl, known) => added.Add(title + " " + xmlUrl + " " + known);
-				FeedFolder root = r.Mswfm.RootFolder;
 
-				using(root.CreateSubfolder("F")) { }
+				// Each change made as the browser makes it: by stubs/bin/feeds, in a process of its own.
+				FeedPlatformTests.Feeds(null, "mkdir", "F");
 				UntilTree(r, "F()", "folder created");
-				using(root.CreateFeed("X", x)) { }
+				FeedPlatformTests.Feeds(null, "subscribe", x);
 				UntilTree(r, "F(),X", "feed created");
 				Until(() => added.Count == 1, "feed downloaded");
-				Assert.Equal(Outline(r.Online(), x).GetAttribute("id", NG), r.Sm.GetFeedId(x).ToString());
+				int id = r.Sm.GetFeedId(x);
+				Assert.Equal(Outline(r.Online(), x).GetAttribute("id", NG), id.ToString());
 				Assert.Equal("X " + x + " False", added[0]);
+				FeedPlatformTests.Feeds(null, "read", "X", "1");
+				Until(() => ReadOnService(r, id, "p1"), "read state sent");
 
-				using(GarbeBex.WebFeedAPI.Feed f = r.Mswfm.GetFeed("X")) f.Move("F");
+				FeedPlatformTests.Feeds(null, "move", "X", "F");
 				UntilTree(r, "F(X)", "feed moved");
-				using(GarbeBex.WebFeedAPI.Feed f = r.Mswfm.GetFeed("F\\X")) f.Rename("Y");
+				FeedPlatformTests.Feeds(null, "rename", "F/X", "Y");
 				UntilTree(r, "F(Y)", "feed renamed");
-				using(FeedFolder f = r.Mswfm.GetFolder("F")) f.Rename("G");
+				FeedPlatformTests.Feeds(null, "rename", "F", "G");
 				UntilTree(r, "G(Y)", "folder renamed");
-				using(root.CreateSubfolder("H")) { }
+				FeedPlatformTests.Feeds(null, "mkdir", "H");
 				UntilTree(r, "G(Y),H()", "second folder created");
-				using(FeedFolder f = r.Mswfm.GetFolder("G")) f.Move("H");
+				FeedPlatformTests.Feeds(null, "move", "G", "H");
 				UntilTree(r, "H(G(Y))", "folder moved");
-				using(GarbeBex.WebFeedAPI.Feed f = r.Mswfm.GetFeed("H\\G\\Y")) f.Delete();
+				FeedPlatformTests.Feeds(null, "delete", "H/G/Y");
 				UntilTree(r, "H(G())", "feed deleted");
-				using(FeedFolder f = r.Mswfm.GetFolder("H")) f.Delete();
+				FeedPlatformTests.Feeds(null, "delete", "H");
 				UntilTree(r, "", "folders deleted");
 			}
 		}

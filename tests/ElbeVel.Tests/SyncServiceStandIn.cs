@@ -37,7 +37,7 @@ namespace ElbeVel.Tests
 			return s;
 		}
 
-		private static string RepoRoot()
+		internal static string RepoRoot()
 		{
 			string dir = Path.GetDirectoryName(typeof(SyncServiceStandIn).Assembly.Location);
 			while (dir != null && !Directory.Exists(Path.Combine(dir, "stubs", "SyncService")))
