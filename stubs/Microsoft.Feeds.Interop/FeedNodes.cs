@@ -173,9 +173,14 @@ namespace Microsoft.Feeds.Interop
 			}
 		}
 
-		/// <summary>Under the lock: the feed's count changed, then each folder above it, up to the root.</summary>
+		/// <summary>
+		/// Under the lock: the feed's items were written (an item added, deleted, read or unread), so its
+		/// LastWriteTime moves; then the feed's count changed, then each folder above it, up to the root.
+		/// </summary>
 		internal void RaiseCounts(int flags)
 		{
+			DateTime now = DateTime.UtcNow;
+			lastWriteTime = now > lastWriteTime ? now : lastWriteTime.AddTicks(1);
 			string p = FullPath;
 			Store.Raise(Ev.FeedItemCountChanged, p, null, p, flags);
 			for(FolderNode f = parent; f != null; f = f.parent)

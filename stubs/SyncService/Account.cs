@@ -2,7 +2,9 @@
 // serves, held in memory. Folders and feeds share one id sequence (ids > 0, 0 = root); every
 // change bumps a revision that is handed out as the sync token ng:token. A location sees every
 // feed of the account except those removed from it. Post ids are given out per (feed, item key)
-// the first time GetNews sees an item; read/deleted states are kept per location name.
+// the first time GetNews sees an item; read/deleted states are the account's, shared by its locations
+// (a post read in the notifier is read for the desktop sync too), and a list asked for with a sync
+// token marks ng:updated the feeds whose post states changed since that token.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,6 +28,8 @@ namespace SyncService {
 		readonly List<LocationRec> locations = new List<LocationRec>();
 		readonly Dictionary<string, string> postIds = new Dictionary<string, string>();
 		readonly Dictionary<string, Dictionary<string, Mark>> marks = new Dictionary<string, Dictionary<string, Mark>>();
+		readonly Dictionary<string, int> postFeeds = new Dictionary<string, int>();
+		readonly Dictionary<int, int> statesChanged = new Dictionary<int, int>();
 		readonly Dictionary<string, ClippedPost> clippings = new Dictionary<string, ClippedPost>();
 		int nextId = 1, nextLocationId = 1, nextPostId = 1, revision = 1;
 
@@ -35,10 +39,16 @@ namespace SyncService {
 		// ---- subscriptions ----
 
 		/// <summary>The location's full subscription list as OPML (never a delta, whatever the token).</summary>
-		public XmlElement GetSubscriptionList(string locationName) {
+		public XmlElement GetSubscriptionList(string locationName, string syncToken) {
 			lock (sync) {
 				LocationRec loc = FindLocation(locationName);
-				return Opml(loc, true);
+				XmlElement opml = Opml(loc, true);
+				int since, changed;
+				if (int.TryParse(syncToken, out since))
+					foreach (XmlElement o in opml.SelectNodes("//outline[@xmlUrl]"))
+						if (statesChanged.TryGetValue(int.Parse(o.GetAttribute("id", NG_OPML_NS)), out changed) && changed > since)
+							o.SetAttribute("updated", NG_OPML_NS, "true");
+				return opml;
 			}
 		}
 
@@ -50,7 +60,7 @@ namespace SyncService {
 		public XmlElement MergeSubscriptions(string locationName, XmlElement opml) {
 			lock (sync) {
 				Walk(Body(opml), 0);
-				return GetSubscriptionList(locationName);
+				return GetSubscriptionList(locationName, "");
 			}
 		}
 
@@ -198,7 +208,7 @@ namespace SyncService {
 		// ---- posts ----
 
 		/// <summary>Downloads the feed's own xmlUrl and returns its items as RSS 2.0, each with its
-		/// post id and its read state at the location (format: see Services.cs).</summary>
+		/// post id and its read state (the account's) (format: see Services.cs).</summary>
 		public XmlElement GetNews(int feedId, string locationName, bool unreadOnly) {
 			string xmlUrl;
 			lock (sync) xmlUrl = GetFeed(feedId).XmlUrl;
@@ -224,6 +234,7 @@ namespace SyncService {
 					if (!postIds.TryGetValue(postKey, out postId)) {
 						postId = (nextPostId++).ToString();
 						postIds[postKey] = postId;
+						postFeeds[postId] = feedId;
 					}
 					Mark m;
 					at.TryGetValue(postId, out m);
@@ -242,7 +253,7 @@ namespace SyncService {
 			return rss;
 		}
 
-		/// <summary>Records the states at the location; returns the resulting state of every post named.</summary>
+		/// <summary>Records the states (for every location); returns the resulting state of every post named.</summary>
 		public PostState[] SetState(string locationName, string[] deletedPosts, string[] readPosts, string[] unreadPosts) {
 			lock (sync) {
 				Dictionary<string, Mark> at = Marks(locationName);
@@ -255,6 +266,9 @@ namespace SyncService {
 					result.Add(new PostState { postId = id, read = at[id].Read, deleted = at[id].Deleted });
 				}
 				revision++;
+				int feedId;
+				foreach (string id in touched)
+					if (postFeeds.TryGetValue(id, out feedId)) statesChanged[feedId] = revision;
 				return result.ToArray();
 			}
 		}
@@ -401,7 +415,7 @@ namespace SyncService {
 		}
 
 		Dictionary<string, Mark> Marks(string locationName) {
-			string key = locationName ?? "";
+			string key = "";
 			Dictionary<string, Mark> at;
 			if (!marks.TryGetValue(key, out at)) marks[key] = at = new Dictionary<string, Mark>();
 			return at;

@@ -10,7 +10,8 @@
 //     <head><title/></head><body>
 //       <outline text="Folder" title="Folder" ng:id="3">
 //         <outline text="Feed" title="Feed" xmlUrl=".." htmlUrl=".." ng:id="4" ng:useDefaultCredentials="false"/>
-//   (GetFolders: folders only.)
+//   (GetFolders: folders only. GetSubscriptionList with a syncToken adds ng:updated="true" to the feeds
+//   whose post states Post.SetState changed since that token.)
 //
 // Feed.GetNews(feedId, locationName, syncToken, unreadOnly) downloads the feed's xmlUrl (RSS 2.0,
 // RSS 1.0 or Atom) and returns RSS 2.0 (syncToken does not filter; unreadOnly leaves out read posts):
@@ -19,8 +20,8 @@
 //       <item ng:id="<postId>" ng:read="true|false"><title/><link/>
 //         <guid isPermaLink="false">the item's own guid (RSS 2.0), rdf:about (RSS 1.0), id (Atom),
 //           else its link, else its title</guid><description/></item>
-// A post id is a decimal string, stable for (feed, guid) while the service runs. Posts deleted at
-// the location (Post.SetState) are left out.
+// A post id is a decimal string, stable for (feed, guid) while the service runs. Read and deleted
+// states are the account's, whichever location sets them; deleted posts (Post.SetState) are left out.
 //
 // ClientProductInfo.CheckForUpdates(productName, versionString, includeBetas) reply (a string):
 //   ""  (empty) when versionString is not older than the newest version offered: no update.
@@ -86,7 +87,7 @@ namespace SyncService {
 		[WebMethod, SoapHeader("NGAPITokenValue")]
 		public XmlElement GetSubscriptionList(string locationName, string syncToken) {
 			Ns.CheckToken(NGAPITokenValue);
-			return Account.Current.GetSubscriptionList(locationName);
+			return Account.Current.GetSubscriptionList(locationName, syncToken);
 		}
 
 		[WebMethod, SoapHeader("NGAPITokenValue")]
