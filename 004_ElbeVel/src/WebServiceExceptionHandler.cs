@@ -103,9 +103,9 @@ namespace ElbeVel
                     exceptionCount++;
                 }
 
-                // Equality, not a minimum: the stop fires on exactly the third counted error,
-                // while during start-up any reported exception stops processing.
-                if (exceptionCount == 3 || initilizing)
+                // The stop fires on the third counted error and on each one after it until a success
+                // resets the count, while during start-up any reported exception stops processing.
+                if (exceptionCount >= 3 || initilizing)
                 {
                     if (source == WebServiceExceptionSource.NOTIFIER)
                     {

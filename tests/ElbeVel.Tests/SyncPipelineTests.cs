@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using System.Xml;
 using GarbeBex.Data;
 using GarbeBex.SyncManager;
@@ -338,6 +339,30 @@ namespace ElbeVel.Tests
 			}
 			Assert.Equal(new string[] { "failed WebException", "added F False", "done" }, seen.ToArray());
 			Directory.Delete(dir, true);
+		}
+
+		[Fact]
+		public void EveryServiceErrorFromTheThirdOnIsReported()
+		{
+			using(Rig r = new Rig())
+			using(MainForm form = new MainForm("GarbeBex Desktop", false))
+			{
+				IntPtr window = form.Handle;
+				BindingFlags own = BindingFlags.Instance | BindingFlags.NonPublic;
+				typeof(MainForm).GetField("config", own).SetValue(form, r.Config);
+				WebServiceExceptionHandler h = (WebServiceExceptionHandler)typeof(MainForm).GetField("wsExHndlr", own).GetValue(form);
+				h.Initilizing = false;
+				for(int i = 1; i <= 4; i++)
+				{
+					// As each Synchronize does before it starts.
+					h.ForceClearErrors();
+					h.ReportException(WebServiceExceptionSource.WINDOWS_SYNC, new WebException("failure " + i));
+					Assert.Equal(i >= 3, h.HasError);
+				}
+				Assert.Equal("failure 4", ((ToolStripStatusLabel)typeof(MainForm).GetField("statusLabel", own).GetValue(form)).Text);
+				// As MainForm_Closing does: Mono's tray icon otherwise closes its balloon from its finalizer.
+				((NotifyIcon)typeof(MainForm).GetField("niNgIcon", own).GetValue(form)).Visible = false;
+			}
 		}
 
 		[Fact]
