@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Net;
+using System.Threading;
 using System.Xml;
 using System.Windows.Forms;
 using GarbeBex.Data;
@@ -198,6 +199,10 @@ namespace GarbeBex.SyncManager {
                     LogEvent("Downloaded " + sf.Posts.Count + " posts for '" + sf.Title + "' (" + xmlUrl + ")", false);
                 result = true;
             } catch (Exception ex) {
+                // A download cancelled with its thread gives up its own request and so its connection
+                // (under Mono the abort arrives wrapped in a WebException).
+                if ((Thread.CurrentThread.ThreadState & ThreadState.AbortRequested) != 0 && NGFeedService.ThreadRequest != null)
+                    NGFeedService.ThreadRequest.Abort();
                 LogException("DownloadGarbeBexFeed '" + xmlUrl + "': " + ex.Message);
                 if (OnWebServiceCallFailedNonAsync != null) {
                     try {

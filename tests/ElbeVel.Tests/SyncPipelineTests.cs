@@ -366,6 +366,32 @@ namespace ElbeVel.Tests
 		}
 
 		[Fact]
+		public void ACancelledDownloadGivesUpItsConnection()
+		{
+			// A service that takes each request and never answers; two connections per host.
+			TcpListener held = new TcpListener(IPAddress.Loopback, 0);
+			held.Start();
+			Configuration c = new Configuration();
+			c.BaseServicesUrl = "http://127.0.0.1:" + ((IPEndPoint)held.LocalEndpoint).Port + "/";
+			string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "pipeline-" + Guid.NewGuid().ToString("N"))).FullName;
+			using(NGFeedManager m = new NGFeedManager(dir, null))
+			{
+				m.Config = c;
+				for(int i = 1; i <= 3; i++)
+				{
+					Thread t = new Thread(() => m.DownloadGarbeBexFeed(7, "http://127.0.0.1/f.xml", "F", null, "", false));
+					t.Start();
+					Assert.True(SpinWait.SpinUntil(held.Pending, 10000), "download " + i + " did not reach the service");
+					held.AcceptSocket().Receive(new byte[4096]);
+					t.Abort();
+					t.Join();
+				}
+			}
+			held.Stop();
+			Directory.Delete(dir, true);
+		}
+
+		[Fact]
 		public void StatusMonitorKeepsStatusesInNgFeedStatusAcrossARestart()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "pipeline-" + Guid.NewGuid().ToString("N"));

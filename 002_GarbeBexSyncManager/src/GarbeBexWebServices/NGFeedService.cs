@@ -16,12 +16,21 @@ namespace GarbeBex.SyncManager.GarbeBexWebServices
     /// </remarks>
     public class NGFeedService : GarbeBex.SyncManager.FeedService.FeedWebService
     {
+        /// <summary>
+        /// The calling thread's last request. The download threads share one proxy, whose Abort
+        /// reaches only its latest pending call (none once an aborted call has unwound), so an
+        /// aborted thread aborts its own request through this.
+        /// </summary>
+        [ThreadStatic]
+        public static WebRequest ThreadRequest;
+
         protected override WebRequest GetWebRequest(Uri uri)
         {
             HttpWebRequest request = (HttpWebRequest) base.GetWebRequest(uri);
             // Turning off keep-alive closes the connection after each request, so no connection
             // stays open between sync calls. The cast assumes an HTTP or HTTPS service URL.
             request.KeepAlive = false;
+            ThreadRequest = request;
             return request;
         }
     }
