@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using System.Xml;
 using GarbeBex.Data;
 using GarbeBex.SyncManager;
@@ -341,6 +342,56 @@ namespace ElbeVel.Tests
 				Assert.False(m.DownloadGarbeBexFeed(7, "http://127.0.0.1/f.xml", "F", null, "", true));
 			}
 			Assert.Equal(new string[] { "failed WebException", "added F False", "done" }, seen.ToArray());
+			Directory.Delete(dir, true);
+		}
+
+		[Fact]
+		public void EveryServiceErrorFromTheThirdOnIsReported()
+		{
+			using(Rig r = new Rig())
+			using(MainForm form = new MainForm("GarbeBex Desktop", false))
+			{
+				IntPtr window = form.Handle;
+				BindingFlags own = BindingFlags.Instance | BindingFlags.NonPublic;
+				typeof(MainForm).GetField("config", own).SetValue(form, r.Config);
+				WebServiceExceptionHandler h = (WebServiceExceptionHandler)typeof(MainForm).GetField("wsExHndlr", own).GetValue(form);
+				h.Initilizing = false;
+				for(int i = 1; i <= 4; i++)
+				{
+					// As each Synchronize does before it starts.
+					h.ForceClearErrors();
+					h.ReportException(WebServiceExceptionSource.WINDOWS_SYNC, new WebException("failure " + i));
+					Assert.Equal(i >= 3, h.HasError);
+				}
+				Assert.Equal("failure 4", ((ToolStripStatusLabel)typeof(MainForm).GetField("statusLabel", own).GetValue(form)).Text);
+				// As MainForm_Closing does: Mono's tray icon otherwise closes its balloon from its finalizer.
+				((NotifyIcon)typeof(MainForm).GetField("niNgIcon", own).GetValue(form)).Visible = false;
+			}
+		}
+
+		[Fact]
+		public void ACancelledDownloadGivesUpItsConnection()
+		{
+			// A service that takes each request and never answers; two connections per host.
+			TcpListener held = new TcpListener(IPAddress.Loopback, 0);
+			held.Start();
+			Configuration c = new Configuration();
+			c.BaseServicesUrl = "http://127.0.0.1:" + ((IPEndPoint)held.LocalEndpoint).Port + "/";
+			string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "pipeline-" + Guid.NewGuid().ToString("N"))).FullName;
+			using(NGFeedManager m = new NGFeedManager(dir, null))
+			{
+				m.Config = c;
+				for(int i = 1; i <= 3; i++)
+				{
+					Thread t = new Thread(() => m.DownloadGarbeBexFeed(7, "http://127.0.0.1/f.xml", "F", null, "", false));
+					t.Start();
+					Assert.True(SpinWait.SpinUntil(held.Pending, 10000), "download " + i + " did not reach the service");
+					held.AcceptSocket().Receive(new byte[4096]);
+					t.Abort();
+					t.Join();
+				}
+			}
+			held.Stop();
 			Directory.Delete(dir, true);
 		}
 
