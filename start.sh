@@ -2,12 +2,13 @@
 # Starts ElbeVel with its stand-ins on this machine:
 #  - builds ElbeVel and the sync-service stand-in when a source is newer than the build;
 #  - starts the sync-service stand-in (stubs/SyncService) on 127.0.0.1 with a user and password
-#    generated on the first start (kept in $ELBEVEL_START_DIR/credentials) and prints them;
+#    generated on the first start (kept in $ELBEVEL_START_DIR/credentials) and prints them; its
+#    account is kept across starts in $ELBEVEL_START_DIR/account;
 #  - installs the feed-platform stand-in where ElbeVel looks for it (/msfeeds.dll, /msfeedssync.exe);
 #  - points ElbeVel at the stand-in: NGClientConfig.xml beside ElbeVel.exe (BaseServicesUrl) and the
 #    web service Urls in ElbeVel.exe.config;
 #  - serves the example feeds (examples/feeds) on 127.0.0.1:$ELBEVEL_EXAMPLE_PORT (default 8765) with
-#    python3 and gives the stand-in's account the example subscriptions (examples/subscriptions.opml);
+#    python3 and gives a new stand-in account the example subscriptions (examples/subscriptions.opml);
 #  - runs ElbeVel.exe under Mono with MONO_IOMAP=all on $DISPLAY (in xvfb-run when there is none),
 #    with stubs/bin (browser stand-ins) first on PATH; stops the stand-in when ElbeVel ends.
 # Arguments are passed to ElbeVel.exe (e.g. -d for a delayed start).
@@ -43,7 +44,9 @@ password=$(sed -n 's/^password=//p' "$state/credentials")
 # The stand-in serves until its standard input closes: it reads from a pipe held open here.
 fifo="$state/syncservice.stdin"
 rm -f "$fifo"; mkfifo "$fifo"
-mono "$svc" --port "${ELBEVEL_SERVICE_PORT:-0}" --user "$user" --password "$password" < "$fifo" > "$state/syncservice.log" 2>&1 &
+newaccount=""
+[ -f "$state/account" ] || newaccount=1
+mono "$svc" --port "${ELBEVEL_SERVICE_PORT:-0}" --user "$user" --password "$password" --data "$state/account" < "$fifo" > "$state/syncservice.log" 2>&1 &
 svcpid=$!
 exec 3> "$fifo"
 stop() {
@@ -71,7 +74,7 @@ feedport="${ELBEVEL_EXAMPLE_PORT:-8765}"
 python3 -m http.server "$feedport" --bind 127.0.0.1 --directory examples/feeds > "$state/examplefeeds.log" 2>&1 &
 feedpid=$!
 opml=$(sed "s/FEEDPORT/$feedport/g" examples/subscriptions.opml)
-curl -sf -u "$user:$password" -H 'Content-Type: text/xml; charset=utf-8' \
+[ -z "$newaccount" ] || curl -sf -u "$user:$password" -H 'Content-Type: text/xml; charset=utf-8' \
 	-H 'SOAPAction: "http://garbebex.com/webservices/MergeSubscriptions"' "${url}Subscription.asmx" --data-binary @- > /dev/null <<EOF
 <soap:Envelope xmlns:soap="http://schemas.xmlsoap.org/soap/envelope/"><soap:Header><NGAPIToken xmlns="http://garbebex.com/webservices/"><Token>start</Token></NGAPIToken></soap:Header>
 <soap:Body><MergeSubscriptions xmlns="http://garbebex.com/webservices/"><locationName/><opml>$opml</opml></MergeSubscriptions></soap:Body></soap:Envelope>

@@ -1,5 +1,5 @@
 // Stand-in for the online GarbeBex subscription service (its data): the one account the stand-in
-// serves, held in memory. Folders and feeds share one id sequence (ids > 0, 0 = root); every
+// serves, held in memory and, when a data file is given (--data), kept there across starts. Folders and feeds share one id sequence (ids > 0, 0 = root); every
 // change bumps a revision that is handed out as the sync token ng:token. A location sees every
 // feed of the account except those removed from it. Post ids are given out per (feed, item key)
 // the first time GetNews sees an item; read/deleted states are the account's, shared by its locations
@@ -9,18 +9,38 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml;
 
 namespace SyncService {
+	[Serializable]
 	public class Account {
 		public const string NG_OPML_NS = "http://garbebex.com/schema/opml";
 
-		public static readonly Account Current = new Account();
+		public static Account Current = new Account();
+		static string dataFile;
 
-		class FolderRec { public int Id; public string Name; public int ParentId; }
-		class FeedRec { public int Id; public string Title; public string XmlUrl; public string HtmlUrl; public int FolderId; }
-		class LocationRec { public int Id; public string Name; public HashSet<int> Excluded = new HashSet<int>(); }
-		class Mark { public bool Read; public bool Deleted; }
+		/// <summary>At start: the account is kept in file (null: memory only); an existing file is loaded.</summary>
+		public static void Open(string file) {
+			dataFile = file;
+			if (file != null && File.Exists(file))
+				using (FileStream fs = File.OpenRead(file)) Current = (Account) new BinaryFormatter().Deserialize(fs);
+		}
+
+		/// <summary>After each request: writes the account anew to its file, if it has one.</summary>
+		public void Save() {
+			if (dataFile == null) return;
+			lock (sync) {
+				using (FileStream fs = File.Create(dataFile + ".tmp")) new BinaryFormatter().Serialize(fs, this);
+				if (File.Exists(dataFile)) File.Replace(dataFile + ".tmp", dataFile, null);
+				else File.Move(dataFile + ".tmp", dataFile);
+			}
+		}
+
+		[Serializable] class FolderRec { public int Id; public string Name; public int ParentId; }
+		[Serializable] class FeedRec { public int Id; public string Title; public string XmlUrl; public string HtmlUrl; public int FolderId; }
+		[Serializable] class LocationRec { public int Id; public string Name; public HashSet<int> Excluded = new HashSet<int>(); }
+		[Serializable] class Mark { public bool Read; public bool Deleted; }
 
 		readonly object sync = new object();
 		readonly Dictionary<int, FolderRec> folders = new Dictionary<int, FolderRec>();

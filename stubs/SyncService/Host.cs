@@ -2,9 +2,10 @@
 // .asmx web services of www/ in-process (ASP.NET's ApplicationHost + an HttpListener loop),
 // because Debian's xsp4 does not start under this Mono.
 //
-// mono SyncService.exe --port <p> --user <u> --password <pw> [--release <v>] [--beta <v>]
+// mono SyncService.exe --port <p> --user <u> --password <pw> [--release <v>] [--beta <v>] [--data <file>]
 //   port 0 = pick a free port; --release/--beta: newest versions CheckForUpdates offers
-//   (default release 1.0.0.0, no beta).
+//   (default release 1.0.0.0, no beta); --data: the file the account is kept in across starts
+//   (default: memory only).
 // Prints "SyncService listening on http://127.0.0.1:<port>/" and serves until stdin closes or
 // the process is killed (a start in the background must keep stdin open, e.g.
 // `tail -f /dev/null | mono SyncService.exe ...`; stdin from /dev/null ends it at once). "/" answers 200 (HEAD and GET). ClientProductInfo.asmx is anonymous;
@@ -23,22 +24,23 @@ namespace SyncService {
 	public static class Program {
 		public static int Main(string[] args) {
 			int port = 0;
-			string user = null, password = null, release = "1.0.0.0", beta = null;
+			string user = null, password = null, release = "1.0.0.0", beta = null, data = null;
 			for (int i = 0; i + 1 < args.Length; i += 2) {
 				if (args[i] == "--port") port = int.Parse(args[i + 1]);
 				else if (args[i] == "--user") user = args[i + 1];
 				else if (args[i] == "--password") password = args[i + 1];
 				else if (args[i] == "--release") release = args[i + 1];
 				else if (args[i] == "--beta") beta = args[i + 1];
+				else if (args[i] == "--data") data = Path.GetFullPath(args[i + 1]);
 				else { Console.Error.WriteLine("unknown option " + args[i]); return 2; }
 			}
 			if (user == null || password == null) {
-				Console.Error.WriteLine("usage: SyncService.exe --port <p> --user <u> --password <pw> [--release <v>] [--beta <v>]");
+				Console.Error.WriteLine("usage: SyncService.exe --port <p> --user <u> --password <pw> [--release <v>] [--beta <v>] [--data <file>]");
 				return 2;
 			}
 			string root = Path.Combine(Path.GetDirectoryName(typeof(Program).Assembly.Location), "www");
 			AspHost host = (AspHost) ApplicationHost.CreateApplicationHost(typeof(AspHost), "/", root);
-			int bound = host.Start(port, user, password, release, beta);
+			int bound = host.Start(port, user, password, release, beta, data);
 			Console.WriteLine("SyncService listening on http://127.0.0.1:" + bound + "/");
 			Console.Out.Flush();
 			// Serves until stdin closes (the starter ends or closes the pipe) or the process is killed.
@@ -55,7 +57,8 @@ namespace SyncService {
 
 		public override object InitializeLifetimeService() { return null; }
 
-		public int Start(int port, string user, string password, string release, string beta) {
+		public int Start(int port, string user, string password, string release, string beta, string data) {
+			Account.Open(data);
 			Account.Current.Release = release;
 			Account.Current.Beta = beta;
 			authorization = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":" + password));
@@ -190,6 +193,7 @@ namespace SyncService {
 		}
 		public override void FlushResponse(bool finalFlush) { }
 		public override void EndOfRequest() {
+			Account.Current.Save();
 			ctx.Response.ContentLength64 = output.Length;
 			if (ctx.Request.HttpMethod != "HEAD") output.WriteTo(ctx.Response.OutputStream);
 			ctx.Response.Close();

@@ -75,6 +75,7 @@ namespace SyncService {
 		public bool deleted;
 	}
 
+	[Serializable]
 	public class ClippedPost {
 		public string postId;
 		public int feedId;
