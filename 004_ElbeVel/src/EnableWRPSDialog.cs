@@ -37,12 +37,12 @@ namespace ElbeVel
 			// 
 			this.lblMessage.Location = new Point(12, 9);
 			this.lblMessage.Name = "lblMessage";
-			this.lblMessage.Size = new Size(336, 58);
+			this.lblMessage.Size = new Size(336, 84);
 			this.lblMessage.Text = "The Windows RSS Platform is now installed on this computer. GarbeBex Desktop can keep its feed list in sync with your GarbeBex subscriptions.\r\n\r\nWould you like to set up Windows synchronization now?";
 			// 
 			// chkDoNotShow
 			// 
-			this.chkDoNotShow.Location = new Point(12, 72);
+			this.chkDoNotShow.Location = new Point(12, 98);
 			this.chkDoNotShow.Name = "chkDoNotShow";
 			this.chkDoNotShow.Size = new Size(200, 20);
 			this.chkDoNotShow.TabIndex = 2;
@@ -51,7 +51,7 @@ namespace ElbeVel
 			// btnYes
 			// 
 			this.btnYes.DialogResult = DialogResult.Yes;
-			this.btnYes.Location = new Point(192, 100);
+			this.btnYes.Location = new Point(192, 126);
 			this.btnYes.Name = "btnYes";
 			this.btnYes.Size = new Size(75, 23);
 			this.btnYes.TabIndex = 0;
@@ -60,7 +60,7 @@ namespace ElbeVel
 			// btnNo
 			// 
 			this.btnNo.DialogResult = DialogResult.No;
-			this.btnNo.Location = new Point(273, 100);
+			this.btnNo.Location = new Point(273, 126);
 			this.btnNo.Name = "btnNo";
 			this.btnNo.Size = new Size(75, 23);
 			this.btnNo.TabIndex = 1;
@@ -72,7 +72,7 @@ namespace ElbeVel
 			this.AutoScaleDimensions = new SizeF(6F, 13F);
 			this.AutoScaleMode = AutoScaleMode.Font;
 			this.CancelButton = this.btnNo;
-			this.ClientSize = new Size(360, 134);
+			this.ClientSize = new Size(360, 160);
 			this.Controls.Add(this.lblMessage);
 			this.Controls.Add(this.chkDoNotShow);
 			this.Controls.Add(this.btnYes);

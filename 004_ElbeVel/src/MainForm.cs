@@ -247,6 +247,7 @@ namespace ElbeVel
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
+			uiInvoker.CreateControl();
 
 			//set cancel sync button tooltip
 			ttCancelSync.SetToolTip(btnCancelSync, "Cancel Synchronization");
@@ -1283,7 +1284,7 @@ namespace ElbeVel
 
 							DisableWindowsRSSPlatformSync();
 						}
-						if(this.config.enableTrayReader)
+						if(this.sysTrayAlerter != null)
 						{
 							this.sysTrayAlerter.AlertConfigOptions = new AlertsConfig();
 
@@ -1711,9 +1712,9 @@ namespace ElbeVel
 		private void garbeBexOnlineToolStripMenuItem1_Click(object sender, EventArgs e)
 		{
 			if(config.InstallationType.ToUpper().Equals("NGES"))
-				System.Diagnostics.Process.Start(config.BaseServicesUrl);
+				System.Diagnostics.Process.Start("iexplore.exe", config.BaseServicesUrl);
 			else
-				System.Diagnostics.Process.Start("http://www.feedreader.example");
+				System.Diagnostics.Process.Start("iexplore.exe", "http://www.feedreader.example");
 		}
 
 		private void miHideOnMinimize_Click(object sender, EventArgs e)
@@ -2127,6 +2128,10 @@ namespace ElbeVel
 		/// </summary>
 		private void MainForm_Load(object sender, System.EventArgs e)
 		{
+			// Mono raises Load again whenever setting ShowInTaskbar re-creates the window; its work runs once, as on .NET.
+			if(loaded)
+				return;
+			loaded = true;
 			this.Location = new Point(Screen.PrimaryScreen.Bounds.Width - this.Width - 100, Screen.PrimaryScreen.Bounds.Height / 2 - this.Height / 2);
 
 			// Only one earlier log is kept. app.log.previous is overwritten on every start.
@@ -2152,6 +2157,7 @@ namespace ElbeVel
 			if (LoadConfiguration() && (config.UserName.Length > 0))
 			{
 				saveConfig = true;
+				Configuration loadedConfig = config;
 
 				//start the wizard if installing over a .Net notifier
 				if(runNotifierWizard)
@@ -2168,7 +2174,9 @@ namespace ElbeVel
 					}					
 				}
 
-				StartConfiguration();
+				// A finished wizard replaces config and has started it already (RunConfigWizard ends in StartConfiguration).
+				if(config == loadedConfig)
+					StartConfiguration();
 
 			}
 			else
@@ -2234,6 +2242,18 @@ namespace ElbeVel
 		public void DoHide()
 		{
 			this.Invoke(new HideFormDelegate(this.HideApp), null);
+		}
+
+		private bool loaded = false;
+
+		// Under Mono, setting ShowInTaskbar re-creates the window, and a call Invoked on it from another
+		// thread meanwhile fails or is lost. Such calls go through this hidden control of the UI thread,
+		// whose window is never re-created.
+		private Control uiInvoker = new Control();
+
+		public new object Invoke(Delegate method, params object[] args)
+		{
+			return uiInvoker.Invoke(method, args);
 		}
 		
 		#region Config Wizard

@@ -252,12 +252,12 @@ namespace ElbeVel.ConfigurationWizard
 					errorEmail = new System.Text.StringBuilder("mailto:beta@vendor.example");
 			}
 			
-			errorEmail.Append("?subject=NG Desktop Support Request - Connection Failure");
-			// EscapeDataString keeps spaces, line breaks and '&' in the error text from breaking
-			// the mailto query.
+			// EscapeDataString keeps spaces, line breaks and '&' in the subject and the error text
+			// from breaking the mailto query.
+			errorEmail.Append("?subject=" + Uri.EscapeDataString("NG Desktop Support Request - Connection Failure"));
 			errorEmail.Append("&body=" + Uri.EscapeDataString(txtProblem.Text));
 			
-			System.Diagnostics.Process.Start(errorEmail.ToString());
+			System.Diagnostics.Process.Start("iexplore.exe", errorEmail.ToString());
 		}
 
 	}
