@@ -2228,20 +2228,21 @@ namespace ElbeVel
 				config.currentConfiguredVersion = Application.ProductVersion;
 			}
 
-			// The hide is posted from another thread. By the time Invoke runs it, Load has
-			// finished and the form is shown, so the hide takes effect.
+			// The hide waits for the first idle after Load: by then the form is shown, so the hide
+			// takes effect (under Mono a call from another thread can run while the window is still
+			// being created, and a hide there leaves the window without its controls).
 			if(hideAppOnStartup)
 			{
 				//Give the winform time to show, otherwise it will not hide
-				Thread t = new Thread(new ThreadStart(DoHide));
-				t.Start();
+				Application.Idle += new EventHandler(DoHide);
 			}
 
 		}
 
-		public void DoHide()
+		public void DoHide(object sender, EventArgs e)
 		{
-			this.Invoke(new HideFormDelegate(this.HideApp), null);
+			Application.Idle -= new EventHandler(DoHide);
+			HideApp();
 		}
 
 		private bool loaded = false;
@@ -2411,7 +2412,9 @@ namespace ElbeVel
 
 			if(this.WindowState == FormWindowState.Minimized && config != null && config.HideOnMinimize)
 				this.Hide();
-			else
+			// Mono raises SizeChanged while it re-creates the window as well; setting ShowInTaskbar there
+			// would re-create it inside the re-creation and leave it without its controls.
+			else if(!this.RecreatingHandle)
 				this.ShowInTaskbar = true;
 		}
 
