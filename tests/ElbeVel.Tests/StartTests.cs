@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Threading;
@@ -184,6 +185,61 @@ namespace ElbeVel.Tests
 				Assert.True(WaitFor(() => ((string) OnUi(form, () => status.Items[0].Text)).StartsWith("Last synchronized")
 					&& rowStates() == "OK " + url + ";"), "status: " + OnUi(form, () => status.Items[0].Text) + " rows: " + rowStates());
 				Assert.True(new FeedsManagerClass().IsSubscribed(url));
+			}
+		}
+
+		/// <summary>Starts with app.config as the wizard saves it (Windows sync on, notifier and update check off) and waits for the first sync.</summary>
+		private MainForm StartSynced(SyncServiceStandIn service)
+		{
+			Directory.CreateDirectory(AppDataDir);
+			Configuration config = new Configuration();
+			config.UserName = "carol";
+			config.Password = "pw9";
+			config.BaseServicesUrl = service.BaseUrl;
+			config.enableTrayReader = false;
+			config.checkForUpdates = false;
+			using (Stream s = File.Create(Path.Combine(AppDataDir, "app.config")))
+				new XmlSerializer(typeof(Configuration)).Serialize(s, config);
+			MainForm form = Start();
+			StatusStrip status = (StatusStrip) form.Controls.Find("statusStrip", true)[0];
+			Assert.True(WaitFor(() => ((string) OnUi(form, () => status.Items[0].Text)).StartsWith("Last synchronized")), "no sync");
+			return form;
+		}
+
+		[Fact]
+		public void ReCreatedWindow_DoesNotRunLoadAgain()
+		{
+			using (SyncServiceStandIn service = SyncServiceStandIn.Start("carol", "pw9"))
+			{
+				MainForm form = StartSynced(service);
+				// Hide Status and Show Status from the tray: each sets ShowInTaskbar, which re-creates the window under Mono.
+				MethodInfo show = typeof(MainForm).GetMethod("miShow_Click", BindingFlags.Instance | BindingFlags.NonPublic);
+				MethodInfo hide = typeof(MainForm).GetMethod("HideApp", BindingFlags.Instance | BindingFlags.NonPublic);
+				form.Invoke(new MethodInvoker(() => hide.Invoke(form, null)));
+				form.Invoke(new MethodInvoker(() => show.Invoke(form, new object[] { null, EventArgs.Empty })));
+				Thread.Sleep(2000);
+				// Load starts a new app.log and keeps the one before as app.log.previous.
+				Assert.False(File.Exists(Path.Combine(AppDataDir, "app.log.previous")), "Load ran again");
+			}
+		}
+
+		[Fact]
+		public void OptionsReset_WithTheNotifierOff_ReachesTheWizard()
+		{
+			using (SyncServiceStandIn service = SyncServiceStandIn.Start("carol", "pw9"))
+			{
+				MainForm form = StartSynced(service);
+				form.BeginInvoke(new MethodInvoker(() => form.ShowConfigurationDialog(ConfigurationDialog.CONFIGURATION_TABS.General)));
+				ConfigurationDialog options = null;
+				Assert.True(WaitFor(() => (options = Find<ConfigurationDialog>()) != null), "no Options");
+				options.BeginInvoke(new MethodInvoker(((Button) options.Controls.Find("btnReset", true)[0]).PerformClick));
+				// The question "Do you want to reset GarbeBex Desktop?" answered Yes.
+				Form question = null;
+				Assert.True(WaitFor(() => (question = Array.Find(OpenForms(), f => f.GetType().Name == "MessageBoxForm")) != null), "no question");
+				Button yes = null;
+				question.Invoke(new MethodInvoker(() => yes = Array.Find(question.Controls.OfType<Button>().ToArray(), b => b.Text == "Yes")));
+				question.BeginInvoke(new MethodInvoker(yes.PerformClick));
+				Assert.True(WaitFor(() => Find<ConfigurationWizard.ConfigurationWizardForm>() != null), "no wizard");
 			}
 		}
 	}
