@@ -247,6 +247,7 @@ namespace ElbeVel
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
+			uiInvoker.CreateControl();
 
 			//set cancel sync button tooltip
 			ttCancelSync.SetToolTip(btnCancelSync, "Cancel Synchronization");
@@ -1283,7 +1284,7 @@ namespace ElbeVel
 
 							DisableWindowsRSSPlatformSync();
 						}
-						if(this.config.enableTrayReader)
+						if(this.sysTrayAlerter != null)
 						{
 							this.sysTrayAlerter.AlertConfigOptions = new AlertsConfig();
 
@@ -1711,9 +1712,9 @@ namespace ElbeVel
 		private void garbeBexOnlineToolStripMenuItem1_Click(object sender, EventArgs e)
 		{
 			if(config.InstallationType.ToUpper().Equals("NGES"))
-				System.Diagnostics.Process.Start(config.BaseServicesUrl);
+				System.Diagnostics.Process.Start("iexplore.exe", config.BaseServicesUrl);
 			else
-				System.Diagnostics.Process.Start("http://www.feedreader.example");
+				System.Diagnostics.Process.Start("iexplore.exe", "http://www.feedreader.example");
 		}
 
 		private void miHideOnMinimize_Click(object sender, EventArgs e)
@@ -2127,6 +2128,10 @@ namespace ElbeVel
 		/// </summary>
 		private void MainForm_Load(object sender, System.EventArgs e)
 		{
+			// Mono raises Load again whenever setting ShowInTaskbar re-creates the window; its work runs once, as on .NET.
+			if(loaded)
+				return;
+			loaded = true;
 			this.Location = new Point(Screen.PrimaryScreen.Bounds.Width - this.Width - 100, Screen.PrimaryScreen.Bounds.Height / 2 - this.Height / 2);
 
 			// Only one earlier log is kept. app.log.previous is overwritten on every start.
@@ -2152,6 +2157,7 @@ namespace ElbeVel
 			if (LoadConfiguration() && (config.UserName.Length > 0))
 			{
 				saveConfig = true;
+				Configuration loadedConfig = config;
 
 				//start the wizard if installing over a .Net notifier
 				if(runNotifierWizard)
@@ -2168,7 +2174,9 @@ namespace ElbeVel
 					}					
 				}
 
-				StartConfiguration();
+				// A finished wizard replaces config and has started it already (RunConfigWizard ends in StartConfiguration).
+				if(config == loadedConfig)
+					StartConfiguration();
 
 			}
 			else
@@ -2220,20 +2228,33 @@ namespace ElbeVel
 				config.currentConfiguredVersion = Application.ProductVersion;
 			}
 
-			// The hide is posted from another thread. By the time Invoke runs it, Load has
-			// finished and the form is shown, so the hide takes effect.
+			// The hide waits for the first idle after Load: by then the form is shown, so the hide
+			// takes effect (under Mono a call from another thread can run while the window is still
+			// being created, and a hide there leaves the window without its controls).
 			if(hideAppOnStartup)
 			{
 				//Give the winform time to show, otherwise it will not hide
-				Thread t = new Thread(new ThreadStart(DoHide));
-				t.Start();
+				Application.Idle += new EventHandler(DoHide);
 			}
 
 		}
 
-		public void DoHide()
+		public void DoHide(object sender, EventArgs e)
 		{
-			this.Invoke(new HideFormDelegate(this.HideApp), null);
+			Application.Idle -= new EventHandler(DoHide);
+			HideApp();
+		}
+
+		private bool loaded = false;
+
+		// Under Mono, setting ShowInTaskbar re-creates the window, and a call Invoked on it from another
+		// thread meanwhile fails or is lost. Such calls go through this hidden control of the UI thread,
+		// whose window is never re-created.
+		private Control uiInvoker = new Control();
+
+		public new object Invoke(Delegate method, params object[] args)
+		{
+			return uiInvoker.Invoke(method, args);
 		}
 		
 		#region Config Wizard
@@ -2391,7 +2412,9 @@ namespace ElbeVel
 
 			if(this.WindowState == FormWindowState.Minimized && config != null && config.HideOnMinimize)
 				this.Hide();
-			else
+			// Mono raises SizeChanged while it re-creates the window as well; setting ShowInTaskbar there
+			// would re-create it inside the re-creation and leave it without its controls.
+			else if(!this.RecreatingHandle)
 				this.ShowInTaskbar = true;
 		}
 
