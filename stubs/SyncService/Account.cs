@@ -1,10 +1,11 @@
 // Stand-in for the online GarbeBex subscription service (its data): the one account the stand-in
-// serves, held in memory and, when a data file is given (--data), kept there across starts. Folders and feeds share one id sequence (ids > 0, 0 = root); every
-// change bumps a revision that is handed out as the sync token ng:token. A location sees every
-// feed of the account except those removed from it. Post ids are given out per (feed, item key)
-// the first time GetNews sees an item; read/deleted states are the account's, shared by its locations
-// (a post read in the notifier is read for the desktop sync too), and a list asked for with a sync
-// token marks ng:updated the feeds whose post states changed since that token.
+// serves, held in memory and, when a data file is given (--data), kept there across starts. Folders
+// and feeds share one id sequence (ids > 0, 0 = root); every change bumps a revision that is handed
+// out as the sync token ng:token. A location sees every feed of the account except those removed
+// from it. Post ids are given out per (feed, item key) the first time GetNews sees an item;
+// read/deleted states are the account's, shared by its locations (a post read in the notifier is
+// read for the desktop sync too), and a list asked for with a sync token marks ng:updated the feeds
+// whose post states changed since that token.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -47,7 +48,7 @@ namespace SyncService {
 		readonly Dictionary<int, FeedRec> feeds = new Dictionary<int, FeedRec>();
 		readonly List<LocationRec> locations = new List<LocationRec>();
 		readonly Dictionary<string, string> postIds = new Dictionary<string, string>();
-		readonly Dictionary<string, Dictionary<string, Mark>> marks = new Dictionary<string, Dictionary<string, Mark>>();
+		readonly Dictionary<string, Mark> marks = new Dictionary<string, Mark>();
 		readonly Dictionary<string, int> postFeeds = new Dictionary<string, int>();
 		readonly Dictionary<int, int> statesChanged = new Dictionary<int, int>();
 		readonly Dictionary<string, ClippedPost> clippings = new Dictionary<string, ClippedPost>();
@@ -246,7 +247,7 @@ namespace SyncService {
 			Add(channel, "description", Child(srcChannel, "description"));
 			lock (sync) {
 				rss.SetAttribute("token", NG_OPML_NS, revision.ToString());
-				Dictionary<string, Mark> at = Marks(locationName);
+				Dictionary<string, Mark> at = marks;
 				foreach (XmlElement item in src.SelectNodes("item")) {
 					string key = Child(item, "guid");
 					string postKey = feedId + "\n" + key;
@@ -276,7 +277,7 @@ namespace SyncService {
 		/// <summary>Records the states (for every location); returns the resulting state of every post named.</summary>
 		public PostState[] SetState(string locationName, string[] deletedPosts, string[] readPosts, string[] unreadPosts) {
 			lock (sync) {
-				Dictionary<string, Mark> at = Marks(locationName);
+				Dictionary<string, Mark> at = marks;
 				List<string> touched = new List<string>();
 				foreach (string id in readPosts ?? new string[0]) { Get(at, id).Read = true; touched.Add(id); }
 				foreach (string id in unreadPosts ?? new string[0]) { Get(at, id).Read = false; touched.Add(id); }
@@ -434,12 +435,6 @@ namespace SyncService {
 			return false;
 		}
 
-		Dictionary<string, Mark> Marks(string locationName) {
-			string key = "";
-			Dictionary<string, Mark> at;
-			if (!marks.TryGetValue(key, out at)) marks[key] = at = new Dictionary<string, Mark>();
-			return at;
-		}
 
 		static Mark Get(Dictionary<string, Mark> at, string id) {
 			Mark m;
