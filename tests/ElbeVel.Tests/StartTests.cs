@@ -160,15 +160,7 @@ namespace ElbeVel.Tests
 				subscriptions.AddSubscription(url, 0, null);
 				new GarbeBex.WebFeedAPI.FeedManager().ClearSubscriptions();
 
-				Directory.CreateDirectory(AppDataDir);
-				Configuration config = new Configuration();
-				config.UserName = "carol";
-				config.Password = "pw9";
-				config.BaseServicesUrl = service.BaseUrl;
-				config.enableTrayReader = false;
-				config.checkForUpdates = false;
-				using (Stream s = File.Create(Path.Combine(AppDataDir, "app.config")))
-					new XmlSerializer(typeof(Configuration)).Serialize(s, config);
+				WriteConfig(service);
 				using (Stream s = File.Create(Path.Combine(AppDataDir, "subs.opml")))
 					new GarbeBex.SyncManager.SubscriptionManager().Save(s);
 
@@ -188,8 +180,8 @@ namespace ElbeVel.Tests
 			}
 		}
 
-		/// <summary>Starts with app.config as the wizard saves it (Windows sync on, notifier and update check off) and waits for the first sync.</summary>
-		private MainForm StartSynced(SyncServiceStandIn service)
+		/// <summary>Writes app.config as the wizard saves it: Windows sync on, notifier and update check off.</summary>
+		private void WriteConfig(SyncServiceStandIn service)
 		{
 			Directory.CreateDirectory(AppDataDir);
 			Configuration config = new Configuration();
@@ -200,6 +192,12 @@ namespace ElbeVel.Tests
 			config.checkForUpdates = false;
 			using (Stream s = File.Create(Path.Combine(AppDataDir, "app.config")))
 				new XmlSerializer(typeof(Configuration)).Serialize(s, config);
+		}
+
+		/// <summary>Starts with app.config as the wizard saves it and waits for the first sync.</summary>
+		private MainForm StartSynced(SyncServiceStandIn service)
+		{
+			WriteConfig(service);
 			MainForm form = Start();
 			StatusStrip status = (StatusStrip) form.Controls.Find("statusStrip", true)[0];
 			Assert.True(WaitFor(() => ((string) OnUi(form, () => status.Items[0].Text)).StartsWith("Last synchronized")), "no sync");
