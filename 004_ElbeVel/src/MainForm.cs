@@ -247,7 +247,6 @@ namespace ElbeVel
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
-			uiInvoker.CreateControl();
 
 			//set cancel sync button tooltip
 			ttCancelSync.SetToolTip(btnCancelSync, "Cancel Synchronization");
@@ -1903,6 +1902,10 @@ namespace ElbeVel
 			this.ShowInTaskbar = true;
 
 			this.WindowState = this.lastShownState;
+			// Under Mono, a list changed while the window was hidden shows its rows over its column
+			// headers until it is laid out again.
+			this.lvSubStatus.BeginUpdate();
+			this.lvSubStatus.EndUpdate();
 			this.Activate();
 		}
 
@@ -2128,10 +2131,6 @@ namespace ElbeVel
 		/// </summary>
 		private void MainForm_Load(object sender, System.EventArgs e)
 		{
-			// Mono raises Load again whenever setting ShowInTaskbar re-creates the window; its work runs once, as on .NET.
-			if(loaded)
-				return;
-			loaded = true;
 			this.Location = new Point(Screen.PrimaryScreen.Bounds.Width - this.Width - 100, Screen.PrimaryScreen.Bounds.Height / 2 - this.Height / 2);
 
 			// Only one earlier log is kept. app.log.previous is overwritten on every start.
@@ -2229,8 +2228,7 @@ namespace ElbeVel
 			}
 
 			// The hide waits for the first idle after Load: by then the form is shown, so the hide
-			// takes effect (under Mono a call from another thread can run while the window is still
-			// being created, and a hide there leaves the window without its controls).
+			// takes effect.
 			if(hideAppOnStartup)
 			{
 				//Give the winform time to show, otherwise it will not hide
@@ -2245,16 +2243,18 @@ namespace ElbeVel
 			HideApp();
 		}
 
-		private bool loaded = false;
-
-		// Under Mono, setting ShowInTaskbar re-creates the window, and a call Invoked on it from another
-		// thread meanwhile fails or is lost. Such calls go through this hidden control of the UI thread,
-		// whose window is never re-created.
-		private Control uiInvoker = new Control();
-
-		public new object Invoke(Delegate method, params object[] args)
+		// Under Mono, setting ShowInTaskbar re-creates the window, and the re-created window is left blank,
+		// fails to paint or loses its list's column headers. Once created, the window keeps the value it was
+		// created with: true, which SizeChanged sets while the form is built and the code sets whenever the
+		// window is shown; a hidden window has no taskbar button either way.
+		private new bool ShowInTaskbar
 		{
-			return uiInvoker.Invoke(method, args);
+			get { return base.ShowInTaskbar; }
+			set
+			{
+				if(!this.IsHandleCreated)
+					base.ShowInTaskbar = value;
+			}
 		}
 		
 		#region Config Wizard
@@ -2412,9 +2412,7 @@ namespace ElbeVel
 
 			if(this.WindowState == FormWindowState.Minimized && config != null && config.HideOnMinimize)
 				this.Hide();
-			// Mono raises SizeChanged while it re-creates the window as well; setting ShowInTaskbar there
-			// would re-create it inside the re-creation and leave it without its controls.
-			else if(!this.RecreatingHandle)
+			else
 				this.ShowInTaskbar = true;
 		}
 

@@ -205,19 +205,19 @@ namespace ElbeVel.Tests
 		}
 
 		[Fact]
-		public void ReCreatedWindow_DoesNotRunLoadAgain()
+		public void HiddenAndShownAgain_KeepsItsWindow()
 		{
 			using (SyncServiceStandIn service = SyncServiceStandIn.Start("carol", "pw9"))
 			{
 				MainForm form = StartSynced(service);
-				// Hide Status and Show Status from the tray: each sets ShowInTaskbar, which re-creates the window under Mono.
+				IntPtr window = (IntPtr) OnUi(form, () => form.Handle);
+				// Hide Status and Show Status from the tray. Under Mono a window re-created on the way (setting ShowInTaskbar
+				// does it) is left blank or without its column headers.
 				MethodInfo show = typeof(MainForm).GetMethod("miShow_Click", BindingFlags.Instance | BindingFlags.NonPublic);
 				MethodInfo hide = typeof(MainForm).GetMethod("HideApp", BindingFlags.Instance | BindingFlags.NonPublic);
 				form.Invoke(new MethodInvoker(() => hide.Invoke(form, null)));
 				form.Invoke(new MethodInvoker(() => show.Invoke(form, new object[] { null, EventArgs.Empty })));
-				Thread.Sleep(2000);
-				// Load starts a new app.log and keeps the one before as app.log.previous.
-				Assert.False(File.Exists(Path.Combine(AppDataDir, "app.log.previous")), "Load ran again");
+				Assert.Equal(window, (IntPtr) OnUi(form, () => form.Handle));
 			}
 		}
 
