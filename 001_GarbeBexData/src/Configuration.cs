@@ -282,7 +282,7 @@ namespace GarbeBex.Data
 
 		internal static string EncryptString(string src)
 		{
-			byte[] decBytes = Encoding.ASCII.GetBytes(src.ToCharArray());
+			byte[] decBytes = Encoding.UTF8.GetBytes(src.ToCharArray());
 			byte[] outBuf = new byte[]{};
 
 			MemoryStream ms = new MemoryStream();
@@ -292,7 +292,8 @@ namespace GarbeBex.Data
 			{
 				cs.Write(decBytes, 0, decBytes.Length);
 				cs.FlushFinalBlock();
-				outBuf = ms.ToArray();
+				// Sealed with the user's own key, so the saved configuration alone does not give the password.
+				outBuf = ProtectedData.Protect(ms.ToArray(), null, DataProtectionScope.CurrentUser);
 			}
 			finally
 			{ 
@@ -309,6 +310,12 @@ namespace GarbeBex.Data
 				return "";
 			}
 			byte[] encBytes = Convert.FromBase64String(src);
+			try
+			{
+				encBytes = ProtectedData.Unprotect(encBytes, null, DataProtectionScope.CurrentUser);
+			}
+			// A password saved before it was sealed with the user's key is read as it is.
+			catch(CryptographicException){}
 			byte[] decBytes = new byte[encBytes.Length];
 			RijndaelManaged decrypt = new RijndaelManaged();
 			MemoryStream ms = new MemoryStream(encBytes);
@@ -324,7 +331,7 @@ namespace GarbeBex.Data
 				ms.Close();
 				cs.Close();    			
 			}
-			ASCIIEncoding Encode = new ASCIIEncoding();
+			UTF8Encoding Encode = new UTF8Encoding();
 			return Encode.GetString(decBytes, 0, read);
 		}	
 	}

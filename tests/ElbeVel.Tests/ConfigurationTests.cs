@@ -31,6 +31,17 @@ namespace ElbeVel.Tests
 			Assert.Equal("s3cret-pass", back.Password);
 			Assert.Equal("proxy-pw", back.ProxyPassword);
 			Assert.Equal("", new Configuration().Password);
+
+			// A password with characters outside ASCII reads back as it was typed.
+			c.Password = "p\u00e4ss-\u00f6";
+			Assert.Equal("p\u00e4ss-\u00f6", c.Password);
+			// The same password saved twice is not the same text: it is sealed with the user's key, not a fixed one.
+			Configuration again = new Configuration();
+			again.Password = "s3cret-pass";
+			Assert.NotEqual(back.EncPassword, again.EncPassword);
+			// A configuration saved before that still gives its password.
+			again.EncPassword = "CPvIWs7NY/rtJLm0/0LFBg==";
+			Assert.Equal("s3cret-pass", again.Password);
 		}
 
 		[Fact]
