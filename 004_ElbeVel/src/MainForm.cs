@@ -98,16 +98,16 @@ namespace ElbeVel
 		string AppDataDir;
 		bool saveConfig;
 		bool delayStart;
-		bool processCheckUpdateEvent;
+		bool processCheckUpdateEvent = true;
 		/// <summary>
 		/// Service downloads for the current merge. The worker threads drain it.
 		/// </summary>
 		Queue qFeedsToDownload;
 		/// <summary>
 		/// Copy of the service queue used for the Windows-side downloads. It is empty when
-		/// skipMSDownloads is set.
+		/// skipMSDownloads is set, and before the first merge.
 		/// </summary>
-		Queue qMSFeedsToDownload;
+		Queue qMSFeedsToDownload = new Queue();
 		Thread syncThread;
 		Thread iconAnimationThread;
 		bool formClosing;
@@ -1916,7 +1916,9 @@ namespace ElbeVel
 		private void cmiCancelSync_Click(object sender, EventArgs e)
 		{
 			LogMessage("ABORTING SYNC THREAD", false);
-			syncThread.Abort();
+			// While the first subscription list is still being asked for, no merge thread exists yet.
+			if(syncThread != null)
+				syncThread.Abort();
 			this.windowsSyncActive = false;
 			// Keeps SetStatusSyncComplete below from committing the token of the cancelled run.
 			this.setSyncToken = false;
@@ -2649,7 +2651,8 @@ namespace ElbeVel
 					// Each abandoned URL is recorded in timeoutFeeds and stepped once here. When
 					// its completion arrives late, mswfm_OnMSWebFeedDownloadComplete drops it
 					// instead of stepping the bar a second time.
-					foreach(string url in Hashtable.Synchronized(feedDownloading).Keys)
+					// A copy of the keys: completions remove entries on other threads meanwhile.
+					foreach(string url in new ArrayList(Hashtable.Synchronized(feedDownloading).Keys))
 					{
 						Hashtable.Synchronized(timeoutFeeds)[url] = Hashtable.Synchronized(feedDownloading)[url];
 						this.Invoke(new StepProgressBarDelegate(StepProgressBar), null);
@@ -3230,10 +3233,12 @@ namespace ElbeVel
 		private Icon GetIcon(string resourceName)
 		{
 			Assembly currentAssembly = Assembly.GetExecutingAssembly();
-			Stream resourceStream = currentAssembly.GetManifestResourceStream(resourceName);				
-			Icon icon1 = new Icon(resourceStream);
+			using(Stream resourceStream = currentAssembly.GetManifestResourceStream(resourceName))
+			{
+				Icon icon1 = new Icon(resourceStream);
 
-			return icon1;
+				return icon1;
+			}
 		}
 		/// <summary>
 		/// Set the system tray icon by name.  This will also update the current icon path variable
@@ -3242,7 +3247,10 @@ namespace ElbeVel
 		private void SetTrayIcon(string iconName)
 		{
 			this.currentIconPath = iconName;
+			Icon oldIcon = this.niNgIcon.Icon;
 			this.niNgIcon.Icon = GetIcon(iconName);
+			if(oldIcon != null)
+				oldIcon.Dispose();
 		}
 
 		/// <summary>

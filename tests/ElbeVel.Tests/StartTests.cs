@@ -222,6 +222,22 @@ namespace ElbeVel.Tests
 		}
 
 		[Fact]
+		public void CancelSynchronization_BeforeTheFirstMerge_EndsTheSync()
+		{
+			using (SyncServiceStandIn service = SyncServiceStandIn.Start("carol", "pw9"))
+			{
+				MainForm form = StartSynced(service);
+				// As while a start's first subscription list is still asked for: the sync is on, no merge thread yet.
+				BindingFlags own = BindingFlags.Instance | BindingFlags.NonPublic;
+				typeof(MainForm).GetField("syncThread", own).SetValue(form, null);
+				typeof(MainForm).GetField("windowsSyncActive", own).SetValue(form, true);
+				MethodInfo cancel = typeof(MainForm).GetMethod("cmiCancelSync_Click", own);
+				form.Invoke(new MethodInvoker(() => cancel.Invoke(form, new object[] { null, EventArgs.Empty })));
+				Assert.False((bool) typeof(MainForm).GetField("windowsSyncActive", own).GetValue(form));
+			}
+		}
+
+		[Fact]
 		public void OptionsReset_WithTheNotifierOff_ReachesTheWizard()
 		{
 			using (SyncServiceStandIn service = SyncServiceStandIn.Start("carol", "pw9"))
