@@ -10,7 +10,8 @@
 // the process is killed (a start in the background must keep stdin open, e.g.
 // `tail -f /dev/null | mono SyncService.exe ...`; stdin from /dev/null ends it at once). "/" answers 200 (HEAD and GET). ClientProductInfo.asmx is anonymous;
 // every other path needs HTTP Basic auth with the given user and password, else 401 with
-// WWW-Authenticate: Basic realm="GarbeBex".
+// WWW-Authenticate: Basic realm="GarbeBex". The user and password are taken in ISO-8859-1, as the
+// framework's web clients send them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -61,7 +62,7 @@ namespace SyncService {
 			Account.Open(data);
 			Account.Current.Release = release;
 			Account.Current.Beta = beta;
-			authorization = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":" + password));
+			authorization = "Basic " + Convert.ToBase64String(Encoding.GetEncoding("ISO-8859-1").GetBytes(user + ":" + password));
 			if (port == 0) {
 				System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
 				probe.Start();
