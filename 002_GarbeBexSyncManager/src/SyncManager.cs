@@ -180,13 +180,13 @@ namespace GarbeBex.SyncManager {
 
             if( !foundLocation ) {
                 try {
-                    // Creates the location under config.LocationName, which can differ from the
-                    // LocationName field used for the search above. A failed create is only
-                    // logged, and locationId keeps its earlier value.
-                    config.locationId = this.lws.CreateLocation(config.LocationName, true);
+                    // Creates the location under the LocationName field used for the search above.
+                    // A failed create is logged and thrown on to the caller.
+                    config.locationId = this.lws.CreateLocation(this.LocationName, true);
                 }
                 catch( Exception e ) {
                     LogEvent("Create location failed: "+ e.Message, false);
+                    throw;
                 }
             }
         }
@@ -430,14 +430,13 @@ namespace GarbeBex.SyncManager {
 
 
 
-        /// <summary>
-        /// Only the location, subscription and folder proxies are disposed here. The feed, post and
-        /// product-info proxies are not.
-        /// </summary>
         public void Dispose() {
             this.sws.Dispose();
             this.fws.Dispose();
             this.lws.Dispose();
+            this.feedws.Dispose();
+            this.postws.Dispose();
+            this.cpi.Dispose();
         }
 
         private void LogEvent(string msg,bool userFriendly) {
