@@ -206,10 +206,10 @@ namespace GarbeBex.SyncManager
             string query = @"/opml/body";
             foreach (string pathPart in pathParts)
             {
-                query += @"/outline[@text='"
+                query += @"/outline[@text="
                     + SubscriptionManager.EscapeForXPath(pathPart)
-                    + @"' or @title='"
-                    + SubscriptionManager.EscapeForXPath(pathPart) + @"']";
+                    + @" or @title="
+                    + SubscriptionManager.EscapeForXPath(pathPart) + @"]";
 
             }
             return query;
@@ -345,7 +345,7 @@ namespace GarbeBex.SyncManager
             int id = 0;
             
             XmlElement feed = 
-                (XmlElement)subscriptions.SelectSingleNode( String.Format("//outline[@xmlUrl=\"{0}\"]", EscapeForXPath(xmlUrl)) );
+                (XmlElement)subscriptions.SelectSingleNode( String.Format("//outline[@xmlUrl={0}]", EscapeForXPath(xmlUrl)) );
             if(feed != null)
             {
                 XmlNode ngId = feed.Attributes["id", NG_OPML_NS];
@@ -536,7 +536,7 @@ namespace GarbeBex.SyncManager
         {
             bool retVal = true;
 
-            if(subscriptions.SelectSingleNode(String.Format("//outline[@xmlUrl=\"{0}\"]", EscapeForXPath(xmlUrl))) == null)
+            if(subscriptions.SelectSingleNode(String.Format("//outline[@xmlUrl={0}]", EscapeForXPath(xmlUrl))) == null)
             {
                 retVal = false;
             }
@@ -788,11 +788,14 @@ namespace GarbeBex.SyncManager
         }
 
         /// <summary>
-        /// Replaces characters that need to be escaped in an XPath query.
+        /// Returns str as an XPath string literal, quotes included. XPath literals have no escapes, so
+        /// a value with an apostrophe becomes concat('Bob', "'", 's').
         /// </summary>
         public static string EscapeForXPath(string str)
         {
-            return str.Replace("'", "&apos;");
+            if (str.IndexOf('\'') < 0)
+                return "'" + str + "'";
+            return "concat('" + str.Replace("'", "', \"'\", '") + "')";
         }
     }
 }

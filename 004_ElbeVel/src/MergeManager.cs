@@ -539,7 +539,7 @@ namespace ElbeVel
 			{
 				noQuote = false;
 			}
-			query.Append("/outline[(@text='" + XPathHelper.EscapeForXPath(title) + "' or @title='" + XPathHelper.EscapeForXPath(title) + "') and not(@xmlUrl)]");
+			query.Append("/outline[(@text=" + XPathHelper.EscapeForXPath(title) + " or @title=" + XPathHelper.EscapeForXPath(title) + ") and not(@xmlUrl)]");
 			XmlNode currentNode;
 			for(currentNode = folderNode.ParentNode; currentNode != null; currentNode = currentNode.ParentNode)
 			{
@@ -552,7 +552,7 @@ namespace ElbeVel
 				{
 					noQuote = false;
 				}
-				query.Insert(0, "/outline[(@text='" + XPathHelper.EscapeForXPath(title) + "' or @title='" + XPathHelper.EscapeForXPath(title) + "') and not(@xmlUrl)]");
+				query.Insert(0, "/outline[(@text=" + XPathHelper.EscapeForXPath(title) + " or @title=" + XPathHelper.EscapeForXPath(title) + ") and not(@xmlUrl)]");
 			}
 			query.Insert(0, "//body");
 			return query.ToString();
@@ -806,7 +806,7 @@ namespace ElbeVel
 					else if(lkFolderNode != null)
 					{
 						string lkXmlUrl = GetAttributeValue(lkFolderNode, "xmlUrl");
-						XmlNode xmlUrlNode = ieOpml.SelectSingleNode("//outline[@xmlUrl='" + XPathHelper.EscapeForXPath(lkXmlUrl) + "']");
+						XmlNode xmlUrlNode = ieOpml.SelectSingleNode("//outline[@xmlUrl=" + XPathHelper.EscapeForXPath(lkXmlUrl) + "]");
 						if(xmlUrlNode != null)
 						{
 							// we need to update the xmlurl
@@ -1224,12 +1224,12 @@ namespace ElbeVel
 				_children = new ArrayList();
 				if(_nodeType == OpmlNodeType.FEED)
 				{
-					_xPathQueryNodeOnly = "//outline[@xmlUrl='" + XPathHelper.EscapeForXPath(_xmlUrl) + "']";
+					_xPathQueryNodeOnly = "//outline[@xmlUrl=" + XPathHelper.EscapeForXPath(_xmlUrl) + "]";
 					_xPathQueryNGID = "//outline[@ng:id='" + _ngid + "' and @xmlUrl]";
 				}
 				else
 				{
-					_xPathQueryNodeOnly = "//outline[(@text='" + XPathHelper.EscapeForXPath(text) + "' or @title='" + XPathHelper.EscapeForXPath(text) + "') and not(@xmlUrl)]";
+					_xPathQueryNodeOnly = "//outline[(@text=" + XPathHelper.EscapeForXPath(text) + " or @title=" + XPathHelper.EscapeForXPath(text) + ") and not(@xmlUrl)]";
 					_xPathQueryNGID = "//outline[@ng:id='" + _ngid + "' and not(@xmlUrl)]";
 				}
 				if(_parent != null)
@@ -1244,11 +1244,11 @@ namespace ElbeVel
 					}
 					if(_nodeType == OpmlNodeType.FEED)
 					{
-						_xPathQueryFullPath = _parent.XPathQueryFullPath + "/outline[(@text='" + XPathHelper.EscapeForXPath(_text) + "' or @title='" + XPathHelper.EscapeForXPath(_text) + "') and @xmlUrl='" + XPathHelper.EscapeForXPath(_xmlUrl) + "']";
+						_xPathQueryFullPath = _parent.XPathQueryFullPath + "/outline[(@text=" + XPathHelper.EscapeForXPath(_text) + " or @title=" + XPathHelper.EscapeForXPath(_text) + ") and @xmlUrl=" + XPathHelper.EscapeForXPath(_xmlUrl) + "]";
 					}
 					else
 					{
-						_xPathQueryFullPath = _parent.XPathQueryFullPath + "/outline[(@text='" + XPathHelper.EscapeForXPath(_text) + "' or @title='" + XPathHelper.EscapeForXPath(_text) + "') and not(@xmlUrl)]";
+						_xPathQueryFullPath = _parent.XPathQueryFullPath + "/outline[(@text=" + XPathHelper.EscapeForXPath(_text) + " or @title=" + XPathHelper.EscapeForXPath(_text) + ") and not(@xmlUrl)]";
 					}
 				}
 				else

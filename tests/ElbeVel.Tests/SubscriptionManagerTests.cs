@@ -17,6 +17,7 @@ namespace ElbeVel.Tests
 			"</outline>" +
 			"<outline text='Top' xmlUrl='http://feeds.test/top' ng:id='103'/>" +
 			"<outline text='Empty' ng:id='12'/>" +
+			"<outline text=\"Al's\" ng:id='14'><outline text='Sub' ng:id='15'/></outline>" +
 			"</body></opml>";
 
 		static SubscriptionManager Loaded()
@@ -74,6 +75,7 @@ namespace ElbeVel.Tests
 			Assert.Null(sm.GetFeed("10"));
 			Assert.Equal(new int[] { 101, 102 }, sm.GetAllSubIdsForFolderTree("News"));
 			Assert.Equal(new string[] { @"News\Tech" }, sm.GetAllChildFolderPaths("News"));
+			Assert.Equal(new string[] { @"Al's\Sub" }, sm.GetAllChildFolderPaths("Al's"));
 		}
 
 		[Fact]

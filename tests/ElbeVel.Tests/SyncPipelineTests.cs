@@ -229,6 +229,24 @@ namespace ElbeVel.Tests
 		}
 
 		[Fact]
+		public void MergeMatchesAFolderWithAnApostropheOnBothSides()
+		{
+			using(Rig r = new Rig())
+			{
+				string a = r.Feed("a.xml", "A");
+				r.Seed("<outline text=\"Bob's\"><outline text=\"A\" xmlUrl=\"" + a + "\"/></outline>");
+				using(FeedManager fm = new FeedManager())
+				using(GarbeBex.WebFeedAPI.FeedFolder f = fm.RootFolder.CreateSubfolder("Bob's"))
+				using(f.CreateFeed("A", a)) { }
+
+				r.Merge(r.Online());
+
+				Assert.Empty(r.Errors);
+				Assert.Equal("Bob's(A)", Tree(r.Online().SelectSingleNode("body")));
+			}
+		}
+
+		[Fact]
 		public void StoreChangesByAnotherProgramReachTheService()
 		{
 			using(Rig r = new Rig())
