@@ -439,6 +439,7 @@ namespace GarbeBex.SyncManager
                 .AppendChild(xdoc.CreateElement("title"))
                 .AppendChild(xdoc.CreateTextNode("subscriptions for "+Environment.UserName));
             opml.AppendChild(xdoc.CreateElement("body"));
+            xdoc.AppendChild(opml);
             return opml;
         }
 
@@ -552,9 +553,13 @@ namespace GarbeBex.SyncManager
         public void RenameFolderById(string folderId, string newFolderName)
         {
             XmlElement folder = GetFolder(folderId);
-            // Both attributes are set because lookups use text first and title as a fallback.
-            folder.SetAttribute("title",newFolderName);
-            folder.SetAttribute("text", newFolderName);
+            // An unknown id gives body, which is left as it is.
+            if (folder.Name == "outline")
+            {
+                // Both attributes are set because lookups use text first and title as a fallback.
+                folder.SetAttribute("title",newFolderName);
+                folder.SetAttribute("text", newFolderName);
+            }
         }
 
         /// <summary>
@@ -579,7 +584,8 @@ namespace GarbeBex.SyncManager
         public void DeleteFolderById(string folderId)
         {
             XmlElement folder = GetFolder(folderId);
-            if (folder != null)
+            // An unknown id gives body, which is not deleted.
+            if (folder != null && folder.Name == "outline")
             {
                 XmlNode parent = folder.ParentNode;
                 if (parent != null)
@@ -616,7 +622,8 @@ namespace GarbeBex.SyncManager
         {
             XmlElement folder = GetFolder(folderId);
             XmlElement parent = GetFolder(parentId);
-            if (folder != null && parent != null)
+            // An unknown folder id gives body, which is not moved.
+            if (folder != null && parent != null && folder.Name == "outline")
             {
                 // The node is placed at the end of the destination's children. The destination
                 // must not lie inside the folder being moved, or AppendChild throws.

@@ -102,6 +102,30 @@ namespace ElbeVel.Tests
 		}
 
 		[Fact]
+		public void UnknownFolderIdsLeaveTheListAlone()
+		{
+			SubscriptionManager sm = Loaded();
+			string before = sm.GetOPML().OuterXml;
+			sm.MoveFolderById("99", "11");
+			sm.DeleteFolderById("99");
+			Assert.Equal(before, sm.GetOPML().OuterXml);
+		}
+
+		[Fact]
+		public void ANewListFindsWhatIsAddedAndSaves()
+		{
+			SubscriptionManager sm = new SubscriptionManager();
+			opmloutline folder = new opmloutline();
+			folder.text = "Sport";
+			folder.id = "13";
+			folder.folderId = "0";
+			sm.MergeOutline(folder);
+			Assert.Equal(13, sm.GetFolderId("Sport"));
+			using(MemoryStream s = new MemoryStream())
+				sm.Save(s);
+		}
+
+		[Fact]
 		public void MergeOutlineAddsAFeedAndAFolder()
 		{
 			SubscriptionManager sm = Loaded();
