@@ -240,13 +240,11 @@ namespace GarbeBex.SyncManager
                 return 0;
 
             int id = -1;
-            // This path ignores the folder flag, so it returns the first outline at the path
-            // whether it is a feed or a folder.
             if (!path.Contains("'"))
             {
                 //simpler case if there's no apostrophe that could interfere
                 //with the xpath-ness of the feed name.
-                string query = GetFullXPathQueryByPath(path);
+                string query = GetFullXPathQueryByPath(path) + (folder ? "[not(@xmlUrl)]" : "[@xmlUrl]");
                 XmlNode node = subscriptions.SelectSingleNode(query);
                 if (node != null)
                 {

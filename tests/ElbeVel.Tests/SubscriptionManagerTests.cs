@@ -76,6 +76,8 @@ namespace ElbeVel.Tests
 			Assert.Equal(new int[] { 101, 102 }, sm.GetAllSubIdsForFolderTree("News"));
 			Assert.Equal(new string[] { @"News\Tech" }, sm.GetAllChildFolderPaths("News"));
 			Assert.Equal(new string[] { @"Al's\Sub" }, sm.GetAllChildFolderPaths("Al's"));
+			// a folder path asked for as a feed is not found
+			Assert.Equal("", sm.GetFeedXmlUrlByPath("News"));
 		}
 
 		[Fact]
