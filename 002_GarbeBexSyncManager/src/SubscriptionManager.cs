@@ -206,10 +206,10 @@ namespace GarbeBex.SyncManager
             string query = @"/opml/body";
             foreach (string pathPart in pathParts)
             {
-                query += @"/outline[@text='"
+                query += @"/outline[@text="
                     + SubscriptionManager.EscapeForXPath(pathPart)
-                    + @"' or @title='"
-                    + SubscriptionManager.EscapeForXPath(pathPart) + @"']";
+                    + @" or @title="
+                    + SubscriptionManager.EscapeForXPath(pathPart) + @"]";
 
             }
             return query;
@@ -240,13 +240,11 @@ namespace GarbeBex.SyncManager
                 return 0;
 
             int id = -1;
-            // This path ignores the folder flag, so it returns the first outline at the path
-            // whether it is a feed or a folder.
             if (!path.Contains("'"))
             {
                 //simpler case if there's no apostrophe that could interfere
                 //with the xpath-ness of the feed name.
-                string query = GetFullXPathQueryByPath(path);
+                string query = GetFullXPathQueryByPath(path) + (folder ? "[not(@xmlUrl)]" : "[@xmlUrl]");
                 XmlNode node = subscriptions.SelectSingleNode(query);
                 if (node != null)
                 {
@@ -345,7 +343,7 @@ namespace GarbeBex.SyncManager
             int id = 0;
             
             XmlElement feed = 
-                (XmlElement)subscriptions.SelectSingleNode( String.Format("//outline[@xmlUrl=\"{0}\"]", EscapeForXPath(xmlUrl)) );
+                (XmlElement)subscriptions.SelectSingleNode( String.Format("//outline[@xmlUrl={0}]", EscapeForXPath(xmlUrl)) );
             if(feed != null)
             {
                 XmlNode ngId = feed.Attributes["id", NG_OPML_NS];
@@ -439,6 +437,7 @@ namespace GarbeBex.SyncManager
                 .AppendChild(xdoc.CreateElement("title"))
                 .AppendChild(xdoc.CreateTextNode("subscriptions for "+Environment.UserName));
             opml.AppendChild(xdoc.CreateElement("body"));
+            xdoc.AppendChild(opml);
             return opml;
         }
 
@@ -536,7 +535,7 @@ namespace GarbeBex.SyncManager
         {
             bool retVal = true;
 
-            if(subscriptions.SelectSingleNode(String.Format("//outline[@xmlUrl=\"{0}\"]", EscapeForXPath(xmlUrl))) == null)
+            if(subscriptions.SelectSingleNode(String.Format("//outline[@xmlUrl={0}]", EscapeForXPath(xmlUrl))) == null)
             {
                 retVal = false;
             }
@@ -552,9 +551,13 @@ namespace GarbeBex.SyncManager
         public void RenameFolderById(string folderId, string newFolderName)
         {
             XmlElement folder = GetFolder(folderId);
-            // Both attributes are set because lookups use text first and title as a fallback.
-            folder.SetAttribute("title",newFolderName);
-            folder.SetAttribute("text", newFolderName);
+            // An unknown id gives body, which is left as it is.
+            if (folder.Name == "outline")
+            {
+                // Both attributes are set because lookups use text first and title as a fallback.
+                folder.SetAttribute("title",newFolderName);
+                folder.SetAttribute("text", newFolderName);
+            }
         }
 
         /// <summary>
@@ -579,7 +582,8 @@ namespace GarbeBex.SyncManager
         public void DeleteFolderById(string folderId)
         {
             XmlElement folder = GetFolder(folderId);
-            if (folder != null)
+            // An unknown id gives body, which is not deleted.
+            if (folder != null && folder.Name == "outline")
             {
                 XmlNode parent = folder.ParentNode;
                 if (parent != null)
@@ -616,7 +620,8 @@ namespace GarbeBex.SyncManager
         {
             XmlElement folder = GetFolder(folderId);
             XmlElement parent = GetFolder(parentId);
-            if (folder != null && parent != null)
+            // An unknown folder id gives body, which is not moved.
+            if (folder != null && parent != null && folder.Name == "outline")
             {
                 // The node is placed at the end of the destination's children. The destination
                 // must not lie inside the folder being moved, or AppendChild throws.
@@ -788,11 +793,14 @@ namespace GarbeBex.SyncManager
         }
 
         /// <summary>
-        /// Replaces characters that need to be escaped in an XPath query.
+        /// Returns str as an XPath string literal, quotes included. XPath literals have no escapes, so
+        /// a value with an apostrophe becomes concat('Bob', "'", 's').
         /// </summary>
         public static string EscapeForXPath(string str)
         {
-            return str.Replace("'", "&apos;");
+            if (str.IndexOf('\'') < 0)
+                return "'" + str + "'";
+            return "concat('" + str.Replace("'", "', \"'\", '") + "')";
         }
     }
 }

@@ -17,6 +17,7 @@ namespace ElbeVel.Tests
 			"</outline>" +
 			"<outline text='Top' xmlUrl='http://feeds.test/top' ng:id='103'/>" +
 			"<outline text='Empty' ng:id='12'/>" +
+			"<outline text=\"Al's\" ng:id='14'><outline text='Sub' ng:id='15'/></outline>" +
 			"</body></opml>";
 
 		static SubscriptionManager Loaded()
@@ -74,6 +75,9 @@ namespace ElbeVel.Tests
 			Assert.Null(sm.GetFeed("10"));
 			Assert.Equal(new int[] { 101, 102 }, sm.GetAllSubIdsForFolderTree("News"));
 			Assert.Equal(new string[] { @"News\Tech" }, sm.GetAllChildFolderPaths("News"));
+			Assert.Equal(new string[] { @"Al's\Sub" }, sm.GetAllChildFolderPaths("Al's"));
+			// a folder path asked for as a feed is not found
+			Assert.Equal("", sm.GetFeedXmlUrlByPath("News"));
 		}
 
 		[Fact]
@@ -97,6 +101,30 @@ namespace ElbeVel.Tests
 
 			sm.ClearSubscriptions();
 			Assert.False(sm.HasSubscriptions);
+		}
+
+		[Fact]
+		public void UnknownFolderIdsLeaveTheListAlone()
+		{
+			SubscriptionManager sm = Loaded();
+			string before = sm.GetOPML().OuterXml;
+			sm.MoveFolderById("99", "11");
+			sm.DeleteFolderById("99");
+			Assert.Equal(before, sm.GetOPML().OuterXml);
+		}
+
+		[Fact]
+		public void ANewListFindsWhatIsAddedAndSaves()
+		{
+			SubscriptionManager sm = new SubscriptionManager();
+			opmloutline folder = new opmloutline();
+			folder.text = "Sport";
+			folder.id = "13";
+			folder.folderId = "0";
+			sm.MergeOutline(folder);
+			Assert.Equal(13, sm.GetFolderId("Sport"));
+			using(MemoryStream s = new MemoryStream())
+				sm.Save(s);
 		}
 
 		[Fact]
