@@ -163,9 +163,12 @@ namespace GarbeBex.WebFeedAPI
 				// This local shadows the field and walks the tree: it moves into a folder on a
 				// folder outline and back to Parent at each folder's end.
 				FeedFolder rootFolder = RootFolder;
+				// Set when skipping a feed's inner xml has already moved the reader onto the next node.
+				bool atNextNode = false;
 
-				while(reader.Read())
+				while(atNextNode || reader.Read())
 				{
+					atNextNode = false;
 					if(reader.NodeType == XmlNodeType.Element && reader.Name=="outline")
 					{
 						// This element is maintained to check if the current element has children
@@ -256,12 +259,15 @@ namespace GarbeBex.WebFeedAPI
 						if(!isEmpty)
 						{
 							// A feed outline with children is skipped whole so its inner outlines
-							// are not taken as folders or feeds; ReadInnerXml leaves the reader
-							// past the end tag, so no EndElement pops a folder.
+							// are not taken as folders or feeds; from the element (not its last
+							// attribute) ReadInnerXml leaves the reader on the node after the end
+							// tag, so no EndElement pops a folder and that node is read next.
 							if(xmlUrlFound)
 							{
 								// read past the stupid inner xml so we stop getting inner nodes
+								reader.MoveToElement();
 								reader.ReadInnerXml();
+								atNextNode = true;
 							}
 						}
 						else

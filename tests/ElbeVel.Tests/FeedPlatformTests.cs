@@ -144,6 +144,14 @@ namespace ElbeVel.Tests
 				Assert.True(fm.ExistsFeed(t + "\\One"));
 				Assert.False(fm.ExistsFeed(t + "\\Inner\\One"));
 
+				// A feed outline with inner content or an end tag of its own is one feed; the outline after it and its folder's end still count.
+				doc.LoadXml("<opml><body><outline text='" + t + "'><outline text='Three' xmlUrl='" + url1 + "3'><outline text='Note'/></outline><outline text='Four' xmlUrl='"
+					+ url1 + "4'></outline></outline><outline text='" + t + "5' xmlUrl='" + url1 + "5'/></body></opml>");
+				fm.MergeSubscriptions(doc.DocumentElement);
+				Assert.Equal(new[] { "Four", "One", "Three", "Two" }, fm.GetFolder(t).Feeds.Select(f => f.name));
+				Assert.False(fm.ExistsFolder(t + "\\Note"));
+				Assert.True(fm.ExistsFeed(t + "5"));
+
 				fm.ClearSubscriptions();
 				Assert.Empty(fm.RootFolder.Subfolders);
 				Assert.Empty(fm.RootFolder.Feeds);
