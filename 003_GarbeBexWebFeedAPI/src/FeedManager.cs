@@ -144,13 +144,20 @@ namespace GarbeBex.WebFeedAPI
 		public void ReplaceSubscriptions(XmlElement opml)
 		{
 			// Background sync and events are paused so the mass delete and re-create neither race
-			// a sync nor flood listeners; ReplaceSubscriptions re-enables both afterward.
+			// a sync nor flood listeners; ReplaceSubscriptions re-enables both afterward, also when
+			// the clear fails.
 			fmc.BackgroundSync(FEEDS_BACKGROUNDSYNC_ACTION.FBSA_DISABLE);
 			RootFolder.RemoveEvents();
-			ClearSubscriptions();
-			MergeSubscriptions(opml);
-			RootFolder.SetUpEvents(this);
-			fmc.BackgroundSync(FEEDS_BACKGROUNDSYNC_ACTION.FBSA_ENABLE);
+			try
+			{
+				ClearSubscriptions();
+				MergeSubscriptions(opml);
+			}
+			finally
+			{
+				RootFolder.SetUpEvents(this);
+				fmc.BackgroundSync(FEEDS_BACKGROUNDSYNC_ACTION.FBSA_ENABLE);
+			}
 		}
 		
 		// add significant new subscriptions but don't clear the folders first.

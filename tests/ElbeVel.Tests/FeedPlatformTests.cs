@@ -3,6 +3,8 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Xml;
 using GarbeBex.WebFeedAPI;
 using Microsoft.Feeds.Interop;
@@ -155,6 +157,28 @@ namespace ElbeVel.Tests
 				fm.ClearSubscriptions();
 				Assert.Empty(fm.RootFolder.Subfolders);
 				Assert.Empty(fm.RootFolder.Feeds);
+			}
+		}
+
+		[Fact]
+		public void ReplaceWhoseClearFailsHooksEventsAndBackgroundSyncAgain()
+		{
+			string t = Tag();
+			using(Recorder r = new Recorder(t))
+			{
+				// Still listed but deleted, as when another program deletes the folder while the clear runs.
+				object gone = ((IFeedFolder) new FeedsManagerClass().RootFolder).CreateSubfolder(t);
+				r.Expect("FolderAdded " + t);
+				FieldInfo deleted = gone.GetType().GetField("deleted", BindingFlags.NonPublic | BindingFlags.Instance);
+				deleted.SetValue(gone, true);
+				XmlDocument doc = new XmlDocument();
+				doc.LoadXml("<opml><body/></opml>");
+				Assert.Throws<COMException>(() => r.fm.ReplaceSubscriptions(doc.DocumentElement));
+				deleted.SetValue(gone, false);
+				r.fm.RootFolder.CreateSubfolder(t + "B");
+				r.Expect("FolderAdded " + t + "B");
+				Assert.Contains("backgroundSync=\"true\"", File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Microsoft", "Feeds", "store.xml")));
+				r.fm.ClearSubscriptions();
 			}
 		}
 
