@@ -172,6 +172,8 @@ namespace GarbeBex.WebFeedAPI
 				FeedFolder rootFolder = RootFolder;
 				// Set when skipping a feed's inner xml has already moved the reader onto the next node.
 				bool atNextNode = false;
+				// For each open outline that is not a feed: whether it entered a folder.
+				Stack foldersEntered = new Stack();
 
 				while(atNextNode || reader.Read())
 				{
@@ -182,6 +184,7 @@ namespace GarbeBex.WebFeedAPI
 						bool isEmpty = reader.IsEmptyElement;
 						// This element is maintained to determine if this outline hasa feed
 						bool xmlUrlFound = false;
+						bool folderFound = false;
 
 						// Loop around all the available attributes for an element... we need xmlUrl (and text)
 						if(reader.HasAttributes)
@@ -243,6 +246,7 @@ namespace GarbeBex.WebFeedAPI
 							}
 							else if(text != null)
 							{
+								folderFound = true;
 								// no xmlurl so this outline is a folder.
 								// because they aren't using controlled vocabularies here, 
 								// they could use spaces or periods in their titles, we cant create a subfolder structure
@@ -276,11 +280,15 @@ namespace GarbeBex.WebFeedAPI
 								reader.ReadInnerXml();
 								atNextNode = true;
 							}
+							else
+							{
+								foldersEntered.Push(folderFound);
+							}
 						}
 						else
 						{
 							// Folder logic.
-							if(!xmlUrlFound)
+							if(folderFound)
 							{
 								// A self-closing folder outline gets no EndElement, so the step
 								// back up to the parent happens here.
@@ -290,9 +298,10 @@ namespace GarbeBex.WebFeedAPI
 					}
 					else if(reader.NodeType == XmlNodeType.EndElement && reader.Name=="outline")
 					{
-						// Every outline end tag steps up one level, matching the step down taken
-						// when a non-empty folder outline opened.
-						rootFolder = rootFolder.Parent;
+						// An outline end tag steps up one level when its non-empty outline opened
+						// a folder; an outline with neither feed URL nor name entered none.
+						if((bool) foldersEntered.Pop())
+							rootFolder = rootFolder.Parent;
 
 					}
 
