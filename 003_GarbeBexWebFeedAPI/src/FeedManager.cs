@@ -310,8 +310,8 @@ namespace GarbeBex.WebFeedAPI
 			catch(Exception e)
 			{
 				// Any parse failure stops the merge partway; folders and feeds made before it stay
-				// in place.
-				Console.WriteLine(e.ToString());
+				// in place, and the failure goes to the exception log.
+				LogException(e.ToString());
 			}
 		}
 
