@@ -74,12 +74,13 @@ namespace GarbeBex.WebFeedAPI
 			{
 				IFeedsEnum fe = (IFeedsEnum) folder.Feeds;
 				// The arrays returned by Feeds and Subfolders hold new wrappers that the caller
-				// must dispose; the enumerator is never released.
+				// must dispose; the enumerator is released before returning.
 				Feed[] feeds = new Feed[fe.Count];
 				for(int i=0;i<feeds.Length;i++)
 				{
 					feeds[i] = new Feed(fe.Item(i));
 				}
+				if(System.Runtime.InteropServices.Marshal.IsComObject(fe)) System.Runtime.InteropServices.Marshal.ReleaseComObject(fe);
 				return feeds;
 			}
 		}
@@ -113,6 +114,7 @@ namespace GarbeBex.WebFeedAPI
 				{
 					ff[i] = new FeedFolder(fe.Item(i));
 				}
+				if(System.Runtime.InteropServices.Marshal.IsComObject(fe)) System.Runtime.InteropServices.Marshal.ReleaseComObject(fe);
 				return ff;
 			}
 		}
@@ -148,6 +150,8 @@ namespace GarbeBex.WebFeedAPI
 					folderOutline.AppendChild(f.CreateOutline(owner));
 			}
 
+			if(System.Runtime.InteropServices.Marshal.IsComObject(subfolders)) System.Runtime.InteropServices.Marshal.ReleaseComObject(subfolders);
+			if(System.Runtime.InteropServices.Marshal.IsComObject(feeds)) System.Runtime.InteropServices.Marshal.ReleaseComObject(feeds);
 			subfolders = null;
 			feeds = null;
 			
@@ -177,6 +181,8 @@ namespace GarbeBex.WebFeedAPI
 					folderOutline.outline[i+j] = f.CreateOutline();
 			}
 			
+			if(System.Runtime.InteropServices.Marshal.IsComObject(subfolders)) System.Runtime.InteropServices.Marshal.ReleaseComObject(subfolders);
+			if(System.Runtime.InteropServices.Marshal.IsComObject(feeds)) System.Runtime.InteropServices.Marshal.ReleaseComObject(feeds);
 			subfolders = null;
 			feeds = null;
 			
