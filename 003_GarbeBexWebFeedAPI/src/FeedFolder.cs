@@ -34,7 +34,7 @@ namespace GarbeBex.WebFeedAPI
 		
 		public void Dispose()
 		{
-			if(System.Runtime.InteropServices.Marshal.IsComObject(folder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(folder);
+			if(folder != null && System.Runtime.InteropServices.Marshal.IsComObject(folder)) System.Runtime.InteropServices.Marshal.ReleaseComObject(folder);
 			folder = null;
 			if(watcher != null)
 			{

@@ -20,7 +20,7 @@ namespace GarbeBex.WebFeedAPI
 		
 		public void Dispose()
 		{
-			if(System.Runtime.InteropServices.Marshal.IsComObject(item)) System.Runtime.InteropServices.Marshal.ReleaseComObject(item);
+			if(item != null && System.Runtime.InteropServices.Marshal.IsComObject(item)) System.Runtime.InteropServices.Marshal.ReleaseComObject(item);
 			item = null;
 		}
 
