@@ -144,13 +144,20 @@ namespace GarbeBex.WebFeedAPI
 		public void ReplaceSubscriptions(XmlElement opml)
 		{
 			// Background sync and events are paused so the mass delete and re-create neither race
-			// a sync nor flood listeners; ReplaceSubscriptions re-enables both afterward.
+			// a sync nor flood listeners; ReplaceSubscriptions re-enables both afterward, also when
+			// the clear fails.
 			fmc.BackgroundSync(FEEDS_BACKGROUNDSYNC_ACTION.FBSA_DISABLE);
 			RootFolder.RemoveEvents();
-			ClearSubscriptions();
-			MergeSubscriptions(opml);
-			RootFolder.SetUpEvents(this);
-			fmc.BackgroundSync(FEEDS_BACKGROUNDSYNC_ACTION.FBSA_ENABLE);
+			try
+			{
+				ClearSubscriptions();
+				MergeSubscriptions(opml);
+			}
+			finally
+			{
+				RootFolder.SetUpEvents(this);
+				fmc.BackgroundSync(FEEDS_BACKGROUNDSYNC_ACTION.FBSA_ENABLE);
+			}
 		}
 		
 		// add significant new subscriptions but don't clear the folders first.
@@ -163,15 +170,21 @@ namespace GarbeBex.WebFeedAPI
 				// This local shadows the field and walks the tree: it moves into a folder on a
 				// folder outline and back to Parent at each folder's end.
 				FeedFolder rootFolder = RootFolder;
+				// Set when skipping a feed's inner xml has already moved the reader onto the next node.
+				bool atNextNode = false;
+				// For each open outline that is not a feed: whether it entered a folder.
+				Stack foldersEntered = new Stack();
 
-				while(reader.Read())
+				while(atNextNode || reader.Read())
 				{
+					atNextNode = false;
 					if(reader.NodeType == XmlNodeType.Element && reader.Name=="outline")
 					{
 						// This element is maintained to check if the current element has children
 						bool isEmpty = reader.IsEmptyElement;
 						// This element is maintained to determine if this outline hasa feed
 						bool xmlUrlFound = false;
+						bool folderFound = false;
 
 						// Loop around all the available attributes for an element... we need xmlUrl (and text)
 						if(reader.HasAttributes)
@@ -233,6 +246,7 @@ namespace GarbeBex.WebFeedAPI
 							}
 							else if(text != null)
 							{
+								folderFound = true;
 								// no xmlurl so this outline is a folder.
 								// because they aren't using controlled vocabularies here, 
 								// they could use spaces or periods in their titles, we cant create a subfolder structure
@@ -256,18 +270,25 @@ namespace GarbeBex.WebFeedAPI
 						if(!isEmpty)
 						{
 							// A feed outline with children is skipped whole so its inner outlines
-							// are not taken as folders or feeds; ReadInnerXml leaves the reader
-							// past the end tag, so no EndElement pops a folder.
+							// are not taken as folders or feeds; from the element (not its last
+							// attribute) ReadInnerXml leaves the reader on the node after the end
+							// tag, so no EndElement pops a folder and that node is read next.
 							if(xmlUrlFound)
 							{
 								// read past the stupid inner xml so we stop getting inner nodes
+								reader.MoveToElement();
 								reader.ReadInnerXml();
+								atNextNode = true;
+							}
+							else
+							{
+								foldersEntered.Push(folderFound);
 							}
 						}
 						else
 						{
 							// Folder logic.
-							if(!xmlUrlFound)
+							if(folderFound)
 							{
 								// A self-closing folder outline gets no EndElement, so the step
 								// back up to the parent happens here.
@@ -277,9 +298,10 @@ namespace GarbeBex.WebFeedAPI
 					}
 					else if(reader.NodeType == XmlNodeType.EndElement && reader.Name=="outline")
 					{
-						// Every outline end tag steps up one level, matching the step down taken
-						// when a non-empty folder outline opened.
-						rootFolder = rootFolder.Parent;
+						// An outline end tag steps up one level when its non-empty outline opened
+						// a folder; an outline with neither feed URL nor name entered none.
+						if((bool) foldersEntered.Pop())
+							rootFolder = rootFolder.Parent;
 
 					}
 
@@ -288,8 +310,8 @@ namespace GarbeBex.WebFeedAPI
 			catch(Exception e)
 			{
 				// Any parse failure stops the merge partway; folders and feeds made before it stay
-				// in place.
-				Console.WriteLine(e.ToString());
+				// in place, and the failure goes to the exception log.
+				LogException(e.ToString());
 			}
 		}
 

@@ -3,6 +3,8 @@ using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Xml;
 using GarbeBex.WebFeedAPI;
 using Microsoft.Feeds.Interop;
@@ -144,9 +146,39 @@ namespace ElbeVel.Tests
 				Assert.True(fm.ExistsFeed(t + "\\One"));
 				Assert.False(fm.ExistsFeed(t + "\\Inner\\One"));
 
+				// A feed outline with inner content or an end tag of its own is one feed; the outline after it and its folder's end still count.
+				doc.LoadXml("<opml><body><outline text='" + t + "'><outline text='Three' xmlUrl='" + url1 + "3'><outline text='Note'/></outline><outline text='Four' xmlUrl='"
+					+ url1 + "4'></outline></outline><outline text='" + t + "5' xmlUrl='" + url1 + "5'/></body></opml>");
+				fm.MergeSubscriptions(doc.DocumentElement);
+				Assert.Equal(new[] { "Four", "One", "Three", "Two" }, fm.GetFolder(t).Feeds.Select(f => f.name));
+				Assert.False(fm.ExistsFolder(t + "\\Note"));
+				Assert.True(fm.ExistsFeed(t + "5"));
+
 				fm.ClearSubscriptions();
 				Assert.Empty(fm.RootFolder.Subfolders);
 				Assert.Empty(fm.RootFolder.Feeds);
+			}
+		}
+
+		[Fact]
+		public void ReplaceWhoseClearFailsHooksEventsAndBackgroundSyncAgain()
+		{
+			string t = Tag();
+			using(Recorder r = new Recorder(t))
+			{
+				// Still listed but deleted, as when another program deletes the folder while the clear runs.
+				object gone = ((IFeedFolder) new FeedsManagerClass().RootFolder).CreateSubfolder(t);
+				r.Expect("FolderAdded " + t);
+				FieldInfo deleted = gone.GetType().GetField("deleted", BindingFlags.NonPublic | BindingFlags.Instance);
+				deleted.SetValue(gone, true);
+				XmlDocument doc = new XmlDocument();
+				doc.LoadXml("<opml><body/></opml>");
+				Assert.Throws<COMException>(() => r.fm.ReplaceSubscriptions(doc.DocumentElement));
+				deleted.SetValue(gone, false);
+				r.fm.RootFolder.CreateSubfolder(t + "B");
+				r.Expect("FolderAdded " + t + "B");
+				Assert.Contains("backgroundSync=\"true\"", File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Microsoft", "Feeds", "store.xml")));
+				r.fm.ClearSubscriptions();
 			}
 		}
 
