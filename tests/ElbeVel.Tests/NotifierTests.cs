@@ -237,6 +237,71 @@ namespace ElbeVel.Tests
 			Assert.True(created);
 		}
 
+		/// <summary>
+		/// Shows a notifier dialog as the Options menu does and does the user's part once it is shown.
+		/// A status dialog still up after 20 s is closed, so one that never closes fails the test
+		/// instead of holding the run.
+		/// </summary>
+		private static DialogResult ShowDialog(Form dlg, Action user)
+		{
+			bool stuck = false;
+			System.Windows.Forms.Timer watchdog = new System.Windows.Forms.Timer();
+			watchdog.Interval = 20000;
+			watchdog.Tick += delegate
+			{
+				foreach(Form f in new ArrayList(Application.OpenForms))
+				{
+					if(f is StatusDialog && f.Visible)
+					{
+						stuck = true;
+						f.Close();
+					}
+				}
+			};
+			dlg.Shown += delegate { user(); };
+			watchdog.Start();
+			DialogResult result = dlg.ShowDialog();
+			watchdog.Dispose();
+			Assert.False(stuck, "a status dialog never closed");
+			return result;
+		}
+
+		/// <summary>
+		/// The workers that finish at once: an account without locations lists none, and OK with the
+		/// name unchanged calls nothing; each status dialog still closes.
+		/// </summary>
+		[Fact]
+		public void ChooseLocationWithoutLocationsAndWithTheNameUnchangedClosesItsStatusDialogs()
+		{
+			GarbeBex.SyncManager.SyncManager sm = new GarbeBex.SyncManager.SyncManager(null);
+			sm.Config = Config(Password);
+			AlertsConfig options = new AlertsConfig();
+			options.LocationName = "Desk";
+			ChooseLocation dlg = new ChooseLocation(sm, options);
+			Assert.Equal(DialogResult.OK, ShowDialog(dlg, delegate
+			{
+				Assert.Empty(Find<ListBox>(dlg, "lbLocations").Items);
+				Find<Button>(dlg, "btnOk").PerformClick();
+			}));
+			Assert.Equal("Desk", options.LocationName);
+		}
+
+		[Fact]
+		public void FeedManagerOkAfterMovesThatCancelOutClosesItsStatusDialog()
+		{
+			StartNotifier(Password);
+			WaitFor(() => form.PostItems.Count == 3, "the first check");
+			TrayAlert.FeedManager dlg = new TrayAlert.FeedManager(form.NotifierSyncManager, SavedOptions(), form.InstallType);
+			Assert.Equal(DialogResult.OK, ShowDialog(dlg, delegate
+			{
+				FeedItem(Find<ListView>(dlg, "lstVwLocFeeds"), feeds.Url("b.xml")).Selected = true;
+				Find<Button>(dlg, "btnLeftOne").PerformClick();
+				FeedItem(Find<ListView>(dlg, "lstVwAllFeeds"), feeds.Url("b.xml")).Selected = true;
+				Find<Button>(dlg, "btnRightOne").PerformClick();
+				Find<Button>(dlg, "btnOk").PerformClick();
+			}));
+		}
+
 		[Fact]
 		public void FeedManagerRemovesAndAddsAFeedOfTheLocationAndTheNextCheckSeesIt()
 		{

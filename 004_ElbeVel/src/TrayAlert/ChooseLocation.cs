@@ -38,11 +38,11 @@ namespace ElbeVel.TrayAlert
 
         private void ChooseLocation_Load(object sender, EventArgs e)
         {
+            dlgStatus = new StatusDialog();
             threadWorker = new Thread(new ThreadStart(GetLocationsThreaded));
             threadWorker.Name = "ChooseLocation.GetLocations";
             threadWorker.Start();
 
-            dlgStatus = new StatusDialog();
             dlgStatus.StatusTitle = "Getting Locations...";
             dlgStatus.StatusMsg = "Getting Locations...";
             // Blocks Load until the worker closes the status dialog, so the list is filled while
@@ -101,6 +101,7 @@ namespace ElbeVel.TrayAlert
                 return;
             }
 
+            dlgStatus = new StatusDialog();
             threadWorker = new Thread(new ThreadStart(ConfigureLocation));
             threadWorker.Name = "ChooseLocation.ConfigureLocation";
             threadWorker.Start();
@@ -108,7 +109,6 @@ namespace ElbeVel.TrayAlert
             // Set whenever the name is non-empty, whether or not the configure call changes
             // anything or succeeds.
             reloadFeeds = true;
-            dlgStatus = new StatusDialog();
             dlgStatus.StatusTitle = "Configuring Location...";
             dlgStatus.StatusMsg = "Configuring Location...";
             // Returns only after the worker closes the status dialog; the form then closes with

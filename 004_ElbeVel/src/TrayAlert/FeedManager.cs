@@ -118,11 +118,11 @@ namespace ElbeVel.TrayAlert
 			
 			// The worker is started before the status dialog is shown, because ShowDialog blocks
 			// until the worker closes it.
+			dlgStatus = new StatusDialog();
 			threadWorker= new System.Threading.Thread(new ThreadStart(LoadFeedsThreaded));
 			threadWorker.Name="FeedManager.LoadFeeds";
 			threadWorker.Start();
 
-			dlgStatus = new StatusDialog();
 			dlgStatus.StatusTitle="Gathering Feeds...";
 			dlgStatus.StatusMsg="Gathering Feeds...";
 			dlgStatus.ShowDialog();
@@ -394,11 +394,11 @@ namespace ElbeVel.TrayAlert
 				this.alOnlineFeeds = new ArrayList(this.lstVwAllFeeds.Items);
 				this.alNotifierFeeds = new ArrayList(this.lstVwLocFeeds.Items);
 
+				dlgStatus = new StatusDialog();
 				threadWorker= new System.Threading.Thread(new ThreadStart(UpdateLocationThreaded));
 				threadWorker.Name="FeedManager.UpdateLocation";
 				threadWorker.Start();
 
-				dlgStatus = new StatusDialog();
 				dlgStatus.StatusTitle="Updating Feeds...";
 				dlgStatus.StatusMsg="Updating Feeds...";
 				dlgStatus.ShowDialog();

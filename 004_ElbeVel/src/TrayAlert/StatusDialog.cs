@@ -8,9 +8,10 @@ namespace ElbeVel.TrayAlert
 
 	/// <summary>
 	/// Modal "please wait" box shown while a worker thread talks to the service. Its ShowDialog
-	/// blocks the caller until the worker calls CloseStatusDialog through Invoke. The callers start
-	/// the worker before they create or show this box, so the handle is made in the constructor
-	/// (Invoke works at once) and a close that comes before the box is shown is kept for OnShown.
+	/// blocks the caller until the worker calls CloseStatusDialog through Invoke. The callers create
+	/// this box before they start the worker and show it after, so the handle is made in the
+	/// constructor (Invoke works at once) and a close that comes before the box is shown is kept
+	/// for OnShown.
 	/// </summary>
 	public class StatusDialog : Form
 	{
