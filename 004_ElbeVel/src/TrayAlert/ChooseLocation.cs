@@ -14,6 +14,7 @@ namespace ElbeVel.TrayAlert
         private AlertsConfig alertsConfig = null;
         System.Threading.Thread threadWorker;
         private StatusDialog dlgStatus = null;
+        private string newLocationName = null;
         public bool reloadFeeds = false;
 
         private IContainer components = null;
@@ -102,6 +103,7 @@ namespace ElbeVel.TrayAlert
             }
 
             dlgStatus = new StatusDialog();
+            newLocationName = txtLocation.Text;
             threadWorker = new Thread(new ThreadStart(ConfigureLocation));
             threadWorker.Name = "ChooseLocation.ConfigureLocation";
             threadWorker.Start();
@@ -124,12 +126,12 @@ namespace ElbeVel.TrayAlert
             {
                 // If the name is unchanged, the service call is skipped and the existing ID and
                 // sync token are kept.
-                if (alertsConfig.LocationName != txtLocation.Text)
+                if (alertsConfig.LocationName != newLocationName)
                 {
                     // The ID is assigned first; if the call throws, neither the ID nor the name
                     // changes.
-                    alertsConfig.LocationID = syncManager.ConfigureLocation(txtLocation.Text);
-                    alertsConfig.LocationName = txtLocation.Text;
+                    alertsConfig.LocationID = syncManager.ConfigureLocation(newLocationName);
+                    alertsConfig.LocationName = newLocationName;
                     // An empty token resets sync state for the newly chosen location.
                     alertsConfig.SyncToken = "";
                 }
