@@ -59,6 +59,7 @@ namespace ElbeVel.ConfigurationWizard
 				DialogResult result = msgBox.ShowDialog();
 				// The don't-show-again choice is saved whichever button closes the dialog.
 				Config.showSkipMSDownloadWarning = !msgBox.DoNotShowMessageAgain;
+				msgBox.Dispose();
 
 				// Any answer but Yes returns null before either setting is written, so nothing on
 				// this page is saved.
