@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.IO;
 using System.Resources;
@@ -44,7 +45,8 @@ namespace GarbeBex
             try 
             { 
                 // SND_FILENAME makes the string a path, not a registry alias.
-                PlaySound(file, System.IntPtr.Zero, SoundFlags.SND_ASYNC | SoundFlags.SND_FILENAME); 
+                if (!PlaySound(file, System.IntPtr.Zero, SoundFlags.SND_ASYNC | SoundFlags.SND_FILENAME))
+                    throw new Win32Exception();
             } 
             catch(Exception ex) 
             { 
