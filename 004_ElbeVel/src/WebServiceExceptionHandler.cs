@@ -155,7 +155,10 @@ namespace ElbeVel
                 }
             }
 
-            exceptionCount = 0;
+            lock (this)
+            {
+                exceptionCount = 0;
+            }
         }
 
         /// <summary>
