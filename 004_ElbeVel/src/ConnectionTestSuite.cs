@@ -71,6 +71,8 @@ namespace ElbeVel
 			catch(WebException wex)
 			{
 				HttpWebResponse theResponse = (HttpWebResponse)wex.Response;
+				// The finally block closes the error response as well.
+				result = theResponse;
 				// With AllowAutoRedirect off, a 401 or 302 still proves the host answered, so both
 				// count as a pass and return quietly.
 				if(theResponse != null)
