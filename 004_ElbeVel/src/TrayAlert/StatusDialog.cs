@@ -11,7 +11,8 @@ namespace ElbeVel.TrayAlert
 	/// blocks the caller until the worker calls CloseStatusDialog through Invoke. The callers create
 	/// this box before they start the worker and show it after, so the handle is made in the
 	/// constructor (Invoke works at once) and a close that comes before the box is shown is kept
-	/// for OnShown.
+	/// for OnShown. It closes through DialogResult: under Mono, Close is ignored while another
+	/// modal form (the caller) is still the active one, as it is just after the box is shown.
 	/// </summary>
 	public class StatusDialog : Form
 	{
@@ -39,14 +40,14 @@ namespace ElbeVel.TrayAlert
 		{
 			closeRequested = true;
 			if (this.Visible)
-				this.Close();
+				this.DialogResult = DialogResult.Cancel;
 		}
 
 		protected override void OnShown(EventArgs e)
 		{
 			base.OnShown(e);
 			if (closeRequested)
-				this.Close();
+				this.DialogResult = DialogResult.Cancel;
 		}
 
 		private void InitializeComponent()
