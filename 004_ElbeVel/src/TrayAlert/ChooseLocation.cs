@@ -14,6 +14,7 @@ namespace ElbeVel.TrayAlert
         private AlertsConfig alertsConfig = null;
         System.Threading.Thread threadWorker;
         private StatusDialog dlgStatus = null;
+        private string newLocationName = null;
         public bool reloadFeeds = false;
 
         private IContainer components = null;
@@ -38,11 +39,11 @@ namespace ElbeVel.TrayAlert
 
         private void ChooseLocation_Load(object sender, EventArgs e)
         {
+            dlgStatus = new StatusDialog();
             threadWorker = new Thread(new ThreadStart(GetLocationsThreaded));
             threadWorker.Name = "ChooseLocation.GetLocations";
             threadWorker.Start();
 
-            dlgStatus = new StatusDialog();
             dlgStatus.StatusTitle = "Getting Locations...";
             dlgStatus.StatusMsg = "Getting Locations...";
             // Blocks Load until the worker closes the status dialog, so the list is filled while
@@ -101,6 +102,8 @@ namespace ElbeVel.TrayAlert
                 return;
             }
 
+            dlgStatus = new StatusDialog();
+            newLocationName = txtLocation.Text;
             threadWorker = new Thread(new ThreadStart(ConfigureLocation));
             threadWorker.Name = "ChooseLocation.ConfigureLocation";
             threadWorker.Start();
@@ -108,7 +111,6 @@ namespace ElbeVel.TrayAlert
             // Set whenever the name is non-empty, whether or not the configure call changes
             // anything or succeeds.
             reloadFeeds = true;
-            dlgStatus = new StatusDialog();
             dlgStatus.StatusTitle = "Configuring Location...";
             dlgStatus.StatusMsg = "Configuring Location...";
             // Returns only after the worker closes the status dialog; the form then closes with
@@ -124,12 +126,12 @@ namespace ElbeVel.TrayAlert
             {
                 // If the name is unchanged, the service call is skipped and the existing ID and
                 // sync token are kept.
-                if (alertsConfig.LocationName != txtLocation.Text)
+                if (alertsConfig.LocationName != newLocationName)
                 {
                     // The ID is assigned first; if the call throws, neither the ID nor the name
                     // changes.
-                    alertsConfig.LocationID = syncManager.ConfigureLocation(txtLocation.Text);
-                    alertsConfig.LocationName = txtLocation.Text;
+                    alertsConfig.LocationID = syncManager.ConfigureLocation(newLocationName);
+                    alertsConfig.LocationName = newLocationName;
                     // An empty token resets sync state for the newly chosen location.
                     alertsConfig.SyncToken = "";
                 }
