@@ -23,7 +23,7 @@ namespace ElbeVel
 
 				// serialize the folder id and name so we can update the local folder table on Async complete
 				GarbeBex.Data.opmloutline fakeOutline = new GarbeBex.Data.opmloutline();
-				fakeOutline.id = sm.GetFeedIdByPath(_path).ToString();
+				fakeOutline.id = folderId.ToString();
 				fakeOutline.title = newPath.Name;
 				fakeOutline.text = oldPath.Name;
 				_userState = fakeOutline;

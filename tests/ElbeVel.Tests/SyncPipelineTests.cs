@@ -269,6 +269,19 @@ namespace ElbeVel.Tests
 		}
 
 		[Fact]
+		public void AFolderWithAnApostropheRenamedInTheStoreIsRenamedInTheLocalList()
+		{
+			using(Rig r = new Rig())
+			{
+				r.Merge(r.Online());
+				FeedPlatformTests.Feeds(null, "mkdir", "Bob's");
+				UntilTree(r, "Bob's()", "folder created");
+				FeedPlatformTests.Feeds(null, "rename", "Bob's", "Bob");
+				UntilTree(r, "Bob()", "folder renamed");
+			}
+		}
+
+		[Fact]
 		public void NGFeedManagerKeepsPostsAndMergesReadStatesBothWays()
 		{
 			using(Rig r = new Rig())
