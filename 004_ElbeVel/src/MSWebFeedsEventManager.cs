@@ -28,6 +28,11 @@ namespace ElbeVel
 
 		ArrayList eventQueue;
 		/// <summary>
+		/// True from the start of an event until ProcessNextEvent finds the queue empty, so an event
+		/// queued while another is running or finishing waits for ProcessNextEvent to start it.
+		/// </summary>
+		bool processingEvents;
+		/// <summary>
 		/// Feed ids waiting for a remove-from-location call. An ArrayList allows duplicates, and
 		/// Remove drops only the first match, so an id added twice needs two removals.
 		/// </summary>
@@ -153,21 +158,22 @@ namespace ElbeVel
 
 		#region Queue/Dequeue Operations
 		/// <summary>
-		/// Queue this MSWebFeedEvents.  If the queue was empty before this event was
+		/// Queue this MSWebFeedEvents.  If no event was being processed when this event was
 		/// queued, then we start processing it now.
 		/// </summary>
 		/// <param name="newEvent"></param>
 		public void QueueMSWebFeedEvent(MSWebFeedsEvent newEvent) {
-			int currentQueueCount;
-			// The add and the count are read under one lock, so of two threads queueing at once
-			// only one sees a count of 1. Only that thread starts processing.
+			bool wasProcessing;
+			// The add and the flag are read under one lock, so of two threads queueing at once
+			// only one sees no event being processed. Only that thread starts processing.
 			lock(eventQueue) {
 				LogMessage("Queue " + newEvent.GetType().ToString() + " for path '" + newEvent.Path + "'", false);
 				eventQueue.Add(newEvent);
-				currentQueueCount = eventQueue.Count;
+				wasProcessing = processingEvents;
+				processingEvents = true;
 			}
 			//if we weren't already processing events, then start now.
-			if(currentQueueCount == 1) {
+			if(!wasProcessing) {
 				ProcessNextEvent();
 			}
 		}
@@ -185,6 +191,8 @@ namespace ElbeVel
 				LogMessage("ProcessNextEvent eventQueue.Count: " + eventQueue.Count.ToString(), false);
 				if(eventQueue.Count > 0) {
 					mswfEvent = (MSWebFeedsEvent)eventQueue[0];
+				} else {
+					processingEvents = false;
 				}
 			}
 			if(mswfEvent != null) {
@@ -235,8 +243,8 @@ namespace ElbeVel
 					return;
 				}
 
-				// The event is dequeued before its completion or error handler runs, so a handler
-				// that queues new work sees an accurate queue count.
+				// The event is dequeued before its completion or error handler runs. Work that a
+				// handler or another thread queues meanwhile is started by ProcessNextEvent below.
 				DequeueMSWebFeedEvent(mswfEvent);				
 				
 				if(e.Error != null) {

@@ -282,6 +282,37 @@ namespace ElbeVel.Tests
 		}
 
 		[Fact]
+		public void AStoreChangeQueuedAsTheLastEventFinishesIsSentOnce()
+		{
+			using(Rig r = new Rig())
+			{
+				r.Merge(r.Online());
+				List<string> log = new List<string>();
+				Func<string, int> count = m => { lock(log) return log.FindAll(l => l == m).Count; };
+				bool handled = false;
+				// The next change is queued after the finished event has left the queue, before its handlers are done.
+				r.Mswfm.OnMSWebFeedEventProcessed += () =>
+				{
+					if(handled)
+						return;
+					FeedPlatformTests.Feeds(null, "mkdir", "G");
+					SpinWait.SpinUntil(() => count("Queue ElbeVel.MSWebFeedsFolderCreateEvent for path 'G'") == 1, 30000);
+					handled = true;
+				};
+				r.Mswfm.OnEventLogged += (message, userFriendly) =>
+				{
+					lock(log)
+						log.Add(message);
+					if(message == "Processing MSWebFeedsFolderCreateEvent for path 'G'")
+						SpinWait.SpinUntil(() => handled, 30000);
+				};
+				FeedPlatformTests.Feeds(null, "mkdir", "F");
+				UntilTree(r, "F(),G()", "folders created");
+				Assert.Equal(1, count("Processing MSWebFeedsFolderCreateEvent for path 'G'"));
+			}
+		}
+
+		[Fact]
 		public void NGFeedManagerKeepsPostsAndMergesReadStatesBothWays()
 		{
 			using(Rig r = new Rig())
