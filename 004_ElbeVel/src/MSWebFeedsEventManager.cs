@@ -476,16 +476,16 @@ namespace ElbeVel
 					try {
 						using(Feed f = this.GetFeed(path)) {
 
-						// Title is used for successful downloads, but name is used for failed ones
-						// below.
-						subDownloadMonitor.UpdateStatus(f.Title, f.url, f.Link, fde);
-						if(this.OnMSWebFeedDownloadComplete != null) {
-							this.OnMSWebFeedDownloadComplete(f.url);
-						}
-
 						//GetFeed called here can throw exceptions when deleting a folder
 						//because MS Feeds downloads those feeds once more when syncing them.
 						if(f != null) {
+							// Title is used for successful downloads, but name is used for failed ones
+							// below.
+							subDownloadMonitor.UpdateStatus(f.Title, f.url, f.Link, fde);
+							if(this.OnMSWebFeedDownloadComplete != null) {
+								this.OnMSWebFeedDownloadComplete(f.url);
+							}
+
 							//attempt to merge the read states when the item is downloaded
 							ngFeedManager.MergeReadStates(path, this);
 						}
