@@ -462,5 +462,31 @@ namespace ElbeVel.Tests
 			m.Dispose();
 			Directory.Delete(dir, true);
 		}
+
+		[Fact]
+		public void StatusMonitorResetKeepsAnUpdateFromAnotherThreadOutOfItsLoop()
+		{
+			string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "pipeline-" + Guid.NewGuid().ToString("N"))).FullName;
+			SubscriptionDownloadStatusMonitor m = new SubscriptionDownloadStatusMonitor(dir);
+			m.UpdateStatus("A", "http://127.0.0.1/a", "", FEEDS_DOWNLOAD_ERROR.FDE_NONE);
+			m.UpdateStatus("B", "http://127.0.0.1/b", "", FEEDS_DOWNLOAD_ERROR.FDE_NONE);
+			// A download completes on the platform's thread while the end of a sync greys the list out.
+			Thread download = new Thread(() => m.UpdateStatus("C", "http://127.0.0.1/c", "", FEEDS_DOWNLOAD_ERROR.FDE_NONE));
+			m.OnFeedStatusUpdated = sds =>
+			{
+				if(download.ThreadState == ThreadState.Unstarted)
+				{
+					download.Start();
+					download.Join(1000);
+				}
+			};
+			m.ResetStatus();
+			download.Join();
+			Hashtable h = m.SubscriptionDownloadMonitors;
+			Assert.False(((SubscriptionDownloadStatus)h["http://127.0.0.1/a"]).StatusKnown);
+			Assert.True(((SubscriptionDownloadStatus)h["http://127.0.0.1/c"]).StatusKnown);
+			m.Dispose();
+			Directory.Delete(dir, true);
+		}
 	}
 }
