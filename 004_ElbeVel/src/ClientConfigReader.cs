@@ -164,8 +164,7 @@ namespace ElbeVel
 
 		/// <summary>
 		/// Each setter falls back to its default only when reading throws, for example when the
-		/// node is absent. Values that are read are lowercased, so an install type of "NGOS" comes
-		/// back as "ngos".
+		/// node is absent. Values are read as written; callers compare the install type ignoring case.
 		/// </summary>
 		private static void SetInstallationType(XmlNode xnInstallType, Configuration config)
 		{
@@ -191,10 +190,6 @@ namespace ElbeVel
 			}
 		}
 
-		/// <summary>
-		/// This fallback is false, while DEFAULT_ALLOW_EDIT_DOMAIN is true. A value that is present
-		/// but not a boolean also gives false, because ReadBoolValue does not throw.
-		/// </summary>
 		private static void SetAllowDomainEdit(XmlNode xnAllowDomainEdit, Configuration config)
 		{
 			try
@@ -203,7 +198,7 @@ namespace ElbeVel
 			}
 			catch
 			{
-				config.AllowDomainEdit = false;
+				config.AllowDomainEdit = DEFAULT_ALLOW_EDIT_DOMAIN;
 			}
 		}
 
@@ -303,8 +298,8 @@ namespace ElbeVel
 		}
 
 		/// <summary>
-		/// Returns the inner XML lowercased. Child markup or entities are kept as they appear, not
-		/// as decoded text. It throws ArgumentException when the node is null.
+		/// Returns the node's text, entities decoded, as written. It throws ArgumentException when
+		/// the node is null.
 		/// </summary>
 		private static string ReadStringValue(XmlNode xmlNode)
 		{
@@ -316,14 +311,14 @@ namespace ElbeVel
 			if (xmlNode.InnerXml == null)
 				throw new ArgumentException("InnerXml is null");
 
-			retResult = xmlNode.InnerXml.ToLower();
+			retResult = xmlNode.InnerText;
 
 			return retResult;
 		}
 
 		/// <summary>
-		/// Never throws. A missing node or a value other than "true"/"false" gives false, so the
-		/// catch blocks in the bool setters never run and their defaults are never applied.
+		/// Like ReadIntValue, this lets a missing node or a value other than "true"/"false" throw,
+		/// so the caller can apply its default.
 		/// </summary>
 		private static bool ReadBoolValue(XmlNode xmlNode)
 		{
@@ -334,7 +329,7 @@ namespace ElbeVel
 			}
 			catch
 			{
-				retResult = false;
+				throw;
 			}
 
 			return retResult;

@@ -143,6 +143,25 @@ namespace ElbeVel.Tests
 		}
 
 		[Fact]
+		public void FirstStart_NGClientConfigWithTheServiceUrlAlone_KeepsTheOtherDefaults()
+		{
+			// As start.sh writes it beside ElbeVel.exe.
+			string file = Path.Combine(Path.GetDirectoryName(typeof(MainForm).Assembly.Location), "NGClientConfig.xml");
+			File.WriteAllText(file, "<NGClientConfig><BaseServicesUrl>http://127.0.0.1:1/</BaseServicesUrl></NGClientConfig>");
+			try
+			{
+				Start();
+				ConfigurationWizard.ConfigurationWizardForm wizard = null;
+				Assert.True(WaitFor(() => (wizard = Find<ConfigurationWizard.ConfigurationWizardForm>()) != null), "no wizard");
+				Assert.Equal("http://127.0.0.1:1/ True", wizard.Config.BaseServicesUrl + " " + wizard.Config.AllowDomainEdit);
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
+
+		[Fact]
 		public void SavedConfiguration_FirstWindowsSync_BringsTheServiceFeedsIntoTheStore()
 		{
 			using (SyncServiceStandIn service = SyncServiceStandIn.Start("carol", "pw9"))
