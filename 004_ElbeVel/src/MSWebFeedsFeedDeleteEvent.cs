@@ -61,9 +61,9 @@ namespace ElbeVel
 		{
 			int subId = (int)UserState;
 			LogMessage("Feed '" + subId.ToString() + "' deleted", true);
-            // The URL is looked up by path before the local row is deleted, since it cannot be
-            // found afterwards.
-            string xmlUrl = sm.GetFeedXmlUrlByPath(_path);
+            // The URL is looked up by id (the path may be empty) before the local row is deleted,
+            // since it cannot be found afterwards.
+            string xmlUrl = sm.GetFeedXmlUrlById(subId);
             subDownloadMonitor.DeleteSubscription(xmlUrl);
             sm.DeleteFeedById(subId.ToString());
             // Clears the removal flag for this id whichever server call was made.
