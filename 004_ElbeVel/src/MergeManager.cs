@@ -162,13 +162,13 @@ namespace ElbeVel
 					LogMessage("Rename " + outline.NodeType.ToString() + " '" + outline.OldPath + "' to '" + outline.Text + "'", true);
 					RenameIEObject(outline);
 					
-					// OldPath is adjusted part by part: with OldText "News" and Text "Daily", an
-					// OldPath of "News\Tech" becomes "Daily\Tech". Any path part equal to the old
-					// name is replaced, at any depth.
+					// The renamed item's OldPath takes the new name; queued items below its old path
+					// move with it: renaming "News" to "Daily" turns "News\Tech" into "Daily\Tech".
+					string renamedPath = outline.OldPath;
 					AdjustPathRename(outline, outline.OldText, outline.Text);
 					foreach(OutlineObject oo in ieActionObjects)
 					{
-						AdjustPathRename(oo, outline.OldText, outline.Text);
+						AdjustPathMove(oo, renamedPath, outline.OldPath);
 					}
 				}
 				// A move whose old and new paths already agree (for example after an earlier
@@ -399,8 +399,8 @@ namespace ElbeVel
 		}
 
 		/// <summary>
-		/// Keeps a queued outline's OldPath pointing at its current location after an ancestor
-		/// folder has been renamed.
+		/// Keeps a renamed outline's OldPath pointing at its current location: the parts equal to
+		/// its old name take the new one.
 		/// </summary>
 		private void AdjustPathRename(OutlineObject oo, string oldText, string newText)
 		{
@@ -434,9 +434,10 @@ namespace ElbeVel
 		/// </summary>
 		private void AdjustPathMove(OutlineObject oo, string oldPath, string newPath)
 		{
-			// Plain substring replace: moving "A" to "X\A" turns "A\B" into "X\A\B", but any other
-			// occurrence of the text "A" in the path is replaced too.
-			oo.OldPath = oo.OldPath.Replace(oldPath, newPath);
+			// Only a leading oldPath, whole parts, is replaced: moving "A" to "X\A" turns "A\B" into
+			// "X\A\B" and leaves "AB" and "C\A" alone.
+			if(oo.OldPath.Equals(oldPath) || oo.OldPath.StartsWith(oldPath + @"\"))
+				oo.OldPath = newPath + oo.OldPath.Substring(oldPath.Length);
 		}
 
 		/// <summary>
@@ -625,6 +626,10 @@ namespace ElbeVel
 								break;
 							}
 						}
+					}
+					if(!foundPath)
+					{
+						break;
 					}
 				}
 				if(foundPath)
@@ -935,6 +940,10 @@ namespace ElbeVel
 							foundPath = true;
 							break;
 						}
+					}
+					if(!foundPath)
+					{
+						break;
 					}
 				}
 			}
