@@ -287,6 +287,50 @@ namespace ElbeVel.Tests
 		}
 
 		[Fact]
+		public void AFolderWithAnApostropheRenamedInTheStoreIsRenamedInTheLocalList()
+		{
+			using(Rig r = new Rig())
+			{
+				r.Merge(r.Online());
+				FeedPlatformTests.Feeds(null, "mkdir", "Bob's");
+				UntilTree(r, "Bob's()", "folder created");
+				FeedPlatformTests.Feeds(null, "rename", "Bob's", "Bob");
+				UntilTree(r, "Bob()", "folder renamed");
+			}
+		}
+
+		[Fact]
+		public void AStoreChangeQueuedAsTheLastEventFinishesIsSentOnce()
+		{
+			using(Rig r = new Rig())
+			{
+				r.Merge(r.Online());
+				List<string> log = new List<string>();
+				Func<string, int> count = m => { lock(log) return log.FindAll(l => l == m).Count; };
+				bool handled = false;
+				// The next change is queued after the finished event has left the queue, before its handlers are done.
+				r.Mswfm.OnMSWebFeedEventProcessed += () =>
+				{
+					if(handled)
+						return;
+					FeedPlatformTests.Feeds(null, "mkdir", "G");
+					SpinWait.SpinUntil(() => count("Queue ElbeVel.MSWebFeedsFolderCreateEvent for path 'G'") == 1, 30000);
+					handled = true;
+				};
+				r.Mswfm.OnEventLogged += (message, userFriendly) =>
+				{
+					lock(log)
+						log.Add(message);
+					if(message == "Processing MSWebFeedsFolderCreateEvent for path 'G'")
+						SpinWait.SpinUntil(() => handled, 30000);
+				};
+				FeedPlatformTests.Feeds(null, "mkdir", "F");
+				UntilTree(r, "F(),G()", "folders created");
+				Assert.Equal(1, count("Processing MSWebFeedsFolderCreateEvent for path 'G'"));
+			}
+		}
+
+		[Fact]
 		public void NGFeedManagerKeepsPostsAndMergesReadStatesBothWays()
 		{
 			using(Rig r = new Rig())
@@ -433,6 +477,32 @@ namespace ElbeVel.Tests
 			Assert.Equal("A FDE_DOWNLOAD_FAILED True", sa.Title + " " + sa.DownloadStatus + " " + sa.StatusKnown);
 			Assert.Equal(FEED_STATUS_ERROR.FEED_CREATE_FAILED, sb.OtherErrors);
 			Assert.False(sc.StatusKnown);
+			m.Dispose();
+			Directory.Delete(dir, true);
+		}
+
+		[Fact]
+		public void StatusMonitorResetKeepsAnUpdateFromAnotherThreadOutOfItsLoop()
+		{
+			string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "pipeline-" + Guid.NewGuid().ToString("N"))).FullName;
+			SubscriptionDownloadStatusMonitor m = new SubscriptionDownloadStatusMonitor(dir);
+			m.UpdateStatus("A", "http://127.0.0.1/a", "", FEEDS_DOWNLOAD_ERROR.FDE_NONE);
+			m.UpdateStatus("B", "http://127.0.0.1/b", "", FEEDS_DOWNLOAD_ERROR.FDE_NONE);
+			// A download completes on the platform's thread while the end of a sync greys the list out.
+			Thread download = new Thread(() => m.UpdateStatus("C", "http://127.0.0.1/c", "", FEEDS_DOWNLOAD_ERROR.FDE_NONE));
+			m.OnFeedStatusUpdated = sds =>
+			{
+				if(download.ThreadState == ThreadState.Unstarted)
+				{
+					download.Start();
+					download.Join(1000);
+				}
+			};
+			m.ResetStatus();
+			download.Join();
+			Hashtable h = m.SubscriptionDownloadMonitors;
+			Assert.False(((SubscriptionDownloadStatus)h["http://127.0.0.1/a"]).StatusKnown);
+			Assert.True(((SubscriptionDownloadStatus)h["http://127.0.0.1/c"]).StatusKnown);
 			m.Dispose();
 			Directory.Delete(dir, true);
 		}
