@@ -68,25 +68,22 @@ namespace ElbeVel
         public FeedStatusUpdatedDelegate OnFeedStatusUpdated;
 
         /// <summary>
-        /// Takes the lock of the update methods, so an update from another thread waits for the
-        /// loop to end. A handler that adds or removes entries during the loop still makes it throw.
+        /// The loop walks a copy of the entries, so an update from another thread or a handler that
+        /// adds or removes entries does not break it.
         /// </summary>
         public void ResetStatus()
         {
-            lock (this)
+            foreach (SubscriptionDownloadStatus sds in new ArrayList(htFeeds.Values))
             {
-                foreach (SubscriptionDownloadStatus sds in htFeeds.Values)
-                {
 
-                    // Setting DownloadStatus also sets StatusKnown to true, so StatusKnown has to be
-                    // set false after it.
-                    sds.DownloadStatus = Microsoft.Feeds.Interop.FEEDS_DOWNLOAD_ERROR.FDE_NONE;
-                    sds.OtherErrors = FEED_STATUS_ERROR.NONE;
-                    sds.StatusKnown = false;
+                // Setting DownloadStatus also sets StatusKnown to true, so StatusKnown has to be
+                // set false after it.
+                sds.DownloadStatus = Microsoft.Feeds.Interop.FEEDS_DOWNLOAD_ERROR.FDE_NONE;
+                sds.OtherErrors = FEED_STATUS_ERROR.NONE;
+                sds.StatusKnown = false;
 
-                    if (OnFeedStatusUpdated != null)
-                        OnFeedStatusUpdated(sds);
-                }
+                if (OnFeedStatusUpdated != null)
+                    OnFeedStatusUpdated(sds);
             }
         }
 
