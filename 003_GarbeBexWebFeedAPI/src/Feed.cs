@@ -20,7 +20,7 @@ namespace GarbeBex.WebFeedAPI
 		
 		public void Dispose()
 		{
-			if(System.Runtime.InteropServices.Marshal.IsComObject(feed)) System.Runtime.InteropServices.Marshal.ReleaseComObject(feed);
+			if(feed != null && System.Runtime.InteropServices.Marshal.IsComObject(feed)) System.Runtime.InteropServices.Marshal.ReleaseComObject(feed);
 			feed = null;
 		}
 

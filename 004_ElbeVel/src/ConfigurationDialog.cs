@@ -252,6 +252,7 @@ namespace ElbeVel
 					SkipMSDLWarningMessageDialog msgBox = new SkipMSDLWarningMessageDialog();
 					DialogResult result = msgBox.ShowDialog(this);
 					config.showSkipMSDownloadWarning = !msgBox.DoNotShowMessageAgain;
+					msgBox.Dispose();
 					if (result != DialogResult.Yes)
 					{
 						chkSkipMSDownloads.Checked = false;
