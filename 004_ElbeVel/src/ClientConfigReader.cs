@@ -322,21 +322,11 @@ namespace ElbeVel
 		/// </summary>
 		private static bool ReadBoolValue(XmlNode xmlNode)
 		{
-			bool retResult = false;
-			try
-			{
-				retResult = Boolean.Parse(ReadStringValue(xmlNode));
-			}
-			catch
-			{
-				throw;
-			}
-
-			return retResult;
+			return Boolean.Parse(ReadStringValue(xmlNode));
 		}
 
 		/// <summary>
-		/// Unlike ReadBoolValue, this lets FormatException and OverflowException from Int32.Parse
+		/// Like ReadBoolValue, this lets FormatException and OverflowException from Int32.Parse
 		/// reach the caller, so the caller can apply its default.
 		/// </summary>
 		private static int ReadIntValue(XmlNode xmlNode)
