@@ -18,12 +18,12 @@
 set -eu
 cd "$(dirname "$0")"
 root=$(pwd)
-exe=004_ElbeVel/bin/Debug/net48/ElbeVel.exe
+exe=ElbeVel/bin/Debug/net48/ElbeVel.exe
 svc=stubs/SyncService/bin/Debug/net48/SyncService.exe
 
 newer() { [ ! -f "$1" ] || [ -n "$(find "${@:2}" -newer "$1" -type f \( -name '*.cs' -o -name '*.csproj' -o -name '*.resx' -o -name '*.config' -o -name '*.ico' -o -name '*.asmx' \) -not -path '*/obj/*' -not -path '*/bin/*' -print -quit)" ]; }
-if newer "$exe" 001_GarbeBexData 002_GarbeBexSyncManager 003_GarbeBexWebFeedAPI 004_ElbeVel stubs; then
-	dotnet build 004_ElbeVel/ElbeVel.csproj -nologo -v q
+if newer "$exe" GarbeBex.Data GarbeBex.SyncManager GarbeBex.WebFeedAPI ElbeVel stubs; then
+	dotnet build ElbeVel/ElbeVel.csproj -nologo -v q
 fi
 if newer "$svc" stubs/SyncService; then
 	dotnet build stubs/SyncService/SyncService.csproj -nologo -v q

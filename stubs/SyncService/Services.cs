@@ -1,5 +1,5 @@
 // Stand-in for the online GarbeBex subscription service (its SOAP web services): the six .asmx
-// services the client's proxies in 002_GarbeBexSyncManager call, document/literal, namespace
+// services the client's proxies in GarbeBex.SyncManager call, document/literal, namespace
 // http://garbebex.com/webservices/, SOAPAction = namespace + method name. Every service but
 // ClientProductInfo needs the SOAP header <NGAPIToken><Token>..</Token></NGAPIToken>; a missing
 // or empty token is a soap:Fault "Invalid API token". Errors (unknown ids, a folder moved into

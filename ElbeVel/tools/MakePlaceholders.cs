@@ -1,7 +1,7 @@
 // Writes the blank placeholder art of ElbeVel (the first commit has none): the tray icons in
-// 004_ElbeVel/icon/, Properties/Resources.resx and the form .resx files (MainForm, FeedManager,
+// ElbeVel/icon/, Properties/Resources.resx and the form .resx files (MainForm, FeedManager,
 // ChooseLocation). Each image is a plain 16x16 square; the colour only tells the states apart.
-// Run from 004_ElbeVel: mcs -r:System.Windows.Forms tools/MakePlaceholders.cs -out:/tmp/mp.exe && mono /tmp/mp.exe
+// Run from ElbeVel: mcs -r:System.Windows.Forms tools/MakePlaceholders.cs -out:/tmp/mp.exe && mono /tmp/mp.exe
 using System;
 using System.IO;
 using System.Runtime.Serialization;
@@ -161,10 +161,10 @@ static class MakePlaceholders
 			sb.Append(Data(n, BITMAP, Png(GREY)));
 		sb.Append(Data("ngicon_16", BITMAP, Png(BLUE)));
 		sb.Append(Data("error", BITMAP, Png(RED)));
-		Resx("src/Properties/Resources.resx", sb.ToString());
+		Resx("Properties/Resources.resx", sb.ToString());
 
 		byte[] appIcon = Ico(BLUE, -1, -1);
-		Resx("src/MainForm.resx",
+		Resx("MainForm.resx",
 			Data("niNgIcon.Icon", ICON, appIcon) +
 			Data("cmiShowTrayReader.Image", BITMAP, Png(GREY)) +
 			Data("cmiCheckForNotifications.Image", BITMAP, Png(GREY)) +
@@ -172,7 +172,7 @@ static class MakePlaceholders
 			// error.png, question.png, OK.png, services.png: the row status image indexes 0 to 3.
 			Data("ilMain.ImageStream", null, ImageStream(new uint[] { RED, AMBER, GREEN, BLUE })) +
 			Data("$this.Icon", ICON, appIcon));
-		Resx("src/TrayAlert/FeedManager.resx", Data("$this.Icon", ICON, appIcon));
-		Resx("src/TrayAlert/ChooseLocation.resx", Data("$this.Icon", ICON, appIcon));
+		Resx("TrayAlert/FeedManager.resx", Data("$this.Icon", ICON, appIcon));
+		Resx("TrayAlert/ChooseLocation.resx", Data("$this.Icon", ICON, appIcon));
 	}
 }
