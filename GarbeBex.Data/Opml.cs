@@ -5,26 +5,6 @@ using System.Xml.Serialization;
 
 namespace GarbeBex.Data
 {
-	[XmlRoot("opml", Namespace="", IsNullable=false)]
-	public class opml {
-
-			public opmlhead head;
-
-			[XmlArrayItem("outline", IsNullable=false)]
-			public opmloutline[] body;
-
-			[XmlAttribute]
-			public string version;
-
-			[XmlAnyAttribute]
-			public XmlAttribute[] AnyAttr;
-	}
-
-	public class opmlhead {
-
-			public string title;
-	}
-
 	public class opmloutline {
 
 			[XmlElement("outline")]

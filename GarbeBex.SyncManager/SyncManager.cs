@@ -351,7 +351,7 @@ namespace GarbeBex.SyncManager {
         /// <param name="o1">First OPML file</param>
         /// <param name="o2">Second OPML file</param>
         /// <returns>ArrayList of InstructionDifference's</returns>
-        public ArrayList CalculateDifferences(opml o1, opml o2){
+        public ArrayList CalculateDifferences(OpmlDocument o1, OpmlDocument o2){
             // Always returns an empty list, whatever documents are passed.
             ArrayList retval = new ArrayList();
 

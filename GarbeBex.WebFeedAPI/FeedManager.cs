@@ -522,10 +522,10 @@ namespace GarbeBex.WebFeedAPI
 			return rootElem;
 		}
 		
-		public opml GetOPML()
+		public OpmlDocument GetOPML()
 		{ 
-			opml o = new opml();
-			o.head = new opmlhead();
+			OpmlDocument o = new OpmlDocument();
+			o.head = new OpmlHead();
 			o.head.title = "subscriptions for " + Environment.UserName;
 			
 			// As with the XML form, the root folder's children become the body.
