@@ -331,8 +331,7 @@ namespace GarbeBex.Data
 				ms.Close();
 				cs.Close();    			
 			}
-			UTF8Encoding Encode = new UTF8Encoding();
-			return Encode.GetString(decBytes, 0, read);
+			return Encoding.UTF8.GetString(decBytes, 0, read);
 		}	
 	}
 
