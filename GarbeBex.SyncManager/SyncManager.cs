@@ -516,7 +516,7 @@ namespace GarbeBex.SyncManager {
         public void SynchronizeCompleted(IAsyncResult ar) {
             SynchronizeDelegate del = (SynchronizeDelegate) ((System.Runtime.Remoting.Messaging.AsyncResult) ar).AsyncDelegate;
             try {
-                XmlElement result = (XmlElement) del.EndInvoke(ar);
+                XmlElement result = del.EndInvoke(ar);
                 if( parentForm != null)
                     parentForm.Invoke(OnSubscriptionsChanged, new object[]{result});
             } catch( Exception e) {
@@ -531,7 +531,7 @@ namespace GarbeBex.SyncManager {
         public void SynchronizeWithXmlCompleted(IAsyncResult ar) {
             SynchronizeWithXmlDelegate del = (SynchronizeWithXmlDelegate) ((System.Runtime.Remoting.Messaging.AsyncResult) ar).AsyncDelegate;
             try {
-                XmlElement result = (XmlElement) del.EndInvoke(ar);
+                XmlElement result = del.EndInvoke(ar);
                 if( parentForm != null)
                     parentForm.Invoke(OnSubscriptionsChanged, new object[]{result});
             } catch( Exception e) {
