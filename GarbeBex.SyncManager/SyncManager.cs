@@ -353,9 +353,7 @@ namespace GarbeBex.SyncManager {
         /// <returns>ArrayList of InstructionDifference's</returns>
         public ArrayList CalculateDifferences(OpmlDocument o1, OpmlDocument o2){
             // Always returns an empty list, whatever documents are passed.
-            ArrayList retval = new ArrayList();
-
-            return retval;
+            return new ArrayList();
         }
 
         private void fws_DeleteFolderCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e) {
