@@ -471,24 +471,24 @@ namespace GarbeBex.SyncManager
         public XmlElement GetXmlOutline(GarbeBex.Data.opmloutline target)
         {
             // put the item in the subscription list
-            XmlElement xdoc = subscriptions.OwnerDocument.CreateElement("outline");
+            XmlElement element = subscriptions.OwnerDocument.CreateElement("outline");
             // The text attribute is always set. An outline with no xmlUrl is treated as a folder
             // everywhere else in this class.
-            xdoc.SetAttribute("text", target.text);
+            element.SetAttribute("text", target.text);
             if(target.xmlUrl != null)
-                xdoc.SetAttribute("xmlUrl", target.xmlUrl);
+                element.SetAttribute("xmlUrl", target.xmlUrl);
 
-            xdoc.SetAttribute("id", NG_OPML_NS, target.id);
+            element.SetAttribute("id", NG_OPML_NS, target.id);
             if (target.outline != null)
             {
                 // Children are converted recursively in order, so a whole folder tree is copied.
                 for (int i = 0; i < target.outline.Length; ++i)
                 {
-                    xdoc.AppendChild(GetXmlOutline(target.outline[i]));
+                    element.AppendChild(GetXmlOutline(target.outline[i]));
                 }
             }
 
-            return xdoc;
+            return element;
         }
 
         /// <summary>
