@@ -660,7 +660,7 @@ namespace GarbeBex.SyncManager
         /// </remarks>
         public string[] GetAllChildFolderPaths(string startPath)
         {
-            ArrayList arrayList = new ArrayList();
+            ArrayList childPaths = new ArrayList();
 
             string query = GetFullXPathQueryByPath(startPath);
             XmlNode parent = subscriptions.SelectSingleNode(query);
@@ -674,12 +674,12 @@ namespace GarbeBex.SyncManager
                     {
                         string text = GetText(child);
                         if (text.Length > 0)
-                            arrayList.Add(startPath + @"\" + text);
+                            childPaths.Add(startPath + @"\" + text);
                     }
                 }
 
             }
-            return (string[])arrayList.ToArray(typeof(string));
+            return (string[])childPaths.ToArray(typeof(string));
         }
 
         /// <summary>
@@ -693,7 +693,7 @@ namespace GarbeBex.SyncManager
         /// </remarks>
         public int[] GetAllSubIdsForFolderTree(string startPath)
         {
-            ArrayList arrayList = new ArrayList();
+            ArrayList feedIds = new ArrayList();
 
             int folderId = GetFolderId(startPath);
             string query;
@@ -720,7 +720,7 @@ namespace GarbeBex.SyncManager
                         {
                             // Ids that are not numeric are skipped quietly.
                             int id = int.Parse(ngId.Value);
-                            arrayList.Add(id);
+                            feedIds.Add(id);
                         }
                         catch
                         {
@@ -729,7 +729,7 @@ namespace GarbeBex.SyncManager
                 }
             }
 
-            return (int[])arrayList.ToArray(typeof(int));
+            return (int[])feedIds.ToArray(typeof(int));
         }
 
         /// <summary>
