@@ -10,15 +10,11 @@ namespace GarbeBex.WebFeedAPI
 		/// </summary>
 		public static string EncodeName(string name) 
 		{
-			string val = name.Substring(0,Math.Min(120,name.Length)).Replace(@"\", " ");
-			
-			return val;
+			return name.Substring(0,Math.Min(120,name.Length)).Replace(@"\", " ");
 		}
 		public static string DecodeName(string encodedName)
 		{
-			string val = encodedName;
-			
-			return val;
+			return encodedName;
 		}
 	}
 }
