@@ -47,9 +47,7 @@ namespace GarbeBex.WebFeedAPI
 		public Feed CreateFeed(string name, string url)
 		{
 			// we can not raw dog the name if it has filesystem reserve characters
-			IFeed tf =  (IFeed) folder.CreateFeed(Util.EncodeName(name), url);
-			Feed f = new Feed(tf);
-			return f;
+			return new Feed(folder.CreateFeed(Util.EncodeName(name), url));
 		}
 		public FeedFolder CreateSubfolder(string name) 
 		{
