@@ -13,9 +13,9 @@ namespace GarbeBex.WebFeedAPI
 	{
 		private IFeed feed;
 
-		internal Feed(object obj)
+		internal Feed(object feed)
 		{
-			feed = (IFeed) obj;
+			this.feed = (IFeed) feed;
 		}
 		
 		public void Dispose()

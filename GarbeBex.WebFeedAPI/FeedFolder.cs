@@ -18,16 +18,16 @@ namespace GarbeBex.WebFeedAPI
 		private IFeedFolderEvents sink;
 		private IFeedFolderEvents_Event watcher;
 
-		internal FeedFolder(object obj)
+		internal FeedFolder(object folder)
 		{
-			folder = (IFeedFolder) obj;
+			this.folder = (IFeedFolder) folder;
 			watcher = null;
 		}
 		/// <summary>
 		/// Used only for the root folder, so one event sink gets the events for the whole tree.
 		/// </summary>
-		internal FeedFolder(object obj, IFeedFolderEvents eventSink)
-			: this(obj)
+		internal FeedFolder(object folder, IFeedFolderEvents eventSink)
+			: this(folder)
 		{
 			SetUpEvents(eventSink);
 		}
