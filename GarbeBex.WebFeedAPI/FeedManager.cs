@@ -95,8 +95,7 @@ namespace GarbeBex.WebFeedAPI
 		// Scorch the folder hierchary.
 		public void ClearSubscriptions()
 		{
-			IFeedFolder parentFolder = (IFeedFolder) fmc.RootFolder;
-			ProcessFeedFolderDelete(parentFolder);
+			ProcessFeedFolderDelete((IFeedFolder) fmc.RootFolder);
 		}
 		
 		/// <summary>
