@@ -105,13 +105,13 @@ namespace GarbeBex.WebFeedAPI
 		private void ProcessFeedFolderDelete(IFeedFolder parentFolder)
 		{
 			
-			IFeedsEnum clf = (IFeedsEnum) parentFolder.Subfolders;
-			foreach(IFeedFolder cf in clf)
+			IFeedsEnum subfolders = (IFeedsEnum) parentFolder.Subfolders;
+			foreach(IFeedFolder subfolder in subfolders)
 			{
-				ProcessFeedFolderDelete(cf);
+				ProcessFeedFolderDelete(subfolder);
 			}
 			
-			if(System.Runtime.InteropServices.Marshal.IsComObject(clf)) System.Runtime.InteropServices.Marshal.ReleaseComObject(clf);
+			if(System.Runtime.InteropServices.Marshal.IsComObject(subfolders)) System.Runtime.InteropServices.Marshal.ReleaseComObject(subfolders);
 			IFeedsEnum feeds = (IFeedsEnum) parentFolder.Feeds;
 			foreach(IFeed f in feeds)
 			{
