@@ -166,9 +166,9 @@ namespace GarbeBex.WebFeedAPI
 			try
 			{
 				XmlNodeReader reader = new XmlNodeReader(opml);
-				// This local shadows the field and walks the tree: it moves into a folder on a
-				// folder outline and back to Parent at each folder's end.
-				FeedFolder rootFolder = RootFolder;
+				// Starts at the root and walks the tree: it moves into a folder on a folder outline
+				// and back to Parent at each folder's end.
+				FeedFolder currentFolder = RootFolder;
 				// Set when skipping a feed's inner xml has already moved the reader onto the next node.
 				bool atNextNode = false;
 				// For each open outline that is not a feed: whether it entered a folder.
@@ -221,14 +221,14 @@ namespace GarbeBex.WebFeedAPI
 										// An existing subscription is moved rather than
 										// duplicated, so it ends up in the folder the OPML places
 										// it in.
-										feed.Move(rootFolder.path);
+										feed.Move(currentFolder.path);
 										if(System.Runtime.InteropServices.Marshal.IsComObject(feed)) System.Runtime.InteropServices.Marshal.ReleaseComObject(feed);
 									}
 									else
 									{
 										try
 										{
-											rootFolder.CreateFeed(text, xmlUrl);	
+											currentFolder.CreateFeed(text, xmlUrl);	
 										}
 										catch (Exception e)
 										{
@@ -250,17 +250,17 @@ namespace GarbeBex.WebFeedAPI
 								// because they aren't using controlled vocabularies here, 
 								// they could use spaces or periods in their titles, we cant create a subfolder structure
 								// along the path.  Create first then move to subfolder.
-								if(!rootFolder.ExistsSubfolder(text))
+								if(!currentFolder.ExistsSubfolder(text))
 								{
 									// Folders are created one level at a time, since names may
 									// contain spaces or periods that a single path could not
 									// express.
-									rootFolder = rootFolder.CreateSubfolder(text);
+									currentFolder = currentFolder.CreateSubfolder(text);
 								}
 								else
 								{
 									// Follow the folder
-									rootFolder = rootFolder.GetSubfolder(text);
+									currentFolder = currentFolder.GetSubfolder(text);
 								}
 							}
 						}
@@ -291,7 +291,7 @@ namespace GarbeBex.WebFeedAPI
 							{
 								// A self-closing folder outline gets no EndElement, so the step
 								// back up to the parent happens here.
-								rootFolder = rootFolder.Parent;
+								currentFolder = currentFolder.Parent;
 							}
 						}
 					}
@@ -300,7 +300,7 @@ namespace GarbeBex.WebFeedAPI
 						// An outline end tag steps up one level when its non-empty outline opened
 						// a folder; an outline with neither feed URL nor name entered none.
 						if((bool) foldersEntered.Pop())
-							rootFolder = rootFolder.Parent;
+							currentFolder = currentFolder.Parent;
 
 					}
 
