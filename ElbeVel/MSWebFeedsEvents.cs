@@ -194,10 +194,10 @@ namespace ElbeVel
 				uo.id = (feedId).ToString();
 				// Ids are stored as strings so ProcessCompleteEvent can pass them straight to
 				// MoveFeedById.
-				this._userState = (object)uo;
+				this._userState = uo;
 				// The event passes itself as user state so the shared completion handler can find
 				// it.
-				syncm.MoveSubscriptionAsync((int)feedId, (int)folderId, (object)this);
+				syncm.MoveSubscriptionAsync(feedId, folderId, this);
 			} else {
 				_mswfManager.DequeueMSWebFeedEvent(this);
 				_mswfManager.syncm_OnEventComplete(null, null);
@@ -261,8 +261,8 @@ namespace ElbeVel
                 // even if the rename fails.
                 _sdsm.UpdateStatus(wfp.Name, xmlUrl, "");
 
-				this._userState = (object)uo;
-				syncm.RenameSubscriptionAsync((int)feedId, wfp.Name, (object)this);
+				this._userState = uo;
+				syncm.RenameSubscriptionAsync(feedId, wfp.Name, this);
 			} else {
 				_mswfManager.DequeueMSWebFeedEvent(this);
 				_mswfManager.syncm_OnEventComplete(null, null);
