@@ -433,7 +433,7 @@ namespace ElbeVel
 					LogMessage("Item Count Changed for '" + path + "'", true);
 					ngFeedManager.MergeReadStates(path, this);
 					// Stored as long ticks so the cast in the comparison above succeeds.
-					Hashtable.Synchronized(feedDownloading)[path] = (long)f.LastWriteTime.Ticks;
+					Hashtable.Synchronized(feedDownloading)[path] = f.LastWriteTime.Ticks;
 				}
 			}
 
