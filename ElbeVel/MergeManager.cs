@@ -196,7 +196,7 @@ namespace ElbeVel
 				outline = (OutlineObject)ieDeleteObjects.Pop();
 				if((outline.IEAction & DELETE) > 0)
 				{
-					if((int)outline.NodeType == (int)OpmlNodeType.FEED)
+					if(outline.NodeType == OpmlNodeType.FEED)
 					{
 						LogMessage("Delete " + outline.NodeType.ToString() + " '" + outline.Text + "' (" + outline.XmlUrl + ")", true);
 					}
@@ -454,7 +454,7 @@ namespace ElbeVel
 				string xmlUrl = GetAttributeValue(lkParent, "xmlUrl");
 				string htmlUrl = GetAttributeValue(lkParent, "htmlUrl");
 				// An outline with an xmlUrl is a feed; anything else is treated as a folder.
-				OpmlNodeType nodeType = (OpmlNodeType)(xmlUrl.Length > 0 ? (int)OpmlNodeType.FEED : (int)OpmlNodeType.FOLDER);
+				OpmlNodeType nodeType = xmlUrl.Length > 0 ? OpmlNodeType.FEED : OpmlNodeType.FOLDER;
 			
 				OutlineObject oo = new OutlineObject(null, title, "", xmlUrl, htmlUrl, nodeType);
 				if(nodeType == OpmlNodeType.FEED)
@@ -571,7 +571,7 @@ namespace ElbeVel
 				title = GetAttributeValue(ieParent, "text");
 				xmlUrl = GetAttributeValue(ieParent, "xmlUrl");
 				htmlUrl = GetAttributeValue(ieParent, "htmlUrl");
-				OpmlNodeType nodeType = (OpmlNodeType)(xmlUrl.Length > 0 ? (int)OpmlNodeType.FEED : (int)OpmlNodeType.FOLDER);
+				OpmlNodeType nodeType = xmlUrl.Length > 0 ? OpmlNodeType.FEED : OpmlNodeType.FOLDER;
 				OutlineObject oo = new OutlineObject(null, title, "", xmlUrl, htmlUrl, nodeType);
 				oo.OLAction = CREATE;
 				
@@ -617,7 +617,7 @@ namespace ElbeVel
 					string pathPart = pathParts[i];
 					foreach(OutlineObject ool in parent.Children)
 					{
-						if((int)ool.NodeType == (int)OpmlNodeType.FOLDER)
+						if(ool.NodeType == OpmlNodeType.FOLDER)
 						{
 							if(ool.Text.Equals(pathPart) || ool.OldText.Equals(pathPart))
 							{
@@ -673,7 +673,7 @@ namespace ElbeVel
 
 		private void AddOutlineObject(OutlineObject parent, ArrayList allObjects)
 		{
-			if((int)parent.NodeType == (int)OpmlNodeType.FOLDER)
+			if(parent.NodeType == OpmlNodeType.FOLDER)
 			{
 				allObjects.Add(parent);
 				foreach(OutlineObject child in parent.Children)
@@ -704,7 +704,7 @@ namespace ElbeVel
 			string htmlUrl = GetAttributeValue(olParent, "htmlUrl");
 			string ngId = GetNGAttributeValue(olParent, "id");
 
-			OpmlNodeType nodeType = (OpmlNodeType)(xmlUrl.Length > 0 ? (int)OpmlNodeType.FEED : (int)OpmlNodeType.FOLDER);
+			OpmlNodeType nodeType = xmlUrl.Length > 0 ? OpmlNodeType.FEED : OpmlNodeType.FOLDER;
 			string useDefaultCredentials = GetNGAttributeValue(olParent, "useDefaultCredentials");
 			string username = GetNGAttributeValue(olParent, "username");
 			
@@ -1060,7 +1060,7 @@ namespace ElbeVel
 			{
 				ieActionObjects.Enqueue(outlineObject);
 			}
-			if((int)outlineObject.NodeType == (int)OpmlNodeType.FOLDER)
+			if(outlineObject.NodeType == OpmlNodeType.FOLDER)
 			{
 				opmlWriter.StartFolder(outlineObject.Text);
 				foreach(OutlineObject child in outlineObject.Children)
