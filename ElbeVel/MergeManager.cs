@@ -664,9 +664,9 @@ namespace ElbeVel
 		private ArrayList GetFlatArrayOfFolderOutlineObjects()
 		{
 			ArrayList returnList = new ArrayList();
-			foreach(OutlineObject bob in this.bodyObject.Children)
+			foreach(OutlineObject child in this.bodyObject.Children)
 			{
-				AddOutlineObject(bob, returnList);
+				AddOutlineObject(child, returnList);
 			}
 			return returnList;
 		}
