@@ -193,10 +193,10 @@ namespace ElbeVel
             string storeFile = Path.Combine(this._storeLocal, "NgFeedStatus.ng");
             using (FileStream fs = File.Open(storeFile, FileMode.Create, FileAccess.Write, FileShare.Read))
             {
-                DataContractSerializer b = new DataContractSerializer(typeof(Hashtable), new Type[] { typeof(SubscriptionDownloadStatus) });
+                DataContractSerializer serializer = new DataContractSerializer(typeof(Hashtable), new Type[] { typeof(SubscriptionDownloadStatus) });
                 lock (this)
                 {
-                    b.WriteObject(fs, htFeeds);
+                    serializer.WriteObject(fs, htFeeds);
                 }
                 fs.Close();
             }
@@ -214,8 +214,8 @@ namespace ElbeVel
                 {
                     using (FileStream fs = File.Open(storeFile, FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
-                        DataContractSerializer b = new DataContractSerializer(typeof(Hashtable), new Type[] { typeof(SubscriptionDownloadStatus) });
-                        htFeeds = (Hashtable)b.ReadObject(fs);
+                        DataContractSerializer serializer = new DataContractSerializer(typeof(Hashtable), new Type[] { typeof(SubscriptionDownloadStatus) });
+                        htFeeds = (Hashtable)serializer.ReadObject(fs);
                         fs.Close();
                     }
                 }
