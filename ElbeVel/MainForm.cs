@@ -472,7 +472,7 @@ namespace ElbeVel
 			{
 				// Message 1024 is WM_USER, the first private message number. Every other message
 				// goes to the normal handler.
-				if((int)m.Msg == 1024)
+				if(m.Msg == 1024)
 				{
 					this.TrayReaderClosed();
 				}
