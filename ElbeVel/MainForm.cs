@@ -3235,9 +3235,7 @@ namespace ElbeVel
 			Assembly currentAssembly = Assembly.GetExecutingAssembly();
 			using(Stream resourceStream = currentAssembly.GetManifestResourceStream(resourceName))
 			{
-				Icon icon1 = new Icon(resourceStream);
-
-				return icon1;
+				return new Icon(resourceStream);
 			}
 		}
 		/// <summary>
