@@ -308,12 +308,12 @@ namespace ElbeVel
 			tmrCheckForUpdates.Enabled = true;
 
 			//check if we are on the correct OS or IE7 is installed
-			string fn = Environment.SystemDirectory + "\\msfeeds.dll";
-			string fn2 = Environment.SystemDirectory + "\\msfeedssync.exe";
+			string feedsDllPath = Environment.SystemDirectory + "\\msfeeds.dll";
+			string feedsSyncExePath = Environment.SystemDirectory + "\\msfeedssync.exe";
 
 			// The platform counts as present only if both files exist and the build part of
 			// msfeeds.dll is at least 5730.
-			if(!File.Exists(fn) || !File.Exists(fn2) || FileVersionInfo.GetVersionInfo(fn).FileBuildPart < 5730)
+			if(!File.Exists(feedsDllPath) || !File.Exists(feedsSyncExePath) || FileVersionInfo.GetVersionInfo(feedsDllPath).FileBuildPart < 5730)
 			{
 				this.windowsRSSPlatformInstalled = false;
 			}
