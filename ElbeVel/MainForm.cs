@@ -1339,10 +1339,10 @@ namespace ElbeVel
 					!config.enableWindowsSync &&
 					config.showNewIE7Message)
 				{
-					EnableWRPSDialog eProxy = new EnableWRPSDialog();
-					if(eProxy.ShowDialog() == DialogResult.Yes)
+					EnableWRPSDialog enableWrpsDlg = new EnableWRPSDialog();
+					if(enableWrpsDlg.ShowDialog() == DialogResult.Yes)
 					{
-						config.showNewIE7Message = !eProxy.DoNotShowMessageAgain;
+						config.showNewIE7Message = !enableWrpsDlg.DoNotShowMessageAgain;
 						config.windowsRssPlatformInstalled = this.windowsRSSPlatformInstalled;
 						
 						//redirect to wrps tab
@@ -1351,7 +1351,7 @@ namespace ElbeVel
 					}
 					else
 					{
-						config.showNewIE7Message = !eProxy.DoNotShowMessageAgain;
+						config.showNewIE7Message = !enableWrpsDlg.DoNotShowMessageAgain;
 					}
 				}				
 
