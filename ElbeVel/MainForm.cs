@@ -1568,7 +1568,7 @@ namespace ElbeVel
 		private bool LoadConfiguration()
 		{
 			bool ret = true;
-			XmlSerializer x = new XmlSerializer(typeof (GarbeBex.Data.Configuration));
+			XmlSerializer serializer = new XmlSerializer(typeof (GarbeBex.Data.Configuration));
 			try
 			{
 				string fileName = Path.Combine(AppDataDir, "app.config");
@@ -1577,7 +1577,7 @@ namespace ElbeVel
 				{
 					using(Stream s = File.Open(Path.Combine(AppDataDir, "app.config"), FileMode.Open, FileAccess.Read, FileShare.Read))
 					{
-						config = (GarbeBex.Data.Configuration)x.Deserialize(s);
+						config = (GarbeBex.Data.Configuration)serializer.Deserialize(s);
 						s.Close();
 					}
 				}
@@ -1615,7 +1615,7 @@ namespace ElbeVel
 		/// </summary>
 		private void SaveConfiguration()
 		{
-			XmlSerializer x = new XmlSerializer(typeof (GarbeBex.Data.Configuration));
+			XmlSerializer serializer = new XmlSerializer(typeof (GarbeBex.Data.Configuration));
 			try
 			{
 				if (saveConfig)
@@ -1624,7 +1624,7 @@ namespace ElbeVel
 					// serialization.
 					using (Stream s = File.Open(Path.Combine(AppDataDir, "app.config"), FileMode.Create, FileAccess.Write, FileShare.Read))
 					{
-						x.Serialize(s, config);
+						serializer.Serialize(s, config);
 						s.Close();
 					}
 
