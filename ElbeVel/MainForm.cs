@@ -1878,9 +1878,9 @@ namespace ElbeVel
 				cmTrayMenu.Items.Add(cmiSupportExitBreak);
 				cmTrayMenu.Items.Add(cmiExit);
 			}
-			catch(Exception m) 
+			catch(Exception ex) 
 			{
-				LogException(m.Message);
+				LogException(ex.Message);
 			}
 		}
 
