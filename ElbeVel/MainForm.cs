@@ -2730,8 +2730,7 @@ namespace ElbeVel
 							GarbeBex.WebFeedAPI.Feed feedObj = mswfm.GetFeedByUrl(fdi_i.XmlUrl);
 							if(feedObj != null)
 							{
-								string fid = feedObj.path;
-								mswfm.fm_OnFeedDownloadCompleted(fid, FEEDS_DOWNLOAD_ERROR.FDE_NONE);
+								mswfm.fm_OnFeedDownloadCompleted(feedObj.path, FEEDS_DOWNLOAD_ERROR.FDE_NONE);
 							}
 						}
 
