@@ -2701,7 +2701,7 @@ namespace ElbeVel
 		/// </summary>
 		private void FeedDownloadThread()
 		{
-			FeedDownloadInfo fdi_i = null;
+			FeedDownloadInfo fdi = null;
 
 			try
 			{
@@ -2709,14 +2709,14 @@ namespace ElbeVel
 				if(Queue.Synchronized(qFeedsToDownload).Count > 0)
 				{
 					//update the status
-					fdi_i = (FeedDownloadInfo)Queue.Synchronized(qFeedsToDownload).Dequeue();
+					fdi = (FeedDownloadInfo)Queue.Synchronized(qFeedsToDownload).Dequeue();
 				}
-				while(fdi_i != null)
+				while(fdi != null)
 				{
 					//Update the status of the thread to downloading
 		
-						LogMessage("+ " + Thread.CurrentThread.Name + " downloading " + fdi_i.Title, false);
-						bool result = ngFeedManager.DownloadGarbeBexFeed(fdi_i.FeedId, fdi_i.XmlUrl, fdi_i.Title, config.LocationName, config.syncToken, false);
+						LogMessage("+ " + Thread.CurrentThread.Name + " downloading " + fdi.Title, false);
+						bool result = ngFeedManager.DownloadGarbeBexFeed(fdi.FeedId, fdi.XmlUrl, fdi.Title, config.LocationName, config.syncToken, false);
 						// A single failed feed keeps the old sync token for the whole run, so the
 						// next sync asks for those changes again.
 						if(!result)setSyncToken = false;
@@ -2727,7 +2727,7 @@ namespace ElbeVel
 							// When MS downloads are skipped, completion is reported to mswfm
 							// directly for the feed's store path, because no Windows download will
 							// raise it.
-							GarbeBex.WebFeedAPI.Feed feedObj = mswfm.GetFeedByUrl(fdi_i.XmlUrl);
+							GarbeBex.WebFeedAPI.Feed feedObj = mswfm.GetFeedByUrl(fdi.XmlUrl);
 							if(feedObj != null)
 							{
 								mswfm.fm_OnFeedDownloadCompleted(feedObj.path, FEEDS_DOWNLOAD_ERROR.FDE_NONE);
@@ -2744,11 +2744,11 @@ namespace ElbeVel
 					if(Queue.Synchronized(qFeedsToDownload).Count > 0 && !this.formClosing)
 						{
 							//update the status
-							fdi_i = (FeedDownloadInfo)Queue.Synchronized(qFeedsToDownload).Dequeue();
+							fdi = (FeedDownloadInfo)Queue.Synchronized(qFeedsToDownload).Dequeue();
 						}
 						else
 						{
-							fdi_i = null;
+							fdi = null;
 						}
 
 					
