@@ -3159,8 +3159,8 @@ namespace ElbeVel
 		private void StepProgressBar()
 		{
 			this.pbSync.Increment(1);
-			int v = this.pbSync.Value * 100 / this.pbSync.Maximum;
-			string s = "Synchronizing (" + v.ToString() + "%)";
+			int percent = this.pbSync.Value * 100 / this.pbSync.Maximum;
+			string s = "Synchronizing (" + percent.ToString() + "%)";
 			SetTrayIconToolTip(s);
 			SetStatus(s + "...");
 		}
