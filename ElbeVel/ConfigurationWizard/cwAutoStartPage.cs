@@ -32,15 +32,13 @@ namespace ElbeVel.ConfigurationWizard
 
         protected internal override string OnWizardNext()
         {
-            // An empty name is returned as the next page.
-            string nextPage = "";
-
             // update our global config settings
             this.Config.autoStart = chkAutoStart.Checked;
             // The control has no decimal places, so 5 becomes "5" and parses to 5.
             this.Config.startDelay = int.Parse(numDelay.Value.ToString());
 
-            return nextPage;
+            // An empty name goes on to the next page.
+            return "";
         }
 
         protected internal override string OnWizardBack()

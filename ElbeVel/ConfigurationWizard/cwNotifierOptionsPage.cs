@@ -346,8 +346,6 @@ namespace ElbeVel.ConfigurationWizard
 
 		protected internal override string OnWizardNext()
 		{
-			string strError = "";
-
 			if (this.rbFade.Checked)
 			{
 				AlertConfig.NotifyShow = TrayAlert.NotifyShowType.FADE;
@@ -388,7 +386,7 @@ namespace ElbeVel.ConfigurationWizard
 
 			AlertConfig.AlertInterval = (int.Parse(this.numAlertCheck.Value.ToString()) * (60 * 1000));
 
-			return strError;
+			return "";
 		}
 
 		/// <summary>

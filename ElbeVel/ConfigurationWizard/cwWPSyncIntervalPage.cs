@@ -49,8 +49,6 @@ namespace ElbeVel.ConfigurationWizard
 
 		protected internal override string OnWizardNext()
 		{
-			string strError = "";
-
 			// The warning appears only when skipping is chosen and the warning has not been
 			// suppressed.
 			if ( chkSkipMSDownload.Checked && Config.showSkipMSDownloadWarning)
@@ -71,7 +69,7 @@ namespace ElbeVel.ConfigurationWizard
 			Config.syncInterval = int.Parse(this.numInterval.Value.ToString());
 			Config.skipMSDownloads = chkSkipMSDownload.Checked;
 
-			return strError;
+			return "";
 		}
 		#endregion
 
