@@ -292,7 +292,6 @@ namespace ElbeVel
 			}
 			catch(Exception ex)
 			{
-				string msg = ex.Message;
 				parentForm.Invoke(DoConnectionUpdateTestResults, new object[] { "\r\n\r\nSoap header test failed: " + ex.Message + "\r\n\r\n" });
 				failed = true;
 				throw ex;
