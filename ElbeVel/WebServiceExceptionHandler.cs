@@ -93,7 +93,7 @@ namespace ElbeVel
                         ngconException = ConnectTester.CheckStatusCode(ex as WebException, false);
                     }
                 }
-                else if ((ex as SoapException) != null && ((SoapException)ex).Message.Contains("timeout"))
+                else if ((ex as SoapException) != null && ex.Message.Contains("timeout"))
                 {
                     isHttpExeption = true;
                 }
