@@ -5,9 +5,9 @@ using System.Windows.Forms;
 namespace ElbeVel
 {
 	/// <summary>
-	/// The older settings form (MainForm.DisplayConfigurationForm, which nothing calls now; the
-	/// Options dialog replaced it). It edits a copy of Configuration: OK hands the copy back,
-	/// Retry asks for the set-up wizard.
+	/// A settings form shown by MainForm.DisplayConfigurationForm, which nothing calls (settings
+	/// are edited in the Options dialog, ConfigurationDialog). It edits a copy of Configuration:
+	/// OK hands the copy back, Retry asks for the set-up wizard.
 	/// </summary>
 	public class Config : Form
 	{
