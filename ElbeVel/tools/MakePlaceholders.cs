@@ -1,4 +1,4 @@
-// Writes the blank placeholder art of ElbeVel (the first commit has none): the tray icons in
+// Writes the blank placeholder art of ElbeVel: the tray icons in
 // ElbeVel/icon/, Properties/Resources.resx and the form .resx files (MainForm, FeedManager,
 // ChooseLocation). Each image is a plain 16x16 square; the colour only tells the states apart.
 // Run from ElbeVel: mcs -r:System.Windows.Forms tools/MakePlaceholders.cs -out:/tmp/mp.exe && mono /tmp/mp.exe
