@@ -332,7 +332,7 @@ namespace ElbeVel.ConfigurationWizard
 
 			
 			// Back is enabled only when either of the two lowest bits of ConfigFlags is set.
-			if ((this.ConfigFlags & 3) > 0)
+			if ((this.ConfigFlags & ConfigurationWizardForm.FULL_CONFIG) > 0)
 			{
 				Wizard.SetWizardButtons(WizardBase.WizardButton.Back | WizardBase.WizardButton.Next);
 			}
