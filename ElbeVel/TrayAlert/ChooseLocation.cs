@@ -95,10 +95,6 @@ namespace ElbeVel.TrayAlert
             {
                 MessageBox.Show("Please supply a location name.", "Error",
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
-
-                // btnOk has DialogResult OK, which would otherwise close the form; None keeps it
-                // open for input.
-                this.DialogResult = DialogResult.None;
                 return;
             }
 
@@ -116,7 +112,7 @@ namespace ElbeVel.TrayAlert
             // Returns only after the worker closes the status dialog; the form then closes with
             // OK.
             dlgStatus.ShowDialog();
-            
+            this.DialogResult = DialogResult.OK;
         }
 
 
@@ -170,7 +166,6 @@ namespace ElbeVel.TrayAlert
             // 
             // btnOk
             // 
-            this.btnOk.DialogResult = DialogResult.OK;
             this.btnOk.Location = new Point(120, 214);
             this.btnOk.Name = "btnOk";
             this.btnOk.Size = new Size(75, 23);

@@ -220,13 +220,34 @@ namespace ElbeVel.Tests
 			ArrayList listed = new ArrayList();
 
 			ChooseLocation dlg = new ChooseLocation(form.NotifierSyncManager, options);
+			bool closed = false, errorClosed = false, openAfterError = false;
+			dlg.FormClosed += delegate { closed = true; };
 			dlg.Shown += delegate
 			{
 				listed.AddRange(Find<ListBox>(dlg, "lbLocations").Items);
+				// An empty name: the Error box is shown and closed, and the dialog stays open for input.
+				System.Windows.Forms.Timer closeError = new System.Windows.Forms.Timer();
+				closeError.Tick += delegate
+				{
+					foreach(Form f in new ArrayList(Application.OpenForms))
+					{
+						if(f != dlg && f.Text == "Error")
+						{
+							errorClosed = true;
+							closeError.Dispose();
+							f.Close();
+						}
+					}
+				};
+				closeError.Start();
+				Find<TextBox>(dlg, "txtLocation").Text = "";
+				Find<Button>(dlg, "btnOk").PerformClick();
+				openAfterError = errorClosed && !closed;
 				Find<TextBox>(dlg, "txtLocation").Text = "Kitchen";
 				Find<Button>(dlg, "btnOk").PerformClick();
 			};
 			Assert.Equal(DialogResult.OK, dlg.ShowDialog());
+			Assert.True(openAfterError, "an empty name closed Choose Location");
 
 			Assert.Contains("Desk", listed.ToArray());
 			Assert.Equal("Kitchen", options.LocationName);
